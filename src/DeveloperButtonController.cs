@@ -1,0 +1,6 @@
+/// <summary>
+/// Only inherits the hide-on-start behaviour.
+/// </summary>
+public class DeveloperButtonController : BaseDeveloperGUI
+{
+}
