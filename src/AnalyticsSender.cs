@@ -253,7 +253,7 @@ public class AnalyticsSender : MonoBehaviour
 
         // Any special mode reports "special" even on a bonus level; the bonus label uses a 1-based
         // season, so season 0 becomes "super 1".
-        if (app.SpecialMode == ModeSeasonBonus.None)
+        if (app.SpecialMode == SpecialSeasonMode.None)
         {
             if (app.currentLevelVersion == LevelType.Bonus)
             {

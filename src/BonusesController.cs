@@ -94,7 +94,7 @@ public class BonusesController : MonoBehaviour
 
 		// Unlock gating applies only to ordinary first-season levels; bonus levels, special modes
 		// and later seasons allow every power-up from the start.
-		if (appController.currentLevelVersion != LevelType.Bonus && appController.SpecialMode == SpecialMode.None && appController.currentSeason == 0)
+		if (appController.currentLevelVersion != LevelType.Bonus && appController.SpecialMode == SpecialSeasonMode.None && appController.currentSeason == 0)
 		{
 			 // Thresholds: hoop from level 5, dolphin from level 8, tornado from level 12.
 			 if (appController.currentLevel < 5)

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using Assets.Common.Tutorial;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
@@ -2827,7 +2826,7 @@ public class FieldController : MonoBehaviour
         }
 
         //replace top items in random cols with turtles
-        _tilesDestroyer.PureDestroyItems(items, FillFreeTilesWithTurtles, randomizeFirstSpawn: true);
+        _tilesDestroyer.PureDestroyItems(items, FillFreeTilesWithTurtles, emitBubbles: true);
     }
 
     /// <summary>

@@ -581,7 +581,7 @@ public class MakeWord2016OfferWindow : BaseOfferWindow
 
     private void CheckTimer()
     {
-        OfferUserData userData = OfferUserDataHolder.GetOfferData("MakeWord2016");
+        OfferData userData = OfferUserDataHolder.GetOfferData("MakeWord2016");
         DateTime endDateTime = userData.GetEndTime();
         TimeSpan leftTime = endDateTime - DateTime.Now;
         // The timer is shown only during the last three days of the offer.

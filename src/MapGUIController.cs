@@ -572,11 +572,11 @@ internal class MapGUIController : BaseMapController
 
 	private void IncreaseSeason(tk2dUIItem obj)
 	{
-		if (_seasonIndex < Constants.SEASONS_COUNT - 1)
+		if (_seasonIndex < Constants.MAX_SEASON_COUNT - 1)
 		{
 			// The next season can be browsed only after the last normal level of the current one
 			// has been passed.
-			if (UserDataHolder.IsLevelPassed(_seasonIndex, Constants.LEVELS_COUNT_IN_SEASON - 1, LevelType.Normal))
+			if (UserDataHolder.IsLevelPassed(_seasonIndex, Constants.MAX_LEVEL_IN_SEASON - 1, LevelType.Normal))
 			{
 				_seasonIndex++;
 				RefreshBackgroundGraphics();
@@ -701,9 +701,9 @@ internal class MapGUIController : BaseMapController
 	{
 		RefreshListButtons();
 
-		// This loop covers LEVELS_COUNT_IN_SEASON buttons, not Buttons.Length, so the two counts
+		// This loop covers MAX_LEVEL_IN_SEASON buttons, not Buttons.Length, so the two counts
 		// must match.
-		for (int i = 0; i < Constants.LEVELS_COUNT_IN_SEASON; i++)
+		for (int i = 0; i < Constants.MAX_LEVEL_IN_SEASON; i++)
 		{
 			_bController[i].SetLevelNumber(_seasonIndex, i);
 			_bController[i].SetLevelActive(_openSeason, _openLevel, _paywallReady);
@@ -879,7 +879,7 @@ internal class MapGUIController : BaseMapController
 	{
 		int seasonToOpen = _openSeason + 1;
 		// Nothing is shown past the last season or when the next season is already open.
-		var needToOpen = seasonToOpen < Constants.SEASONS_COUNT && !UserDataHolder.IsSeasonOpened(seasonToOpen);
+		var needToOpen = seasonToOpen < Constants.MAX_SEASON_COUNT && !UserDataHolder.IsSeasonOpened(seasonToOpen);
 		if (!needToOpen)
 		{
 			return;

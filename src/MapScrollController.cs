@@ -1,5 +1,4 @@
 using UnityEngine;
-using Analytics;
 
 /// <summary>
 /// Vertical map scrolling with drag and release inertia. The map's local y is kept between

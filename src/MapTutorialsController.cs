@@ -1,5 +1,4 @@
 using UnityEngine;
-using Analytics;
 
 /// <summary>
 /// Shows the special season tutorial on the map and lifts its button in z for the duration.
@@ -79,7 +78,7 @@ public class MapTutorialsController : BaseModeTutorialController
     private void OnSpecialSeasonButtonPressed(SpecialSeasonButton sender)
     {
         // Presses with season mode None do not finish the tutorial.
-        if (sender.GetSeasonMode() != Constants.SPECIAL_SEASON_MODE.None)
+        if (sender.GetSeasonMode() != SpecialSeasonMode.None)
         {
             if (isMarchTutorialAvaliable)
             {

@@ -1,9 +1,5 @@
-using com.projectrg.economics;
-using com.projectrg.profile;
 using UnityEngine;
 using System.Collections.Generic;
-using Com.VelvoFen.Almaty.Core;
-using com.projectrg.data;
 using UnityEngine.SceneManagement;
 
 /// <summary>

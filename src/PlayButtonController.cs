@@ -1,5 +1,4 @@
 using UnityEngine;
-using Analytics;
 using Spine;
 
 /// <summary>

@@ -202,14 +202,14 @@ public static class PlayerPrefsSaver
 	/// Scrambling is XOR per character and then Base64 over UTF-8. Decrypt undoes the steps in
 	/// reverse order.
 	/// </summary>
-	private static string Encrypt(string input)
+	internal static string Encrypt(string input)
 	{
 		var temp = EncryptOrDecrypt(input, SECRET_KEY);
 		var result = Convert.ToBase64String(Encoding.UTF8.GetBytes(temp));
 		return result;
 	}
 
-	private static string Decrypt(string input)
+	internal static string Decrypt(string input)
 	{
 		var temp2 = Encoding.UTF8.GetString(Convert.FromBase64String(input));
 		var result = EncryptOrDecrypt(temp2, SECRET_KEY);

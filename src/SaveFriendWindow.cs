@@ -72,7 +72,7 @@ public class SaveFriendWindow : BaseInfoWindow, IShareReciever
 				// guards on the data reference.
 				socialWorker.OnPostFinished += OnPostFinished;
 				_postWallData = new PostWallData();
-				int totalStars = UserDataHolder.GetStarsController().TotalStars;
+				int totalStars = UserDataHolder.GetStarsForSeason(AppController.GetInstance().currentSeason);
 				string text = LangManager.GetText(LangElement.FbPostText4);
 				string format = LangManager.GetText(LangElement.FbPostText5);
 				// Totals of 0 or 1 use the FbPostText5 format, larger ones FbPostText4.
@@ -82,8 +82,8 @@ public class SaveFriendWindow : BaseInfoWindow, IShareReciever
 				_postWallData.Url = "http://game-site.example/";
 				int residentId = ResidentType.GetResidentId(AppController.GetInstance().currentSeason, AppController.GetInstance().currentLevel);
 				_postWallData.ImageUrl = ResidentType.GetResidentShareImageUrl(residentId);
-				_postWallData.NetworkType = Mode;
-				socialWorker.Post(_postWallData);
+				_postWallData.NetworkType = socialWorker.GetCurrentType();
+				socialWorker.PostWall(_postWallData);
 				Indication.StartShare();
 				SendShareData();
 			}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cloud.Core;
 
 public class SettingsWindowLayoutHelper : MonoBehaviour
 {

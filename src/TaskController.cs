@@ -312,7 +312,7 @@ using UnityEngine;
 
                 // Super fish skip the flying particle and refresh the counter at once. Plain fish
                 // refresh it only when their particle reaches the panel.
-                if(item.GetSuperType() == SuperType.None)
+                if(item.GetSuperType() == FigureType.Simple)
                 {
 				    ParticlesController.EmmitParticle(
                         item.Coords, 
@@ -333,7 +333,7 @@ using UnityEngine;
 				// package on a red-goal level scores 500 + 1000 = 1500.
 				pointsCount = 500;
 				_taskValues.Tasks[taskType]--;
-                if(item.GetSuperType() == SuperType.None)
+                if(item.GetSuperType() == FigureType.Simple)
                 {
 				    ParticlesController.EmmitParticle(
                         item.Coords, 
@@ -835,7 +835,7 @@ using UnityEngine;
 		_endBattleResult = UserDataHolder.EndBattle(data);
 
         
-        if (AppController.GetInstance().SpecialMode == SpecialMode.None)
+        if (AppController.GetInstance().SpecialMode == SpecialSeasonMode.None)
         {
             var isChampion = false;
 
@@ -863,7 +863,7 @@ using UnityEngine;
             _endBattleResult.IsChampion = isChampion;
         }
 
-		if (AppController.GetInstance().SpecialMode != SpecialMode.None)
+		if (AppController.GetInstance().SpecialMode != SpecialSeasonMode.None)
 		{
 			_endBattleResult.IsSpecialSeason = true;
 		}
@@ -1122,7 +1122,7 @@ using UnityEngine;
 	{
 		WindowType window = WindowType.EndMoves;
 		// Special modes use their own end-of-moves and loss windows.
-		if (AppController.GetInstance().SpecialMode != SpecialMode.None)
+		if (AppController.GetInstance().SpecialMode != SpecialSeasonMode.None)
 		{
 			window = WindowType.EndMovesWindowSpecial;
 		}
@@ -1147,7 +1147,7 @@ using UnityEngine;
             _isLoose = true;
             FireOnLevelLooseEvent();
 
-			if(AppController.GetInstance().SpecialMode != SpecialMode.None)
+			if(AppController.GetInstance().SpecialMode != SpecialSeasonMode.None)
 			{
 				AppController.GetInstance().WindowsController.ShowWindow(WindowType.LooseWindowSpecial);
 

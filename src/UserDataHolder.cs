@@ -1,5 +1,4 @@
 using System;
-using DataModel.Json;
 using ServerDataModel;
 using UnityEngine;
 using System.Collections.Generic;
@@ -922,7 +921,7 @@ public class UserDataHolder
     {
         BackLiveAtWin (data);
 
-        if (AppController.GetInstance ().SpecialMode == SpecialMode.Off) {
+        if (AppController.GetInstance ().SpecialMode == SpecialSeasonMode.None) {
             return EndBattleNormal (data);
         } else {
             return SpecialSeasonUserDataHolder.EndBattle (data);
@@ -1284,7 +1283,7 @@ public class UserDataHolder
                 AppController.GetAnalyticsSender().IncreaseNormalModeTriesCount();
             }
 
-            if (AppController.GetInstance().SpecialMode != SpecialMode.Off) {
+            if (AppController.GetInstance().SpecialMode != SpecialSeasonMode.None) {
                 SpecialSeasonUserDataHolder.StartBattle ();
             }
             _userData.Lives--;

@@ -1,0 +1,7 @@
+/// <summary>
+/// Keys of the extra, network-specific fields of a wall post.
+/// </summary>
+public enum AdditionalPostDataType
+{
+  AppTitle
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// One analytics service that AnalyticsSender hands every event to.
+/// </summary>
+public interface IAnalyticsWorker
+{
+  void SendObject(IAnalycicsObject @object);
+}

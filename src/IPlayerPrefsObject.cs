@@ -1,0 +1,9 @@
+/// <summary>
+/// Data that PlayerPrefsSaver.ReadData and WriteData keep as one string in player prefs.
+/// </summary>
+public interface IPlayerPrefsObject
+{
+  void ReadFromSerialzed(string serialized);
+
+  string GetSerialzed();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Told by a ShareIndication when its success animation has ended.
+/// </summary>
+public interface IShareReciever
+{
+  void OnShareEnds();
+}

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+
+namespace MobileEventTracker
+{
+  /// <summary>
+  /// Write-back cache over PlayerPrefs for the tracker's keys. Reads and writes stay in memory and
+  /// reach PlayerPrefs on Flush. Values are kept as strings; with encryption on they are written
+  /// obfuscated and marked, so either form reads back.
+  /// </summary>
+  public static class CachedPlayerPrefs
+  {
+    private const string ENCRYPTED_MARK = "~";
+    private const string CIPHER_KEY = "MobileEventTracker";
+
+    private static readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+    private static readonly HashSet<string> _changed = new HashSet<string>();
+    private static readonly HashSet<string> _deleted = new HashSet<string>();
+    private static bool _isEncryptionEnabled;
+
+    public static void EnableEncryption(bool isEnabled)
+    {
+      _isEncryptionEnabled = isEnabled;
+    }
+
+    public static bool HasKey(string key)
+    {
+      if (_deleted.Contains(key))
+      {
+        return false;
+      }
+      return _values.ContainsKey(key) || PlayerPrefs.HasKey(key);
+    }
+
+    /// <summary>
+    /// A missing key gives an empty string.
+    /// </summary>
+    public static string GetString(string key)
+    {
+      string value;
+      if (_values.TryGetValue(key, out value))
+      {
+        return value;
+      }
+      if (!HasKey(key))
+      {
+        return string.Empty;
+      }
+      value = Decrypt(PlayerPrefs.GetString(key));
+      _values[key] = value;
+      return value;
+    }
+
+    /// <summary>
+    /// A missing key or a value that is not a number gives 0.
+    /// </summary>
+    public static int GetInt(string key)
+    {
+      int result;
+      int.TryParse(GetString(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
+      return result;
+    }
+
+    public static void SetString(string key, string value)
+    {
+      _values[key] = value ?? string.Empty;
+      _changed.Add(key);
+      _deleted.Remove(key);
+    }
+
+    public static void SetInt(string key, int value)
+    {
+      SetString(key, value.ToString(CultureInfo.InvariantCulture));
+    }
+
+    public static void SetLong(string key, long value)
+    {
+      SetString(key, value.ToString(CultureInfo.InvariantCulture));
+    }
+
+    public static void SetFloat(string key, float value)
+    {
+      SetString(key, value.ToString("R", CultureInfo.InvariantCulture));
+    }
+
+    /// <summary>
+    /// Stored as 1 or 0, so GetInt reads it back.
+    /// </summary>
+    public static void SetBool(string key, bool value)
+    {
+      SetInt(key, value ? 1 : 0);
+    }
+
+    public static void DeleteKey(string key)
+    {
+      _values.Remove(key);
+      _changed.Remove(key);
+      _deleted.Add(key);
+    }
+
+    /// <summary>
+    /// Writes every change and deletion made since the last flush to PlayerPrefs and saves them.
+    /// </summary>
+    public static void Flush()
+    {
+      foreach (string key in _deleted)
+      {
+        PlayerPrefs.DeleteKey(key);
+      }
+      foreach (string key in _changed)
+      {
+        PlayerPrefs.SetString(key, _isEncryptionEnabled ? Encrypt(_values[key]) : _values[key]);
+      }
+      _deleted.Clear();
+      _changed.Clear();
+      PlayerPrefs.Save();
+    }
+
+    private static string Encrypt(string value)
+    {
+      return ENCRYPTED_MARK + Convert.ToBase64String(Xor(Encoding.UTF8.GetBytes(value)));
+    }
+
+    private static string Decrypt(string stored)
+    {
+      if (!stored.StartsWith(ENCRYPTED_MARK, StringComparison.Ordinal))
+      {
+        return stored;
+      }
+      return Encoding.UTF8.GetString(Xor(Convert.FromBase64String(stored.Substring(ENCRYPTED_MARK.Length))));
+    }
+
+    private static byte[] Xor(byte[] data)
+    {
+      for (int i = 0; i < data.Length; i++)
+      {
+        data[i] ^= (byte)CIPHER_KEY[i % CIPHER_KEY.Length];
+      }
+      return data;
+    }
+  }
+}

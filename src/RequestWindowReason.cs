@@ -1,0 +1,9 @@
+/// <summary>
+/// What the request window asks friends for.
+/// </summary>
+public enum RequestWindowReason
+{
+  Lives,
+  Moves,
+  Time
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Axis along which a scrollable area moves.
+/// </summary>
+public enum ScrollDirection
+{
+  Horizontal,
+  Vertical
+}

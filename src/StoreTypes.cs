@@ -1,0 +1,7 @@
+/// <summary>
+/// Stores named in the payment configuration; the name is the store's "type".
+/// </summary>
+public enum StoreTypes
+{
+  GooglePlay
+}

@@ -1,0 +1,70 @@
+// Stand-in for the event tracker's SimpleJSON (MobileTrackerSimpleJSON): JSON nodes parsed and written by Newtonsoft.Json.
+using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace MobileTrackerSimpleJSON
+{
+  /// <summary>A JSON value: object, array, string, number, bool or null. ToString gives compact JSON text.</summary>
+  public class JSONNode
+  {
+    internal readonly JToken Token;
+
+    internal JSONNode(JToken token)
+    {
+      Token = token;
+    }
+
+    public static JSONNode Parse(string aJSON)
+    {
+      var reader = new JsonTextReader(new StringReader(aJSON)) { DateParseHandling = DateParseHandling.None };
+      return new JSONNode(JToken.Load(reader));
+    }
+
+    /// <summary>The member of an object (null when missing); setting one adds or replaces it.</summary>
+    public JSONNode this[string aKey]
+    {
+      get
+      {
+        var token = Token is JObject ? Token[aKey] : null;
+        return token != null ? new JSONNode(token) : null;
+      }
+      set { Token[aKey] = value != null ? value.Token : JValue.CreateNull(); }
+    }
+
+    /// <summary>The text of a plain value ("" for objects and arrays).</summary>
+    public string Value
+    {
+      get { var v = Token as JValue; return v != null && v.Value != null ? System.Convert.ToString(v.Value, System.Globalization.CultureInfo.InvariantCulture) : ""; }
+    }
+
+    public int Count
+    {
+      get { return Token is JContainer ? ((JContainer)Token).Count : 0; }
+    }
+
+    public override string ToString()
+    {
+      return Token.ToString(Formatting.None);
+    }
+  }
+
+  public class JSONClass : JSONNode
+  {
+    public JSONClass() : base(new JObject())
+    {
+    }
+  }
+
+  public class JSONArray : JSONNode
+  {
+    public JSONArray() : base(new JArray())
+    {
+    }
+
+    public void Add(JSONNode aItem)
+    {
+      ((JArray)Token).Add(aItem != null ? aItem.Token : JValue.CreateNull());
+    }
+  }
+}

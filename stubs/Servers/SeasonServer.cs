@@ -1,0 +1,72 @@
+// Stands in for the special-season server seasons.game-service.example:3030 and 203.0.113.10:3030 (SpecialSeasonChecker, BaseSpecialSeasonResponse, DeveloperSeasonsLoader).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace StandIns
+{
+  /// <summary>
+  /// Keeps special seasons by name. GET /mobile/special_season/?name=...&amp;hash=... and
+  /// /mobile/get_seasons/?hash=... (the season set last) answer {"hash","season"} when the season's
+  /// hash differs from the one sent, and {} when it is the same or there is no season.
+  /// </summary>
+  public class SeasonServer : HttpStandIn
+  {
+    public const string TimeFormat = "yyyy.MM.dd HH:mm:ss";
+
+    private readonly Dictionary<string, JObject> _seasons = new Dictionary<string, JObject>();
+    private string _last;
+
+    /// <summary>
+    /// Keeps the season's data under its name (the game asks for "turtleLily").
+    /// </summary>
+    public void SetSeason(string name, JObject season)
+    {
+      lock (this)
+      {
+        _seasons[name] = season;
+        _last = name;
+      }
+    }
+
+    /// <summary>
+    /// Keeps a season that runs from start to end (local time, as the game reads it).
+    /// </summary>
+    public void SetSeason(string name, DateTime start, DateTime end)
+    {
+      SetSeason(name, new JObject { ["start_time"] = start.ToString(TimeFormat), ["end_time"] = end.ToString(TimeFormat) });
+    }
+
+    /// <summary>The hash the server gives a season: the SHA-1 of its JSON text.</summary>
+    public static string Hash(JObject season)
+    {
+      byte[] text = Encoding.UTF8.GetBytes(season.ToString(Newtonsoft.Json.Formatting.None));
+      return string.Concat(SHA1.HashData(text).Select(b => b.ToString("x2")));
+    }
+
+    public override void Reset()
+    {
+      base.Reset();
+      lock (this)
+      {
+        _seasons.Clear();
+        _last = null;
+      }
+    }
+
+    protected override HttpAnswer Answer(HttpCall call)
+    {
+      string name;
+      if (call.Path.TrimEnd('/') == "/mobile/special_season") name = call.Query["name"] ?? "";
+      else if (call.Path.TrimEnd('/') == "/mobile/get_seasons") name = _last ?? "";
+      else return HttpAnswer.Error(404, "not found");
+      if (!_seasons.TryGetValue(name, out JObject season)) return HttpAnswer.Json(new JObject());
+      string hash = Hash(season);
+      if (hash == call.Query["hash"]) return HttpAnswer.Json(new JObject());
+      return HttpAnswer.Json(new JObject { ["hash"] = hash, ["season"] = season });
+    }
+  }
+}

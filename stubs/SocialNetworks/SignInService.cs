@@ -1,0 +1,35 @@
+// Stand-in for the sign-in SDKs of the social networks that the game offers but has no adapter for (Facebook, VK, OK): no such service is reachable, so signing in fails as not available.
+using System;
+
+namespace SocialNetworks
+{
+  /// <summary>
+  /// A network's sign-in service as a device sees it when the service cannot be reached: it never
+  /// signs in, and signing out always succeeds.
+  /// </summary>
+  public class SignInService
+  {
+    public readonly string Network;
+
+    public SignInService(string network)
+    {
+      Network = network;
+    }
+
+    public bool IsSignedIn { get; private set; }
+
+    /// <summary>
+    /// Answers whether the player is signed in, with a message.
+    /// </summary>
+    public void SignIn(Action<bool, string> callback)
+    {
+      IsSignedIn = false;
+      callback(false, Network + " sign-in is not available");
+    }
+
+    public void SignOut()
+    {
+      IsSignedIn = false;
+    }
+  }
+}

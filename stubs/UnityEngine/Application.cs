@@ -1,0 +1,159 @@
+// Engine stand-in (UnityEngine): Application, Screen, SystemInfo, TouchScreenKeyboard, Caching.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+  public enum RuntimePlatform
+  {
+    OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, WindowsWebPlayer = 5, WindowsEditor = 7,
+    IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, WP8Player = 21
+  }
+  public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+  public enum SystemLanguage
+  {
+    Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+    Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
+    Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
+    Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
+  }
+
+  /// <summary>Device and app state; platform, reachability and language are settable; OpenURL and Quit are recorded.</summary>
+  public static class Application
+  {
+    public delegate void LogCallback(string condition, string stackTrace, LogType type);
+    static string _dataPath;
+
+    public static RuntimePlatform platform { get; set; }
+    public static NetworkReachability internetReachability { get; set; }
+    public static SystemLanguage systemLanguage { get; set; }
+    public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
+    public static bool isPlaying => true;
+    public static bool runInBackground { get; set; }
+    public static int targetFrameRate { get; set; }
+    public static string version { get; set; }
+    public static string bundleIdentifier { get; set; }
+    public static string identifier { get => bundleIdentifier; set => bundleIdentifier = value; }
+    /// <summary>The link that opened the app last (set through OpenDeepLink).</summary>
+    public static string absoluteURL { get; private set; } = "";
+    public static event Action<string> deepLinkActivated;
+    /// <summary>Stand-in: the app is opened by a link; sets absoluteURL and raises deepLinkActivated.</summary>
+    public static void OpenDeepLink(string url) { absoluteURL = url ?? ""; deepLinkActivated?.Invoke(absoluteURL); }
+
+    /// <summary>GAME_DATA_PATH, else a folder under the system temp directory.</summary>
+    public static string persistentDataPath
+    {
+      get
+      {
+        if (_dataPath == null)
+        {
+          var p = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+          _dataPath = string.IsNullOrEmpty(p) ? Path.Combine(Path.GetTempPath(), "game-data") : Path.GetFullPath(p);
+          Directory.CreateDirectory(_dataPath);
+        }
+        return _dataPath;
+      }
+    }
+    public static string temporaryCachePath => Dir("cache");
+    public static string dataPath => Dir("data");
+    public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
+    static string Dir(string n) { var d = Path.Combine(persistentDataPath, n); Directory.CreateDirectory(d); return d; }
+
+    /// <summary>URLs given to OpenURL, in order.</summary>
+    public static readonly List<string> OpenedUrls = new List<string>();
+    /// <summary>Set by Quit; the player stops on it.</summary>
+    public static bool QuitRequested { get; set; }
+    public static void OpenURL(string url) { lock (OpenedUrls) OpenedUrls.Add(url); Debug.Log("OpenURL: " + url); }
+    /// <summary>Recorded; at the end of the frame every script gets OnApplicationQuit.</summary>
+    public static void Quit() { if (!QuitRequested) _quitPending = true; QuitRequested = true; Debug.Log("Application.Quit"); }
+    internal static bool _quitPending;
+
+    public static event LogCallback logMessageReceived;
+    internal static void RaiseLog(string msg, string stack, LogType t)
+    {
+      logMessageReceived?.Invoke(msg, stack, t);
+    }
+
+    public static int loadedLevel => SceneManager.GetActiveScene().buildIndex;
+    public static string loadedLevelName => SceneManager.GetActiveScene().name;
+    public static void LoadLevel(string name) => SceneManager.LoadScene(name);
+    public static void LoadLevel(int index) => SceneManager.LoadScene(index);
+    public static AsyncOperation LoadLevelAsync(string name) => SceneManager.LoadSceneAsync(name);
+    public static AsyncOperation LoadLevelAsync(int index) => SceneManager.LoadSceneAsync(index);
+
+    internal static void ResetState()
+    {
+      platform = RuntimePlatform.Android;
+      internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+      systemLanguage = SystemLanguage.English;
+      version = "1.0"; bundleIdentifier = "com.example.game";
+      targetFrameRate = -1; runInBackground = false;
+      QuitRequested = _quitPending = false;
+      lock (OpenedUrls) OpenedUrls.Clear();
+      _dataPath = null;
+      logMessageReceived = null;
+      deepLinkActivated = null; absoluteURL = "";
+    }
+    static Application() => ResetState();
+  }
+
+  public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+  public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+  /// <summary>Screen size (settable, 1080x1920 by default).</summary>
+  public static class Screen
+  {
+    public static int width { get; set; }
+    public static int height { get; set; }
+    public static float dpi { get; set; }
+    public static int sleepTimeout { get; set; }
+    public static ScreenOrientation orientation { get; set; }
+    internal static void ResetState()
+    {
+      width = 1080; height = 1920; dpi = 320; sleepTimeout = SleepTimeout.SystemSetting;
+      orientation = ScreenOrientation.Portrait;
+    }
+    static Screen() => ResetState();
+  }
+
+  public static class SystemInfo
+  {
+    /// <summary>Stable per data folder (persistentDataPath).</summary>
+    public static string deviceUniqueIdentifier
+    {
+      get
+      {
+        var h = SHA1.HashData(Encoding.UTF8.GetBytes(Application.persistentDataPath));
+        return Convert.ToHexString(h).ToLowerInvariant();
+      }
+    }
+    public static string deviceModel { get; set; } = "Stand-in Phone";
+    public static string deviceName { get; set; } = "stand-in";
+    public static string operatingSystem { get; set; } = "Android OS 7.0 / API-24";
+    public static int systemMemorySize { get; set; } = 2048;
+  }
+
+  /// <summary>The on-screen keyboard: a holder of its text; the player/tests type through Opened.</summary>
+  public class TouchScreenKeyboard
+  {
+    public string text { get; set; }
+    public bool active { get; set; }
+    public bool done { get; set; }
+    public static bool hideInput { get; set; }
+    public static bool visible => Opened != null && Opened.active && !Opened.done;
+    /// <summary>The last keyboard opened (stand-in).</summary>
+    public static TouchScreenKeyboard Opened { get; internal set; }
+    public static TouchScreenKeyboard Open(string text) =>
+      Opened = new TouchScreenKeyboard { text = text ?? "", active = true };
+  }
+
+  /// <summary>The asset bundle cache: nothing is ever cached.</summary>
+  public static class Caching
+  {
+    public static bool IsVersionCached(string url, int version) => false;
+  }
+}
