@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using StandIns;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh world for each test: an empty data folder, the server stand-ins, a reset engine, and
+/// the game started from the preloader through the player's own scene wiring.
+/// </summary>
+public static class World
+{
+  /// <summary>
+  /// Starts the game and runs frames until the menu scene is loaded.
+  /// </summary>
+  public static void Start(bool realTime = false)
+  {
+    Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+    StandInServers.Start();
+    StandInServers.Reset();
+    Engine.Reset();
+    Engine.RealTime = realTime;
+    Scenes.Start();
+    Xunit.Assert.True(RunUntil(() => Scene == "menu", 60), "the menu did not load");
+  }
+
+  public static string Scene
+  {
+    get { return SceneManager.GetActiveScene().name; }
+  }
+
+  public static bool RunUntil(Func<bool> condition, float maxGameSeconds)
+  {
+    return Engine.RunUntil(condition, maxGameSeconds);
+  }
+}
