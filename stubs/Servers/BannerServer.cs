@@ -1,4 +1,4 @@
-// Stands in for the cross-promo and offer-wall server crosspromo.example and its banner images (OfferWallLoader, CrossPromoAnalytics).
+// Stands in for the cross-promo and offer-wall server crosspromo.example and the picture hosts cdn.example, content.example (OfferWallLoader, CrossPromoAnalytics, ImagesLoader).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -6,8 +6,8 @@ using Newtonsoft.Json.Linq;
 namespace StandIns
 {
   /// <summary>
-  /// Answers GET /v1?clientId=...&amp;targetLocale=... with the banners it keeps, GET
-  /// /banners/&lt;id&gt;.png with a tiny PNG, and keeps the banner statistics posted to /v1/stats.
+  /// Answers GET /v1?clientId=...&amp;targetLocale=... with the banners it keeps, a GET of any .png
+  /// (banners and post pictures) with a tiny PNG, and keeps the banner statistics posted to /v1/stats.
   /// </summary>
   public class BannerServer : HttpStandIn
   {
@@ -61,7 +61,7 @@ namespace StandIns
 
     protected override HttpAnswer Answer(HttpCall call)
     {
-      if (call.Path.StartsWith("/banners/")) return new HttpAnswer { ContentType = "image/png", Body = Png };
+      if (call.Path.EndsWith(".png") && call.Method == "GET") return new HttpAnswer { ContentType = "image/png", Body = Png };
       if (call.Path == "/v1/stats" && call.Method == "POST")
       {
         JObject record;

@@ -1,4 +1,4 @@
-// Stands in for the game server (SocketConnector, SocketWorker, SyncHelper, SocialWorker): TCP on 127.0.0.1:10000, length-prefixed JSON.
+// Stands in for the game server (SocketConnector, SocketWorker, SyncHelper, SocialWorker): TCP on port 10000 of a loopback address, length-prefixed JSON.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +12,8 @@ namespace StandIns
 {
   /// <summary>
   /// Keeps each player's progress by ppid, merging what every authentication/start and player/sync
-  /// sends, and answers with it, the friends' last levels and the friends' scores for a level.
+  /// sends, and answers with it and the friends' last levels; friends/scores answers with the
+  /// friends' results on a level.
   /// Each message both ways is a 4-byte big-endian length and then the UTF-8 JSON.
   /// </summary>
   public class GameServer
@@ -59,7 +60,7 @@ namespace StandIns
       if (_listener != null) return;
       try
       {
-        _listener = new TcpListener(IPAddress.Loopback, Port);
+        _listener = new TcpListener(StandInServers.Address, Port);
         _listener.Start();
       }
       catch (SocketException e)
@@ -128,19 +129,28 @@ namespace StandIns
           {
             byte[] head = await Read(stream, 4);
             if (head == null) return;
-            int length = head[0] << 24 | head[1] << 16 | head[2] << 8 | head[3];
-            byte[] body = await Read(stream, length);
-            if (body == null) return;
-            string reply = Handle(Encoding.UTF8.GetString(body), ref session).ToString(Newtonsoft.Json.Formatting.None);
-            byte[] data = Encoding.UTF8.GetBytes(reply);
-            byte[] frame = new byte[data.Length + 4];
-            frame[0] = (byte)(data.Length >> 24); frame[1] = (byte)(data.Length >> 16);
-            frame[2] = (byte)(data.Length >> 8); frame[3] = (byte)data.Length;
-            data.CopyTo(frame, 4);
-            await stream.WriteAsync(frame);
+            // The engine's frames let real time pass until the answer is written.
+            bool answering = true;
+            UnityEngine.Engine.AddPendingWork(() => answering);
+            try
+            {
+              byte[] body = await Read(stream, head[0] << 24 | head[1] << 16 | head[2] << 8 | head[3]);
+              if (body == null) return;
+              byte[] data = Encoding.UTF8.GetBytes(Handle(Encoding.UTF8.GetString(body), ref session).ToString(Newtonsoft.Json.Formatting.None));
+              byte[] frame = new byte[data.Length + 4];
+              frame[0] = (byte)(data.Length >> 24); frame[1] = (byte)(data.Length >> 16);
+              frame[2] = (byte)(data.Length >> 8); frame[3] = (byte)data.Length;
+              data.CopyTo(frame, 4);
+              await stream.WriteAsync(frame);
+            }
+            finally { answering = false; }
           }
         }
         catch (Exception e) when (e is System.IO.IOException || e is SocketException || e is ObjectDisposedException) { }
+        catch (Exception e)
+        {
+          StandInServers.Log("game server: " + e);
+        }
       }
     }
 
@@ -179,7 +189,7 @@ namespace StandIns
           }
           if (session == null) return Reply(id, false, "not authenticated");
           if (method == "player/sync") return Progress(id, Merge(session, p));
-          if (p["season"] != null && p["level"] != null) return Scores(id, _players[session], (int)p["season"], (int)p["level"]);
+          if (method == "friends/scores") return Scores(id, GetPlayer(session), (int)p["season"], (int)p["level"]);
           return Reply(id, false, "unknown method " + method);
         }
         catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException || e is OverflowException)
@@ -256,8 +266,12 @@ namespace StandIns
 
     private static JArray LevelsJson(List<Level> levels)
     {
-      return new JArray(levels.Select(l => l == null ? (JToken)JValue.CreateNull()
-        : new JObject { ["score"] = l.Score, ["stars"] = l.Stars, ["moves"] = l.Moves, ["time"] = l.Time }));
+      return new JArray(levels.Select(l => l == null ? JValue.CreateNull() : LevelJson(l)));
+    }
+
+    private static JToken LevelJson(Level l)
+    {
+      return new JObject { ["score"] = l.Score, ["stars"] = l.Stars, ["moves"] = l.Moves, ["time"] = l.Time };
     }
 
     /// <summary>
@@ -299,7 +313,7 @@ namespace StandIns
         if (!_players.TryGetValue(friend, out Player f) || season < 0 || level < 0 || f.Seasons.Count <= season || f.Seasons[season] == null) continue;
         List<Level> levels = f.Seasons[season].Levels;
         if (levels.Count > level && levels[level] != null)
-          friendData.Add(new JObject { ["ppid"] = friend, ["data"] = new JObject { ["score"] = levels[level].Score } });
+          friendData.Add(new JObject { ["ppid"] = friend, ["data"] = LevelJson(levels[level]) });
       }
       JObject reply = Reply(id, true);
       reply["friendData"] = friendData;

@@ -1,4 +1,4 @@
-// Stands in for the special-season server seasons.game-service.example:3030 and 203.0.113.10:3030 (SpecialSeasonChecker, BaseSpecialSeasonResponse, DeveloperSeasonsLoader).
+// Stands in for the special-season server 203.0.113.10:3030 (SpecialSeasonChecker, BaseSpecialSeasonResponse, DeveloperSeasonsLoader).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,9 +9,9 @@ using Newtonsoft.Json.Linq;
 namespace StandIns
 {
   /// <summary>
-  /// Keeps special seasons by name. GET /mobile/special_season/?name=...&amp;hash=... and
-  /// /mobile/get_seasons/?hash=... (the season set last) answer {"hash","season"} when the season's
-  /// hash differs from the one sent, and {} when it is the same or there is no season.
+  /// Keeps special seasons by name. GET /mobile/get_seasons/?hash=...&amp;name=... (without a name:
+  /// the season set last) answers {"hash","season"} when the season's hash differs from the one
+  /// sent, and {} when it is the same or there is no such season.
   /// </summary>
   public class SeasonServer : HttpStandIn
   {
@@ -59,11 +59,8 @@ namespace StandIns
 
     protected override HttpAnswer Answer(HttpCall call)
     {
-      string name;
-      if (call.Path.TrimEnd('/') == "/mobile/special_season") name = call.Query["name"] ?? "";
-      else if (call.Path.TrimEnd('/') == "/mobile/get_seasons") name = _last ?? "";
-      else return HttpAnswer.Error(404, "not found");
-      if (!_seasons.TryGetValue(name, out JObject season)) return HttpAnswer.Json(new JObject());
+      if (call.Path.TrimEnd('/') != "/mobile/get_seasons") return HttpAnswer.Error(404, "not found");
+      if (!_seasons.TryGetValue(call.Query["name"] ?? _last ?? "", out JObject season)) return HttpAnswer.Json(new JObject());
       string hash = Hash(season);
       if (hash == call.Query["hash"]) return HttpAnswer.Json(new JObject());
       return HttpAnswer.Json(new JObject { ["hash"] = hash, ["season"] = season });

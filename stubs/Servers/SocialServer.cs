@@ -1,6 +1,5 @@
 // Stands in for the social network's API apps.lanmeza.com/viberapi/1/ and its photos share.api.lanmeza.com (LanmezaMobileAdapter).
 using System.Collections.Generic;
-using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace StandIns

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Web;
 using Newtonsoft.Json.Linq;
@@ -31,6 +30,12 @@ namespace StandIns
     public static readonly SocialServer Social = new SocialServer();
     public static readonly TimeServer Time = new TimeServer();
 
+    /// <summary>
+    /// This process's own loopback address for the servers whose port the code fixes (game 10000,
+    /// time 123), so that several runs and test processes on one machine don't collide.
+    /// </summary>
+    public static readonly IPAddress Address = new IPAddress(new byte[] { 127, 1, (byte)(Environment.ProcessId >> 8), (byte)Environment.ProcessId });
+
     private static readonly object _lock = new object();
     private static bool _started;
 
@@ -52,6 +57,9 @@ namespace StandIns
       }
     }
 
+    /// <summary>
+    /// Stops the servers; GAME_HOSTS stays set, so the game still reaches no host that it names.
+    /// </summary>
     public static void Stop()
     {
       lock (_lock)
@@ -84,22 +92,23 @@ namespace StandIns
     /// </summary>
     public static Dictionary<string, string> Mappings()
     {
-      string game = "127.0.0.1:" + GameServer.Port;
+      string game = Address + ":" + GameServer.Port;
       return new Dictionary<string, string>
       {
         { "release.game-server.example", game },
         { "test.game-server.example", game },
         { "dev.game-server.example", game },
-        { "pool.ntp.org", "127.0.0.1:" + TimeServer.Port },
+        { "pool.ntp.org", Address + ":" + TimeServer.Port },
         { "um2.tracker.example", Tracker.HostPort },
         { "um2.obviren.ru", Tracker.HostPort },
         { "payments.example:3070", Payment.HostPort },
         { "203.0.113.10:3070", Payment.HostPort },
         { "updates.game-service.example:3071", Updates.HostPort },
         { "203.0.113.10:3071", Updates.HostPort },
-        { "seasons.game-service.example:3030", Seasons.HostPort },
         { "203.0.113.10:3030", Seasons.HostPort },
         { "crosspromo.example", Banners.HostPort },
+        { "cdn.example", Banners.HostPort },
+        { "content.example", Banners.HostPort },
         { "apps.lanmeza.com", Social.HostPort },
         { "share.api.lanmeza.com", Social.HostPort },
       };
@@ -137,28 +146,15 @@ namespace StandIns
     public NameValueCollection Query;
     public string ContentType;
     public byte[] Body;
-    public DateTime Time;
 
     public string Text { get { return Encoding.UTF8.GetString(Body); } }
 
     /// <summary>
-    /// The fields of a url-encoded or multipart form body.
+    /// The fields of a url-encoded form body (what WWWForm sends).
     /// </summary>
     public NameValueCollection Form()
     {
-      string type = ContentType ?? "";
-      if (!type.StartsWith("multipart/", StringComparison.OrdinalIgnoreCase)) return HttpUtility.ParseQueryString(Text);
-      var fields = new NameValueCollection();
-      string boundary = "--" + type.Split("boundary=")[1].Trim('"');
-      foreach (string part in Text.Split(boundary).Skip(1))
-      {
-        int head = part.IndexOf("\r\n\r\n");
-        Match name = Regex.Match(part, "name=\"?([^\";\r\n]*)");
-        if (head < 0 || !name.Success || name.Index > head) continue;
-        string value = part.Substring(head + 4);
-        fields.Add(name.Groups[1].Value, value.EndsWith("\r\n") ? value[..^2] : value);
-      }
-      return fields;
+      return HttpUtility.ParseQueryString(Text);
     }
 
     /// <summary>
@@ -210,13 +206,17 @@ namespace StandIns
     public void Start()
     {
       if (_listener != null) return;
-      var probe = new TcpListener(IPAddress.Loopback, 0);
-      probe.Start();
-      Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-      probe.Stop();
-      _listener = new HttpListener();
-      _listener.Prefixes.Add(Url);
-      _listener.Start();
+      for (int attempt = 0; ; attempt++)
+      {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        _listener = new HttpListener();
+        _listener.Prefixes.Add(Url);
+        try { _listener.Start(); break; }
+        catch (HttpListenerException) when (attempt < 4) { _listener.Close(); } // the port was taken meanwhile
+      }
       Task.Run(Loop);
     }
 
@@ -258,7 +258,6 @@ namespace StandIns
           Query = HttpUtility.ParseQueryString(context.Request.Url.Query),
           ContentType = context.Request.ContentType,
           Body = body.ToArray(),
-          Time = DateTime.UtcNow,
         };
         lock (_calls) _calls.Add(call);
         lock (this) answer = Answer(call);

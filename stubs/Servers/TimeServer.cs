@@ -1,4 +1,4 @@
-// Stands in for the NTP time server pool.ntp.org (RemoteTimeChecker): UDP on 127.0.0.1:123.
+// Stands in for the NTP time server pool.ntp.org (RemoteTimeChecker): UDP on port 123 of a loopback address.
 using System;
 using System.Net;
 using System.Net.Sockets;
@@ -25,14 +25,14 @@ namespace StandIns
     public bool IsRunning { get { return _udp != null; } }
 
     /// <summary>
-    /// Binds 127.0.0.1:123; when that fails (an unprivileged process, or the port taken) it logs and runs without it.
+    /// Binds port 123 of StandInServers.Address; when that fails (an unprivileged process, or the port taken) it logs and runs without it.
     /// </summary>
     public void Start()
     {
       if (_udp != null) return;
       try
       {
-        _udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, Port));
+        _udp = new UdpClient(new IPEndPoint(StandInServers.Address, Port));
       }
       catch (SocketException e)
       {
