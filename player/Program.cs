@@ -18,6 +18,8 @@ public static class Program
     if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_PATH")))
       Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "sea-match3-player"));
     StandIns.StandInServers.Start();
+    // The season server's schedule for this run: the special season is on, for two weeks.
+    StandIns.StandInServers.Seasons.SetSeason(Constants.SPECIAL_SEASON_MODE.Value, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(13));
     Engine.Reset(Environment.TickCount);
     Engine.RealTime = true;
     Scenes.Start();
@@ -32,7 +34,14 @@ public static class Program
         continue;
       if (words[0] == "quit")
         break;
-      Console.WriteLine(Command(words));
+      try
+      {
+        Console.WriteLine(Command(words));
+      }
+      catch (Exception e)
+      {
+        Console.WriteLine("that did not work: " + e.Message);
+      }
     }
     StandIns.StandInServers.Stop();
     return 0;
@@ -60,8 +69,12 @@ public static class Program
         var to = PieceAt(toCol, toRow);
         if (from == null || to == null)
           return "no piece there";
+        if (AppController.GetInstance().WindowsController.GetWindowsCount() > 0)
+          return "a window covers the board";
+        Input.SetMouseButton(0, true);
         from.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
         to.gameObject.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+        Input.SetMouseButton(0, false);
         to.gameObject.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
         Engine.RunSeconds(3);
         return "swiped " + col + "," + row + " " + words[3];
@@ -72,6 +85,15 @@ public static class Program
         return Look();
     }
     return "commands: tap NAME | swipe COL ROW up|down|left|right | wait SECONDS | look | quit";
+  }
+
+  private static string Letter(BaseItem piece)
+  {
+    if (piece == null || piece.Type == ItemType.None)
+      return ".";
+    if (piece.Type >= ItemType.FishRed && piece.Type <= ItemType.FishWhite)
+      return "RGBYPOW"[piece.Type - ItemType.FishRed].ToString();
+    return piece.Type == ItemType.Hole ? "#" : piece.Type.ToString().Substring(0, 1).ToLower();
   }
 
   private static BaseItem PieceAt(int col, int row)
@@ -96,13 +118,13 @@ public static class Program
     var pieces = UnityEngine.Object.FindObjectsOfType<BaseItem>().Where(i => i.Coords != null).ToList();
     if (pieces.Count > 0)
     {
-      text.AppendLine("board (column across, row down):");
+      text.AppendLine("board (column across, row down; fish R G B Y P O W, # hole, other pieces lower case):");
       for (int row = 0; row < 8; row++)
       {
         for (int col = 0; col < 8; col++)
         {
           var piece = pieces.FirstOrDefault(p => p.Coords.I == col && p.Coords.J == row && !(p is BaseBoss));
-          text.Append(piece == null ? " ." : " " + (int)piece.Type);
+          text.Append(" " + Letter(piece));
         }
         text.AppendLine();
       }

@@ -23,7 +23,7 @@ public static partial class Scenes
     {
       case "preloader": Preloader(); break;
       case "menu": Menu(); break;
-      case "map": Map(); break;
+      case "map": Map(); SocialMap(); break;
       case "game": Game(); break;
       case "special_season": SpecialSeason(); break;
       case "seafriends": SeaFriends(); break;

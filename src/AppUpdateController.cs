@@ -22,6 +22,7 @@ public class AppUpdateController : MonoBehaviour
     _instance = this;
     _serverConfig = Resources.Load("ServerConfig", typeof(ServerConfig)) as ServerConfig;
     _dataHolder = new ApplicationUpdateDataHolder();
+    TryToGetDataFromServer();
   }
 
   public static AppUpdateController Instance

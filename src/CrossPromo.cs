@@ -2,17 +2,15 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the cached cross-promo banner, a window for another project of ours, and shows it on
-/// request. Lives across scenes and is found by its "CrossPromo" tag or through Instance.
+/// Shows the cross-promo banner, a window for another project of ours, with a banner that the
+/// offer wall loader has cached from the cross-promo server. Lives across scenes and is found by
+/// its "CrossPromo" tag or through Instance.
 /// </summary>
 public class CrossPromo : MonoBehaviour
 {
-  public static CrossPromo Instance { get; private set; }
+  private const string WINDOW_PATH = "Windows/CrossPromoWindow";
 
-  [SerializeField]
-  private CrossPromoWindow _banner;
-  [SerializeField]
-  private string _projectSlug;
+  public static CrossPromo Instance { get; private set; }
 
   private void Awake()
   {
@@ -26,25 +24,32 @@ public class CrossPromo : MonoBehaviour
   }
 
   /// <summary>
-  /// Opens a copy of the cached banner and returns true, or returns false when none is cached.
-  /// The callback gets whether the player chose to play and the promoted project's slug.
+  /// Opens the banner window with the first cached banner and returns true, or returns false when
+  /// none is cached. The callback gets whether the player chose to play and the banner's project.
   /// </summary>
   public bool ShowCachedBanner(Action<bool, string> callback)
   {
-    if (_banner == null)
+    OfferWallLoader loader = AppController.GetInstance().OfferWallLoader;
+    if (loader.LoadedBanners == null || loader.LoadedBanners.Count == 0)
     {
       return false;
     }
+    OfferWallBannerCompleteInfo banner = loader.LoadedBanners[0];
 
-    GameObject bannerObject = (GameObject)Instantiate(_banner.gameObject);
-    bannerObject.SetActive(true);
+    GameObject bannerObject = (GameObject)Instantiate(Resources.Load(WINDOW_PATH));
     CrossPromoWindow window = bannerObject.GetComponent<CrossPromoWindow>();
+    window.GooglePlayURL = banner.BannerInfo.ClickUrl;
+    window.AppStoreURL = banner.BannerInfo.ClickUrl;
+    if (banner.Sprite != null)
+    {
+      window.SetPromoPicture(banner.Sprite.Collection);
+    }
     window.SetController(AppController.GetInstance().WindowsController);
     window.SetCallback((bool clickPlay) =>
     {
       if (callback != null)
       {
-        callback(clickPlay, _projectSlug);
+        callback(clickPlay, banner.BannerInfo.ProjectSlug);
       }
     });
     UserDataHolder.ReportPopUpShowed();

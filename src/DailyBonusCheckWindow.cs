@@ -45,11 +45,9 @@ public class DailyBonusCheckWindow : WindowWithClose, ITestWindow
         {
             if (!_testMode)
             {
-                // The coroutine starts before the handler is added; this relies on the check not
-                // finishing in the same frame.
                 var checker = new RemoteTimeChecker();
-                StartCoroutine(checker.CheckTimeRemote(this));
                 checker.OnCheckFinished += OnRemoteTimeCheckFinished;
+                StartCoroutine(checker.CheckTimeRemote(this));
             }
             else
             {

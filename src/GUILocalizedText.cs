@@ -5,6 +5,7 @@ using UnityEngine;
 /// TextMeshController or else its TextMesh. Arguments given to UpdateText fill the text's {0},
 /// {1}, ...
 /// </summary>
+[RequireComponent(typeof(TextMesh))]
 public class GUILocalizedText : MonoBehaviour
 {
   public LangElement Element;

@@ -118,6 +118,7 @@ public class LanmezaMobileAdapter : BaseSocialAdapter {
 						user_id = string.Empty
 					});
 					IsLogined = true;
+					ReadData();
 					_loginCallback(GetAuthData());
 				});
 				

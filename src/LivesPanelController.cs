@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shows the player's lives with the time until the next one, or the time left of unlimited
-/// lives. It refreshes on every timer tick while enabled.
+/// lives. While enabled it counts the lives' timer down on every tick.
 /// </summary>
 public class LivesPanelController : MonoBehaviour
 {
@@ -15,13 +15,26 @@ public class LivesPanelController : MonoBehaviour
 
   private void OnEnable()
   {
-    UserDataHolder.OnTimersChanged += Refresh;
+    UserDataHolder.OnTimersChanged += OnTimerTick;
     Refresh();
   }
 
   private void OnDisable()
   {
-    UserDataHolder.OnTimersChanged -= Refresh;
+    UserDataHolder.OnTimersChanged -= OnTimerTick;
+  }
+
+  /// <summary>
+  /// Each second counts down; once a life's time is up, the lives are counted again.
+  /// </summary>
+  private void OnTimerTick()
+  {
+    UserDataHolder.IncreaseTimer();
+    if (!UserDataHolder.GetUnlimitedState() && UserDataHolder.GetLives() < Constants.MAX_LIVES && UserDataHolder.GetTimer() > LIFE_RESTORE_SECONDS)
+    {
+      UserDataHolder.CalcualteLives();
+    }
+    Refresh();
   }
 
   /// <summary>

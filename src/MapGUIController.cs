@@ -810,15 +810,25 @@ internal class MapGUIController : BaseMapController
 		NextLevelToOpen = -1;
 		NextSeasonToOpen = -1;
 		ShowMapWindow = false;
+		_needToOpenAuthWindow = false;
 		AuthInMenu = false;
 		PrevSeneName = "map";
 	}
 
+	/// <summary>
+	/// While today's bonus is not taken, the check window asks the time server whether it is due and
+	/// runs the callback when it closes; otherwise the callback runs at once.
+	/// </summary>
 	private bool CheckDailyBonus(Action callback)
 	{
-		// This always returns false and never runs its callback, so the offer and daily bonus
-		// chain never starts from TryShowOfferAndDailyBonus.
-		return false;
+		if (UserDataHolder.IsDailyBonusToken())
+		{
+			callback();
+			return false;
+		}
+		var window = _wc.ShowWindow<DailyBonusCheckWindow>(WindowType.DailyBonusCheck);
+		window.Init(isDue => _needToOpenDailyBonusWindow = isDue, callback);
+		return true;
 	}
 
 	private bool ShowMotivationWindow()

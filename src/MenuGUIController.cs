@@ -254,6 +254,9 @@ public class MenuGUIController : MonoBehaviour
             InfoWindow window = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Info) as InfoWindow;
             window.Init(LangElement.AuthNoConnectionHeader,
                 LangElement.AuthNoConnectionMessage);
+            PlayButtonIfGuest.gameObject.SetActive(true);
+            _indication.SetActive(false);
+            _lanmezaLogin = false;
         }
     }
 
@@ -262,6 +265,8 @@ public class MenuGUIController : MonoBehaviour
     /// </summary>
     private void OnLanmezaLoginEnd(LoginResponse loginResponse)
     {
+        // A resume that came first has already started play.
+        if (!_lanmezaLogin) return;
         if (loginResponse.Code == 10)
         {
             Integration.CheckToken(Integration.GetAuthData().AccessToken, string.Empty,

@@ -1,23 +1,22 @@
+using System.Collections.Generic;
+
 /// <summary>
-/// Pictures that the game's wall posts and friend requests show. Init starts loading them, so
-/// that a post's picture is ready by the time the player shares.
+/// Addresses of the pictures that the game's wall posts and friend requests show, by picture
+/// name. Init fills them at start-up; a social network loads a picture from its address itself.
 /// </summary>
 public static class PostWallPictures
 {
-  private static readonly string[] PICTURES =
-  {
-    "https://cdn.example/post/offer_share.png",
-    "http://content.example/mermaid_lanmeza/invite.png",
-    "http://content.example/mermaid_lanmeza/live.png",
-    "http://content.example/mermaid_lanmeza/moves.png",
-    "http://content.example/mermaid_lanmeza/time.png"
-  };
+  private const string REQUESTS_URL = "http://content.example/mermaid_lanmeza/{0}.png";
+  private static readonly string[] REQUESTS = { "invite", "live", "moves", "time" };
+
+  public static readonly Dictionary<string, string> Pictures = new Dictionary<string, string>();
 
   public static void Init()
   {
-    foreach (string picture in PICTURES)
+    Pictures["offer_share"] = "https://cdn.example/post/offer_share.png";
+    foreach (string name in REQUESTS)
     {
-      ImagesLoader.Instance.GetImage(picture);
+      Pictures[name] = string.Format(REQUESTS_URL, name);
     }
   }
 }

@@ -71,7 +71,7 @@ public class RemoteTimeChecker
 			
 			connectArgs.Completed += OperationCompleted;
 			
-			socket.ConnectAsync(connectArgs);
+			if (!socket.ConnectAsync(connectArgs)) OperationCompleted(null, connectArgs);
 		}
 		catch (Exception e)
 		{
@@ -116,7 +116,7 @@ public class RemoteTimeChecker
 
 			sendArgs.SetBuffer(ntpData, 0, ntpData.Length);
 
-			socket.SendAsync(sendArgs);
+			if (!socket.SendAsync(sendArgs)) OperationCompleted(null, sendArgs);
 		}
 		catch (Exception e)
 		{
@@ -148,7 +148,7 @@ public class RemoteTimeChecker
 
 			recieveArgs.SetBuffer(ntpData, 0, ntpData.Length);
 
-			socket.ReceiveAsync(recieveArgs);
+			if (!socket.ReceiveAsync(recieveArgs)) OperationCompleted(null, recieveArgs);
 		}
 		catch (Exception e)
 		{

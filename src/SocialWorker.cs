@@ -937,9 +937,9 @@ public class SocialWorker : MonoBehaviour
 
     public void GetFriendsScore(int season, int level)
     {
-        // The request is skipped silently when logged out, offline or during sync, and then no
-        // score event fires.
-        if (IsLogined() && Application.internetReachability != NetworkReachability.NotReachable && !_isSyncronizationStarted)
+        // The request is skipped silently when logged out, offline, before a login has finished
+        // with the server, or during sync, and then no score event fires.
+        if (IsLogined() && WasLoginedBefore() && Application.internetReachability != NetworkReachability.NotReachable && !_isSyncronizationStarted)
         {
             FriendsServerMessage message = new FriendsServerMessage();
             message.@params.level = level;
@@ -1203,6 +1203,11 @@ public class SocialWorker : MonoBehaviour
             // A null callback becomes a no-op, because ShowLoginWindow calls its callback
             // unconditionally.
             ShowLoginWindow(callback ?? delegate { }, type, IsPaywall);
+        }
+        else if (callback != null)
+        {
+            // Without the Lanmeza app no login is tried; the caller goes on as after a failed one.
+            callback(new LoginResponse() { Code = FatumResponseCode.LanmezaTestInviteFailed });
         }
     }
 

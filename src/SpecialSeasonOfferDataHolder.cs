@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Static registry of the special season offers from Resources "special_season_offers", keyed by
-/// offer_id. Init restarts the offers that are due and must run before the other members.
+/// offer_id; the game bundles none, so without that resource there are none. Init restarts the
+/// offers that are due and must run before the other members.
 /// </summary>
 public static class SpecialSeasonOfferDataHolder
 {
@@ -14,7 +15,12 @@ public static class SpecialSeasonOfferDataHolder
   public static void Init()
   {
     _data = new Dictionary<string, SpecialSeasonCompleteOfferData>();
-    JsonObject.JSON json = new JsonObject.JSON(Resources.Load<TextAsset>(OFFER_DATA_PATH).text);
+    TextAsset asset = Resources.Load<TextAsset>(OFFER_DATA_PATH);
+    if (asset == null)
+    {
+      return;
+    }
+    JsonObject.JSON json = new JsonObject.JSON(asset.text);
     foreach (JsonObject.JSON offer in json.ToArray<JsonObject.JSON>("offers"))
     {
       string offerId = offer.ToString("offer_id");

@@ -1069,8 +1069,8 @@ using UnityEngine;
 		if (_isHasSteps)
 		{
 			_steps--;
-            UsedSteps++;
 		}
+		UsedSteps++;
 
 		// Time levels show seconds in this text, so the move counter must not overwrite it.
 		if (_currentTask.Terms.Time == 0)

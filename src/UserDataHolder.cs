@@ -844,16 +844,15 @@ public class UserDataHolder
     }
 
     /// <summary>
-    /// Sets lives to 5 before CalcualteLives so no refill time is added, then charges 300 coins. It
-    /// relies on CalcualteLives to save before the coin change, so the charge is saved only by a
-    /// later write.
+    /// Sets lives to 5 before CalcualteLives so no refill time is added, and charges 300 coins
+    /// before it too, so that its save keeps both.
     /// </summary>
     public static void RestoreLives()
     {
         _userData.Lives = 5;
+        _userData.Coins -= 300;
 
         CalcualteLives();
-        _userData.Coins -= 300;
         FireOnCoinsChangedEvent();
     }
 

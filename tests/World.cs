@@ -13,13 +13,23 @@ using UnityEngine.SceneManagement;
 public static class World
 {
   /// <summary>
-  /// Starts the game and runs frames until the menu scene is loaded.
+  /// Starts the game and runs frames until the menu scene is loaded; servers, if given, sets the
+  /// stand-ins' answers before the game starts.
   /// </summary>
-  public static void Start(bool realTime = false)
+  public static void Start(bool realTime = false, Action servers = null)
   {
     Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+    Restart(realTime, servers);
+  }
+
+  /// <summary>
+  /// Starts the game again on the same data folder, as a player who closes and opens it again.
+  /// </summary>
+  public static void Restart(bool realTime = false, Action servers = null)
+  {
     StandInServers.Start();
     StandInServers.Reset();
+    servers?.Invoke();
     Engine.Reset();
     Engine.RealTime = realTime;
     Scenes.Start();

@@ -8,14 +8,26 @@ public static partial class Scenes
   /// </summary>
   private static void Preloader()
   {
+    ShopWindows();
+    UiWindows();
+    OfferWindows();
+    SocialWindows();
     Spawn("EventTracker", typeof(EventTracker));
     Spawn("RtlSymbols", typeof(RtlSymbols));
-    Spawn("AppUpdateController", typeof(AppUpdateController));
     Spawn("CrossPromo", typeof(CrossPromo)).tag = "CrossPromo";
-    var app = Spawn("AppController", typeof(AppController)).GetComponent<AppController>();
+    var app = Spawn("AppController", typeof(AppController), typeof(OffersShowController), typeof(AppUpdateController)).GetComponent<AppController>();
     var metrica = Engine.BuildAsset(() => new GameObject("AppMetrica", typeof(AppMetrica)));
     SetField(app, "_androidMetricaPrefab", metrica);
     SetField(app, "_iosMetricaPrefab", metrica);
+    app.AnalyticsSender.bundle_version = Application.version; // the build's version, as the scene sets it
+    // The logo on the first loading screen and on the menu, drawn in the language's version.
+    var logo = app.GetComponentInChildren<LogoController>();
+    logo.Logos = System.Array.ConvertAll(new[] { logo.FirstLoadingLayout, logo.MenuLayout }, layout =>
+    {
+      var sprite = new GameObject("Logo", typeof(tk2dSprite));
+      sprite.transform.SetParent(layout.transform, false);
+      return sprite.GetComponent<tk2dSprite>();
+    });
   }
 
   /// <summary>

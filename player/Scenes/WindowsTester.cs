@@ -2,7 +2,31 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+  /// <summary>
+  /// The developers' windows tester: WindowsTester with its button prefab and exit button, and a
+  /// BaseWindowTest for every window type. Each button is named after its window type.
+  /// </summary>
   private static void WindowsTester()
   {
+    MapWindows();
+    var root = new GameObject("WindowsTester");
+    root.SetActive(false);
+    var tester = MapPart<WindowsTester>(root.transform, "Tester");
+    var content = MapPart<Transform>(tester.transform, "Content");
+    MapSet(tester, "_content", content);
+    MapSet(tester, "_exitButton", MapPart<tk2dUIItem>(tester.transform, "ExitButton"));
+    MapSet(tester, "_buttonPrefab", Engine.BuildAsset(() =>
+    {
+      var go = new GameObject("WindowsTestButton");
+      MapSet(go.AddComponent<WindowsTestButton>(), "_mainButton", go.AddComponent<tk2dUIItem>());
+      Placeholders.Fill(go);
+      return go;
+    }));
+    foreach (WindowType type in System.Enum.GetValues(typeof(WindowType)))
+      MapSet(MapPart<WindowsTest.BaseWindowTest>(root.transform, type + "Test"), "_windowType", type);
+    Placeholders.Fill(root);
+    root.SetActive(true);
+    foreach (var button in content.GetComponentsInChildren<WindowsTestButton>())
+      button.name = MapGet(button, "_type").ToString();
   }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
@@ -7,18 +6,15 @@ using UnityEngine;
 namespace MobileEventTracker
 {
   /// <summary>
-  /// Write-back cache over PlayerPrefs for the tracker's keys. Reads and writes stay in memory and
-  /// reach PlayerPrefs on Flush. Values are kept as strings; with encryption on they are written
-  /// obfuscated and marked, so either form reads back.
+  /// The tracker's keys in PlayerPrefs, which keep changes in memory until Flush saves them.
+  /// Values are kept as strings; with encryption on they are written obfuscated and marked, so
+  /// either form reads back.
   /// </summary>
   public static class CachedPlayerPrefs
   {
     private const string ENCRYPTED_MARK = "~";
     private const string CIPHER_KEY = "MobileEventTracker";
 
-    private static readonly Dictionary<string, string> _values = new Dictionary<string, string>();
-    private static readonly HashSet<string> _changed = new HashSet<string>();
-    private static readonly HashSet<string> _deleted = new HashSet<string>();
     private static bool _isEncryptionEnabled;
 
     public static void EnableEncryption(bool isEnabled)
@@ -28,11 +24,7 @@ namespace MobileEventTracker
 
     public static bool HasKey(string key)
     {
-      if (_deleted.Contains(key))
-      {
-        return false;
-      }
-      return _values.ContainsKey(key) || PlayerPrefs.HasKey(key);
+      return PlayerPrefs.HasKey(key);
     }
 
     /// <summary>
@@ -40,18 +32,7 @@ namespace MobileEventTracker
     /// </summary>
     public static string GetString(string key)
     {
-      string value;
-      if (_values.TryGetValue(key, out value))
-      {
-        return value;
-      }
-      if (!HasKey(key))
-      {
-        return string.Empty;
-      }
-      value = Decrypt(PlayerPrefs.GetString(key));
-      _values[key] = value;
-      return value;
+      return HasKey(key) ? Decrypt(PlayerPrefs.GetString(key)) : string.Empty;
     }
 
     /// <summary>
@@ -66,9 +47,8 @@ namespace MobileEventTracker
 
     public static void SetString(string key, string value)
     {
-      _values[key] = value ?? string.Empty;
-      _changed.Add(key);
-      _deleted.Remove(key);
+      value = value ?? string.Empty;
+      PlayerPrefs.SetString(key, _isEncryptionEnabled ? Encrypt(value) : value);
     }
 
     public static void SetInt(string key, int value)
@@ -96,26 +76,14 @@ namespace MobileEventTracker
 
     public static void DeleteKey(string key)
     {
-      _values.Remove(key);
-      _changed.Remove(key);
-      _deleted.Add(key);
+      PlayerPrefs.DeleteKey(key);
     }
 
     /// <summary>
-    /// Writes every change and deletion made since the last flush to PlayerPrefs and saves them.
+    /// Saves every change made since the last flush.
     /// </summary>
     public static void Flush()
     {
-      foreach (string key in _deleted)
-      {
-        PlayerPrefs.DeleteKey(key);
-      }
-      foreach (string key in _changed)
-      {
-        PlayerPrefs.SetString(key, _isEncryptionEnabled ? Encrypt(_values[key]) : _values[key]);
-      }
-      _deleted.Clear();
-      _changed.Clear();
       PlayerPrefs.Save();
     }
 

@@ -182,7 +182,7 @@ namespace JsonObject
       {
         return new JArray(list.Cast<object>().Select(ToToken));
       }
-      return JToken.FromObject(value);
+      return value is IConvertible ? new JValue(value) : JToken.FromObject(value);
     }
 
     private static object FromToken(JToken token)

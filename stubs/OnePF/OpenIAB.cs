@@ -115,9 +115,16 @@ namespace OnePF
     private static readonly Queue<Action> pending = new Queue<Action>();
     private static OpenIABEventManager runner;
 
+    /// <summary>A reset starts a new process: the pending answers and the old world's listeners go.</summary>
     static OpenIABEventManager()
     {
-      Engine.Resetting += pending.Clear;
+      Engine.Resetting += () =>
+      {
+        pending.Clear();
+        billingSupportedEvent = null; billingNotSupportedEvent = null; queryInventorySucceededEvent = null; queryInventoryFailedEvent = null;
+        purchaseSucceededEvent = null; purchaseFailedEvent = null; consumePurchaseSucceededEvent = null; consumePurchaseFailedEvent = null;
+        transactionRestoredEvent = null; restoreSucceededEvent = null; restoreFailedEvent = null;
+      };
     }
 
     internal static void Later(Action raise)

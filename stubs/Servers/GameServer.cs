@@ -48,6 +48,7 @@ namespace StandIns
     private int _nextRequestId;
     private readonly Dictionary<string, Player> _players = new Dictionary<string, Player>();
     private readonly List<string> _messages = new List<string>();
+    private readonly List<TcpClient> _clients = new List<TcpClient>();
 
     /// <summary>The players as kept now, by ppid (the same objects the server keeps: lock the server to change them).</summary>
     public Dictionary<string, Player> Players { get { lock (this) return new Dictionary<string, Player>(_players); } }
@@ -65,18 +66,26 @@ namespace StandIns
       }
       catch (SocketException e)
       {
-        StandInServers.Log("game server not started, 127.0.0.1:" + Port + ": " + e.Message);
+        StandInServers.Log("game server not started, " + StandInServers.Address + ":" + Port + ": " + e.Message);
         _listener = null;
         return;
       }
       Task.Run(Accept);
     }
 
+    /// <summary>
+    /// Stops listening and drops the open connections, as a server restart does.
+    /// </summary>
     public void Stop()
     {
       if (_listener == null) return;
       _listener.Stop();
       _listener = null;
+      lock (_clients)
+      {
+        foreach (TcpClient c in _clients) c.Close();
+        _clients.Clear();
+      }
     }
 
     public void Reset()
@@ -109,7 +118,8 @@ namespace StandIns
         TcpClient client;
         try { client = await listener.AcceptTcpClientAsync(); }
         catch (Exception) { return; }
-        _ = Task.Run(() => Serve(client));
+        lock (_clients) _clients.Add(client);
+        _ = Task.Run(async () => { await Serve(client); lock (_clients) _clients.Remove(client); });
       }
     }
 
@@ -303,11 +313,12 @@ namespace StandIns
     }
 
     /// <summary>
-    /// The scores of the player's friends that the server knows and that have played that level.
+    /// The scores of the player's friends that the server knows and that have played that level,
+    /// best first (the client keeps the server's order).
     /// </summary>
     private JObject Scores(int id, Player player, int season, int level)
     {
-      var friendData = new JArray();
+      var friendData = new List<JObject>();
       foreach (string friend in player.Friends)
       {
         if (!_players.TryGetValue(friend, out Player f) || season < 0 || level < 0 || f.Seasons.Count <= season || f.Seasons[season] == null) continue;
@@ -316,7 +327,7 @@ namespace StandIns
           friendData.Add(new JObject { ["ppid"] = friend, ["data"] = LevelJson(levels[level]) });
       }
       JObject reply = Reply(id, true);
-      reply["friendData"] = friendData;
+      reply["friendData"] = new JArray(friendData.OrderByDescending(f => (int)f["data"]["score"]));
       return reply;
     }
   }

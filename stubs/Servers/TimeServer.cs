@@ -36,7 +36,7 @@ namespace StandIns
       }
       catch (SocketException e)
       {
-        StandInServers.Log("time server not started, 127.0.0.1:" + Port + ": " + e.Message);
+        StandInServers.Log("time server not started, " + StandInServers.Address + ":" + Port + ": " + e.Message);
         return;
       }
       Task.Run(Loop);
@@ -66,6 +66,9 @@ namespace StandIns
         catch (SocketException) { if (_udp != udp) return; continue; }
         if (request.Buffer.Length < 48) continue;
         System.Threading.Interlocked.Increment(ref _requests);
+        // The engine's frames let real time pass until the answer is sent.
+        bool answering = true;
+        UnityEngine.Engine.AddPendingWork(() => answering);
         byte[] reply = new byte[48];
         reply[0] = 0x24; // leap 0, version 4, mode 4 (server)
         reply[1] = 1; // stratum 1
@@ -79,6 +82,7 @@ namespace StandIns
         Stamp(reply, 40, now);
         try { await udp.SendAsync(reply, reply.Length, request.RemoteEndPoint); }
         catch (Exception e) when (e is SocketException || e is ObjectDisposedException) { }
+        answering = false;
       }
     }
 

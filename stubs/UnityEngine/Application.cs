@@ -41,8 +41,18 @@ namespace UnityEngine
     /// <summary>The link that opened the app last (set through OpenDeepLink).</summary>
     public static string absoluteURL { get; private set; } = "";
     public static event Action<string> deepLinkActivated;
-    /// <summary>Stand-in: the app is opened by a link; sets absoluteURL and raises deepLinkActivated.</summary>
-    public static void OpenDeepLink(string url) { absoluteURL = url ?? ""; deepLinkActivated?.Invoke(absoluteURL); }
+    /// <summary>Stand-in: the app is opened by a link; sets absoluteURL, brings the app back from the background
+    /// (OnApplicationPause(false)) if an app that OpenURL opened had sent it there, and raises deepLinkActivated.</summary>
+    public static void OpenDeepLink(string url)
+    {
+      absoluteURL = url ?? "";
+      if (_inBackground) { _inBackground = false; Engine.Broadcast("OnApplicationPause", false); }
+      deepLinkActivated?.Invoke(absoluteURL);
+    }
+    /// <summary>Stand-in: the URL schemes that apps on the device open (none by default). OpenURL of such a link
+    /// opens that app, and the game goes to the background (OnApplicationPause(true)).</summary>
+    public static readonly HashSet<string> AppSchemes = new HashSet<string>();
+    static bool _inBackground;
 
     /// <summary>GAME_DATA_PATH, else a folder under the system temp directory.</summary>
     public static string persistentDataPath
@@ -67,7 +77,12 @@ namespace UnityEngine
     public static readonly List<string> OpenedUrls = new List<string>();
     /// <summary>Set by Quit; the player stops on it.</summary>
     public static bool QuitRequested { get; set; }
-    public static void OpenURL(string url) { lock (OpenedUrls) OpenedUrls.Add(url); Debug.Log("OpenURL: " + url); }
+    public static void OpenURL(string url)
+    {
+      lock (OpenedUrls) OpenedUrls.Add(url); Debug.Log("OpenURL: " + url);
+      int colon = url.IndexOf(':');
+      if (!_inBackground && colon > 0 && AppSchemes.Contains(url.Substring(0, colon))) { _inBackground = true; Engine.Broadcast("OnApplicationPause", true); }
+    }
     /// <summary>Recorded; at the end of the frame every script gets OnApplicationQuit.</summary>
     public static void Quit() { if (!QuitRequested) _quitPending = true; QuitRequested = true; Debug.Log("Application.Quit"); }
     internal static bool _quitPending;
@@ -97,6 +112,7 @@ namespace UnityEngine
       _dataPath = null;
       logMessageReceived = null;
       deepLinkActivated = null; absoluteURL = "";
+      AppSchemes.Clear(); _inBackground = false;
     }
     static Application() => ResetState();
   }

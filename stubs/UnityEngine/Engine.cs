@@ -30,6 +30,8 @@ namespace UnityEngine
   ///   Application.QuitRequested record OpenURL and Quit. Engine.Broadcast("OnApplicationPause", true).
   /// Animator.AddClip(trigger or state, clip with AnimationEvents): SetTrigger/Play send the events' functions.
   /// TouchScreenKeyboard.Opened: the keyboard last opened (set text/done). Application.OpenDeepLink(url).
+  /// Application.AppSchemes.Add("scheme"): an app on the device; OpenURL of its link pauses the game
+  ///   (OnApplicationPause(true)) until OpenDeepLink brings it back (OnApplicationPause(false)).
   /// Engine.SetBuildScenes(names...): scene build order (default preloader, menu, map, game, ...).
   /// Debug.Messages (log buffer), Debug.MessageLogged event, Debug.Echo (console, default true); exceptions
   ///   thrown by messages and coroutines are logged there (LogType.Exception), not thrown.

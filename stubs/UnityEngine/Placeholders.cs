@@ -8,7 +8,8 @@ namespace UnityEngine
   /// Stand-in only. In a Resources template and in the objects the player builds, a null serialized
   /// reference to a GameObject or a concrete Component type gets a new child named after the field,
   /// carrying that component; a null texture, sprite, audio clip, font, material or mesh gets a blank one. Abstract and interface types, arrays and lists stay as they are; a field
-  /// whose type is a component type of the object itself or one of its parents stays null.
+  /// typed as a component that its class requires ([RequireComponent]) points at the object's own one (as the
+  /// prefab wires it); another field whose type is a component type of the object itself or one of its parents stays null.
   /// </summary>
   public static class Placeholders
   {
@@ -18,6 +19,13 @@ namespace UnityEngine
     public static void Fill(GameObject root)
     {
       if (root) Fill(root, new HashSet<Type>(), 0, new HashSet<GameObject>());
+    }
+
+    static bool Required(Type owner, Type t)
+    {
+      foreach (RequireComponent r in owner.GetCustomAttributes(typeof(RequireComponent), true))
+        foreach (var req in r.Types) if (req != null && t.IsAssignableFrom(req)) return true;
+      return false;
     }
 
     static void Fill(GameObject go, HashSet<Type> ancestors, int depth, HashSet<GameObject> created)
@@ -36,6 +44,7 @@ namespace UnityEngine
             continue;
           }
           bool isGo = t == typeof(GameObject);
+          if (ReferenceEquals(f.GetValue(c), null) && Required(c.GetType(), t) && go.GetComponent(t) is Component own) { f.SetValue(c, own); continue; }
           if (!isGo && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || types.Contains(t))) continue;
           if (depth >= MaxDepth || !ReferenceEquals(f.GetValue(c), null)) continue;
           if (go._transform.root._go._asset) Engine._assetScope++;

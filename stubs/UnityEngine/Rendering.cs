@@ -98,7 +98,8 @@ namespace UnityEngine
     public Material material { get; set; }
   }
 
-  /// <summary>Text shown by the object's renderer; its bounds grow with the longest line and the line count.</summary>
+  /// <summary>Text shown by the object's renderer (a MeshRenderer, added with it as in Unity); its bounds grow with the longest line and the line count.</summary>
+  [RequireComponent(typeof(MeshRenderer))]
   public class TextMesh : Component
   {
     [SerializeField] string m_Text = "";

@@ -1,4 +1,4 @@
-// Engine stand-in (UnityEngine): WWW and WWWForm — real HTTP through HttpClient; GAME_HOSTS maps named hosts onto this machine.
+// Engine stand-in (UnityEngine): WWW and WWWForm — real HTTP through HttpClient; GAME_HOSTS maps named hosts onto this machine, and no other host is reached.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -99,7 +99,9 @@ namespace UnityEngine
     {
       try
       {
-        if (Uri.TryCreate(url, UriKind.Absolute, out var u) && u.IsFile) { _bytes = File.ReadAllBytes(u.LocalPath); return; }
+        // Only this machine is reached: a host that GAME_HOSTS does not map fails as on a device offline.
+        if (!Uri.TryCreate(url, UriKind.Absolute, out var u) || !(u.IsFile || u.IsLoopback)) { _error = "Cannot resolve destination host"; return; }
+        if (u.IsFile) { _bytes = File.ReadAllBytes(u.LocalPath); return; }
         var req = new HttpRequestMessage(post == null ? HttpMethod.Get : HttpMethod.Post, url);
         if (post != null) req.Content = new ByteArrayContent(post);
         foreach (var h in headers ?? new Dictionary<string, string>())

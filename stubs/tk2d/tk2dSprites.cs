@@ -70,7 +70,8 @@ public static class tk2dSystem
   }
 }
 
-/// <summary>Common sprite state: sprite, collection, colour, scale and size.</summary>
+/// <summary>Common sprite state: sprite, collection, colour, scale and size; drawn by its MeshRenderer (added with it, as in tk2d).</summary>
+[UnityEngine.RequireComponent(typeof(UnityEngine.MeshRenderer))]
 public class tk2dBaseSprite : MonoBehaviour
 {
   [SerializeField] private Color _color = Color.white;

@@ -35,11 +35,19 @@ public class tk2dUIItem : MonoBehaviour
       return;
     }
     tk2dUIManager manager = tk2dUIManager.Instance;
-    manager.Press(this);
-    Fire(OnDown, OnDownUIItem, SendMessageOnDownMethodName);
-    Fire(OnRelease, OnReleaseUIItem, SendMessageOnReleaseMethodName);
-    Fire(OnClick, OnClickUIItem, SendMessageOnClickMethodName);
-    manager.Release(this);
+    try
+    {
+      manager.Press(this);
+      Fire(OnDown, OnDownUIItem, SendMessageOnDownMethodName);
+      Fire(OnRelease, OnReleaseUIItem, SendMessageOnReleaseMethodName);
+      Fire(OnClick, OnClickUIItem, SendMessageOnClickMethodName);
+      manager.Release(this);
+    }
+    catch (Exception e)
+    {
+      // As on a device, a handler's exception is logged and the game goes on.
+      Debug.LogException(e);
+    }
   }
 
   private void Fire(Action plain, Action<tk2dUIItem> withItem, string message)

@@ -1,0 +1,181 @@
+using System.Linq;
+using I2.Loc;
+using StandIns;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The menu, the map and the settings, reached as a player reaches them: wins are recorded through
+/// UserDataHolder.EndBattle, as the level does, and the menu's Play opens the map.
+/// </summary>
+public class MapTests
+{
+  [Fact]
+  public void TheMapShowsTheLevelButtonsOfTheSeasonThatProgressOpened()
+  {
+    World.Start();
+    Win(0, 0, 39);
+    UserDataHolder.OpenSeason(1);
+    Win(1, 0, 1, 2);
+
+    ToMap();
+
+    Assert.Equal("41", Button("Level1").LevelNumberTextMesh.text);
+    Assert.Equal("80", Button("Level40").LevelNumberTextMesh.text);
+    Assert.Equal("cap_passed", Button("Level4").MainSprite.CurrentSprite.name);
+    Assert.True(Button("Level4").GetActiveState());
+    Assert.Equal("cap_closed", Button("Level5").MainSprite.CurrentSprite.name);
+    Assert.True(Item("SeasonDecreaseButton").gameObject.activeInHierarchy);
+  }
+
+  [Fact]
+  public void TheSettingsMusicAndSoundSwitchesAndLanguageAreSavedAndReadBack()
+  {
+    World.Start();
+    Tap("SettingsButton");
+    Tap("MusicButton");
+    Tap("SoundButton");
+    Tap("LangButton");
+    Tap("LanguageDE");
+
+    World.Restart();
+    Tap("SettingsButton");
+
+    var window = Object.FindObjectOfType<SettingsWindow>();
+    Assert.False(UserDataHolder.Options.Music);
+    Assert.False(UserDataHolder.Options.Sound);
+    Assert.True(window.MusicLine.activeSelf);
+    Assert.True(window.SoundLine.activeSelf);
+    Assert.False(AppController.GetInstance().TitleMusic.isPlaying);
+    Assert.Equal(LangType.DE, LangManager.GetCurrentLanguage());
+    Assert.Equal("flag_de", window.LangButton.GetComponentInChildren<tk2dSprite>().CurrentSprite.name);
+  }
+
+  [Fact]
+  public void AGuestsPlaySpendsOneLifeAndOfflineLeavesThePlayButtonToTryAgain()
+  {
+    World.Start();
+    Application.internetReachability = NetworkReachability.NotReachable;
+    Tap("PlayButtonIfGuest");
+    Assert.True(Windows.IsWindowActive(WindowType.Info));
+    Tap("CloseButton");
+    Assert.True(Item("PlayButtonIfGuest").gameObject.activeInHierarchy);
+
+    Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+    StandInServers.Social.AddUser("token1", "u1", "Ann");
+    Application.AppSchemes.Add("lanmeza");
+    Tap("PlayButtonIfGuest");
+    Application.OpenDeepLink("vb0000://auth?token=token1");
+    Assert.True(World.RunUntil(() => World.Scene == "game", 10));
+    Engine.RunSeconds(3);
+    Assert.Equal(4, UserDataHolder.GetLives());
+  }
+
+  [Fact]
+  public void ALevelButtonOpensTheLevelStartOnlyWithLivesAndItsPlayStartsTheChosenMode()
+  {
+    World.Start();
+    Win(0, 0);
+    ToMap();
+
+    Tap("Level3");
+    Assert.Equal(0, Windows.GetWindowsCount());
+    Tap("Level1");
+    Assert.True(Windows.IsWindowActive(WindowType.LevelStart));
+    Assert.False(Item("TimeModeButton").gameObject.activeSelf);
+    Tap("JarModeButton");
+    Tap("PlayButton");
+    Assert.True(World.RunUntil(() => World.Scene == "game", 5));
+    Assert.Equal(LevelType.Jar, AppController.GetInstance().currentLevelVersion);
+    Assert.Equal(4, UserDataHolder.GetLives());
+
+    while (UserDataHolder.GetLives() > 0)
+      UserDataHolder.StartBattle();
+    AppController.GetInstance().LoadSceneAsync("map");
+    Assert.True(World.RunUntil(() => World.Scene == "map", 5));
+    CloseWindows();
+    Tap("Level1");
+    Assert.True(Windows.IsWindowActive(WindowType.BuyLives));
+    Assert.False(Windows.IsWindowActive(WindowType.LevelStart));
+  }
+
+  [Fact]
+  public void TheSeasonArrowsBrowseOnlyUpToTheSeasonAfterTheLastPassedOne()
+  {
+    World.Start();
+    Win(0, 0, 39);
+    UserDataHolder.OpenSeason(1);
+    ToMap();
+
+    Tap("SeasonDecreaseButton");
+    Assert.Equal("1", Button("Level1").LevelNumberTextMesh.text);
+    Assert.False(Item("SeasonDecreaseButton").gameObject.activeSelf);
+    Tap("SeasonIncreaseButton");
+    Assert.Equal("41", Button("Level1").LevelNumberTextMesh.text);
+    Tap("SeasonIncreaseButton");
+    Assert.Equal("41", Button("Level1").LevelNumberTextMesh.text);
+    Assert.True(Windows.IsWindowActive(WindowType.BlockSeason));
+  }
+
+  private static WindowsController Windows
+  {
+    get { return AppController.GetInstance().WindowsController; }
+  }
+
+  /// <summary>
+  /// Records three-star wins of the levels (the first and the last one of a season are enough for
+  /// the map to count the season as passed).
+  /// </summary>
+  private static void Win(int season, params int[] levels)
+  {
+    foreach (int level in levels)
+      UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Season = season, LevelNumber = level, Type = LevelType.Normal, Points = 8000, Stars = 3 });
+  }
+
+  /// <summary>
+  /// Plays from the menu (the map once the first level is won) and closes the windows that the map
+  /// opens on its start. A fresh process remembers no season or scroll position.
+  /// </summary>
+  private static void ToMap()
+  {
+    UserDataHolder.PreviousSeason = -1;
+    UserDataHolder.PreviousMapPosition = Vector3.zero;
+    Tap("PlayButtonIfGuest");
+    Assert.True(World.RunUntil(() => World.Scene == "map", 10));
+    CloseWindows();
+  }
+
+  /// <summary>
+  /// Closes the windows (daily bonus, offers) as they come, until none came for two seconds.
+  /// </summary>
+  private static void CloseWindows()
+  {
+    for (int quiet = 0, i = 0; quiet < 2 && i < 10; i++)
+    {
+      Engine.RunSeconds(1);
+      if (Windows.GetWindowsCount() == 0)
+        quiet++;
+      else
+      {
+        quiet = 0;
+        Tap("CloseButton");
+      }
+    }
+    Assert.Equal(0, Windows.GetWindowsCount());
+  }
+
+  private static void Tap(string name)
+  {
+    Assert.Equal("tapped " + name, Program.Command(new[] { "tap", name }));
+  }
+
+  private static tk2dUIItem Item(string name)
+  {
+    return Object.FindObjectsOfType<tk2dUIItem>(true).First(i => i.name == name);
+  }
+
+  private static PlayButtonController Button(string name)
+  {
+    return Item(name).GetComponent<PlayButtonController>();
+  }
+}
