@@ -30,6 +30,5 @@ public enum ShopTypes
   Summer2016 = 24,
   Summer2016Shared = 25,
   Autumn2016 = 26,
-  Autumn2016Shared = 27,
-  Lily2016Offer = 28
+  Autumn2016Shared = 27
 }
