@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 /// The start: does the engine's part of running the game. It runs as a device (Android), keeps
 /// PlayerPrefs in the folder that GAME_DATA_PATH names, starts the server stand-ins (which turn
 /// GAME_HOSTS on), builds the first scene and runs frames; then it takes typed commands:
-/// tap NAME | swipe COL ROW up|down|left|right | wait SECONDS | look | quit.
+/// tap NAME | tap COL ROW (a board piece) | swipe COL ROW up|down|left|right | wait SECONDS | look | quit.
 /// </summary>
 public static class Program
 {
@@ -54,8 +54,22 @@ public static class Program
   {
     switch (words[0])
     {
+      case "tap" when words.Length > 2:
+        // A board piece: for a booster that asks for one.
+        var piece = PieceAt(int.Parse(words[1]), int.Parse(words[2]));
+        if (piece == null)
+          return "no piece there";
+        if (AppController.GetInstance().WindowsController.GetWindowsCount() > 0)
+          return "a window covers the board";
+        Input.SetMouseButton(0, true);
+        piece.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+        Input.SetMouseButton(0, false);
+        piece.gameObject.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+        Engine.RunSeconds(3);
+        return "tapped " + words[1] + "," + words[2];
       case "tap":
-        var item = UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().FirstOrDefault(i => i.name == words[1] && i.enabled);
+        // A button on the open window before one of the same name behind it.
+        var item = UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Where(i => i.name == words[1] && i.enabled).OrderBy(i => !OnWindow(i)).FirstOrDefault();
         if (item == null)
           return "no button " + words[1];
         item.SimulateClick();
@@ -84,16 +98,42 @@ public static class Program
       case "look":
         return Look();
     }
-    return "commands: tap NAME | swipe COL ROW up|down|left|right | wait SECONDS | look | quit";
+    return "commands: tap NAME | tap COL ROW | swipe COL ROW up|down|left|right | wait SECONDS | look | quit";
   }
 
-  private static string Letter(BaseItem piece)
+  /// <summary>
+  /// A board cell in two letters: a fish's colour and its mark (what covers it, its power, a star
+  /// or the first letter of a piece under it), a colour burst, a hole, or another piece by the
+  /// first and last letters of its type.
+  /// </summary>
+  private static string Cell(BaseItem piece, BaseItem under)
   {
     if (piece == null || piece.Type == ItemType.None)
-      return ".";
+      return ". ";
+    if (piece.Type == ItemType.RunFish)
+      return "@ ";
+    var fish = piece as Fish;
     if (piece.Type >= ItemType.FishRed && piece.Type <= ItemType.FishWhite)
-      return "RGBYPOW"[piece.Type - ItemType.FishRed].ToString();
-    return piece.Type == ItemType.Hole ? "#" : piece.Type.ToString().Substring(0, 1).ToLower();
+      return "RGBYPOW"[piece.Type - ItemType.FishRed] + (fish == null ? " " : fish.IsEchinus() ? Math.Min(fish.GetEchinusSteps(), 9).ToString()
+        : fish.IsInPackage() || fish.IsInAquarium() || fish.IsInConch() || fish.IsInOil() ? "=" : fish.IsOnSeaweed() ? "~"
+        : fish.GetSuperType() != FigureType.Simple ? " +-|@hv*"[(int)fish.GetSuperType()].ToString()
+        : fish.IsOnStar() ? "^" : under != null ? Cell(under, null).Substring(0, 1) : " ");
+    var name = piece.Type.ToString();
+    return piece.Type == ItemType.Hole ? "# " : (name.Substring(0, 1) + name.Substring(name.Length - 1)).ToLower();
+  }
+
+  /// <summary>
+  /// What a text is: its object's name, or the goal that a goal counter counts (its icon).
+  /// </summary>
+  private static string Label(TextMesh text)
+  {
+    var goal = text.GetComponentInParent<TaskPanelNode>();
+    return goal != null ? "goal " + goal.Type : text.name;
+  }
+
+  private static bool OnWindow(Component part)
+  {
+    return part.GetComponentInParent<BaseWindow>() != null;
   }
 
   private static BaseItem PieceAt(int col, int row)
@@ -110,24 +150,37 @@ public static class Program
     var text = new StringBuilder();
     text.AppendLine("scene: " + SceneManager.GetActiveScene().name);
     var app = AppController.GetInstance();
+    // The window shown, and the types of all windows open (some share one class).
     if (app != null && app.WindowsController != null)
-      text.AppendLine("windows: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<BaseWindow>().Select(w => w.GetType().Name)));
+    {
+      var types = Enum.GetValues(typeof(WindowType)).Cast<WindowType>().Where(app.WindowsController.IsWindowActive).ToList();
+      text.AppendLine("windows: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<BaseWindow>().Select(w => w.GetType().Name)) + (types.Count > 0 ? "  (open: " + string.Join(", ", types) + ")" : ""));
+    }
     text.AppendLine("coins: " + UserDataHolder.GetCoins() + "  lives: " + UserDataHolder.GetLives());
-    text.AppendLine("buttons: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Where(i => i.enabled).Select(i => i.name).Distinct()));
-    text.AppendLine("texts: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<TextMesh>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.text.Replace("\n", " "))));
-    var pieces = UnityEngine.Object.FindObjectsOfType<BaseItem>().Where(i => i.Coords != null).ToList();
+    // What the open window holds, then what lies behind it; texts by their object's name.
+    bool windows = UnityEngine.Object.FindObjectsOfType<BaseWindow>().Length > 0;
+    foreach (bool onWindow in windows ? new[] { true, false } : new[] { false })
+    {
+      string where = !windows ? "" : onWindow ? "window " : "behind ";
+      text.AppendLine(where + "buttons: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Where(i => i.enabled && OnWindow(i) == onWindow).Select(i => i.name).Distinct()));
+      var texts = UnityEngine.Object.FindObjectsOfType<TextMesh>().Where(t => !string.IsNullOrEmpty(t.text) && OnWindow(t) == onWindow);
+      text.AppendLine(where + "texts: " + string.Join(" | ", texts.GroupBy(Label).Select(g => g.Key + ": " + string.Join(", ", g.Select(t => t.text.Replace("\n", " "))))));
+    }
+    var all = UnityEngine.Object.FindObjectsOfType<BaseItem>().Where(i => i.Coords != null).ToList();
+    var pieces = all.Where(i => !(i is BaseBoss)).ToList();
     if (pieces.Count > 0)
     {
-      text.AppendLine("board (column across, row down; fish R G B Y P O W, # hole, other pieces lower case):");
+      text.AppendLine("board (column across, row down; fish R G B Y P O W, marked - | line, + cross, a digit urchin's steps, = covered, ~ seaweed, ^ star, a small letter the piece under it; @ colour burst, # hole, other pieces by two letters):");
       for (int row = 0; row < 8; row++)
       {
-        for (int col = 0; col < 8; col++)
-        {
-          var piece = pieces.FirstOrDefault(p => p.Coords.I == col && p.Coords.J == row && !(p is BaseBoss));
-          text.Append(" " + Letter(piece));
-        }
-        text.AppendLine();
+        var cells = Enumerable.Range(0, 8).Select(col => pieces.Where(p => p.Coords.I == col && p.Coords.J == row).OrderBy(p => !(p is SelectableItem)).ToList());
+        text.AppendLine((" " + string.Join(" ", cells.Select(here => Cell(here.FirstOrDefault(), here.Skip(1).FirstOrDefault())))).TrimEnd());
       }
+      // A boss covers the fish from its cell on; it is told by its position and lives.
+      var others = pieces.Where(p => !(p is Fish) && p.Type > ItemType.Hole).Select(p => Cell(p, null) + " " + p.Type).Distinct()
+        .Concat(all.OfType<BaseBoss>().Select(b => b.GetType().Name + " at " + b.Coords.I + "," + b.Coords.J + " lives " + b.CurLives));
+      if (others.Any())
+        text.AppendLine("other pieces: " + string.Join(", ", others));
     }
     return text.ToString().TrimEnd();
   }

@@ -30,7 +30,7 @@ public class CrossPromo : MonoBehaviour
   public bool ShowCachedBanner(Action<bool, string> callback)
   {
     OfferWallLoader loader = AppController.GetInstance().OfferWallLoader;
-    if (loader.LoadedBanners == null || loader.LoadedBanners.Count == 0)
+    if (loader.LoadedBanners.Count == 0)
     {
       return false;
     }

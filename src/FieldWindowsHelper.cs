@@ -3,9 +3,9 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Opens the windows that follow a level: after a win the champion, new sea friend and seashell
-/// windows as earned, then the map; after a loss it waits for the loss window, then the map. It
-/// also offers more steps when a sea urchin bomb runs out.
+/// Opens the windows that follow a level: after a win the champion, new sea friend, seashell and
+/// bonus level treasure windows as earned, then the map; after a loss it waits for the loss
+/// window, then the map. It also offers more steps when a sea urchin bomb runs out.
 /// </summary>
 public class FieldWindowsHelper : MonoBehaviour
 {
@@ -68,6 +68,15 @@ public class FieldWindowsHelper : MonoBehaviour
         if (_result.Seashell)
         {
           Windows.ShowWindow<SeashellWindow>(WindowType.Seashell).Init(next);
+          return;
+        }
+        break;
+      case 3:
+        if (_result.Treasure)
+        {
+          TreasureWindow treasure = Windows.ShowWindow<TreasureWindow>(WindowType.Treasure);
+          treasure.Initalize(RewardNodeItem.GetCoinReward(UserDataHolder.GetBonusLevelRevard(_result.levelWinData.LevelNumber)));
+          treasure.OnWindowDestroy += closed => next();
           return;
         }
         break;

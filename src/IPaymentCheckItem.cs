@@ -12,6 +12,4 @@ public interface IPaymentCheckItem
   string GetToken();
 
   float GetPrice();
-
-  PurchaseType GetPurhaseType();
 }

@@ -3,5 +3,4 @@
 /// </summary>
 public interface ITestWindow
 {
-  void PrepareTest(params object[] data);
 }

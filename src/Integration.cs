@@ -111,37 +111,27 @@ public static class Integration
 
   public static void GetFriends(GetFriendsOptions options, Action<FriendsListResponse> callback)
   {
-    BaseSocialAdapter adapter = GetAdapter(_current);
-    if (adapter != null) adapter.GetFriends(options, callback);
-    else NotAvailable(callback);
+    CallAdapter(adapter => adapter.GetFriends(options, callback), callback);
   }
 
   public static void WallPost(PostWallData post, Action<BaseResponse> callback)
   {
-    BaseSocialAdapter adapter = GetAdapter(_current);
-    if (adapter != null) adapter.PostWall(post, callback);
-    else NotAvailable(callback);
+    CallAdapter(adapter => adapter.PostWall(post, callback), callback);
   }
 
   public static void InviteFriends(InviteData invite, Action<BaseResponse> callback)
   {
-    BaseSocialAdapter adapter = GetAdapter(_current);
-    if (adapter != null) adapter.Invite(invite, callback);
-    else NotAvailable(callback);
+    CallAdapter(adapter => adapter.Invite(invite, callback), callback);
   }
 
   public static void AppRequest(InviteData request, Action<BaseResponse> callback)
   {
-    BaseSocialAdapter adapter = GetAdapter(_current);
-    if (adapter != null) adapter.AppRequset(request, callback);
-    else NotAvailable(callback);
+    CallAdapter(adapter => adapter.AppRequset(request, callback), callback);
   }
 
   public static void CheckToken(string accessToken, string userId, Action<BaseResponse> callback)
   {
-    BaseSocialAdapter adapter = GetAdapter(_current);
-    if (adapter != null) adapter.CheckToken(accessToken, userId, callback);
-    else NotAvailable(callback);
+    CallAdapter(adapter => adapter.CheckToken(accessToken, userId, callback), callback);
   }
 
   /// <summary>
@@ -195,8 +185,17 @@ public static class Integration
     return service;
   }
 
-  private static void NotAvailable<T>(Action<T> callback) where T : BaseResponse, new()
+  /// <summary>
+  /// Hands the call to the current network's adapter; without one the callback gets an Error.
+  /// </summary>
+  private static void CallAdapter<T>(Action<BaseSocialAdapter> call, Action<T> callback) where T : BaseResponse, new()
   {
+    BaseSocialAdapter adapter = GetAdapter(_current);
+    if (adapter != null)
+    {
+      call(adapter);
+      return;
+    }
     callback(new T() { Code = FatumResponseCode.Error, Text = _current + " is not available" });
   }
 }

@@ -9,10 +9,6 @@ public class ItemCoords
   public int I;
   public int J;
 
-  public ItemCoords()
-  {
-  }
-
   public ItemCoords(int i, int j)
   {
     I = i;

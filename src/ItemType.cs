@@ -1,6 +1,6 @@
 /// <summary>
-/// What a board cell holds. The seven fish colours are the values 1 to 7 in a row, under both
-/// their colour names and Fish1 to Fish7.
+/// What a board cell holds. The seven fish colours are the values 1 to 7 in a row; Fish1 and
+/// Fish7 also name the first and the last.
 /// </summary>
 public enum ItemType
 {
@@ -13,11 +13,6 @@ public enum ItemType
   FishOrange = 6,
   FishWhite = 7,
   Fish1 = FishRed,
-  Fish2 = FishGreen,
-  Fish3 = FishBlue,
-  Fish4 = FishYellow,
-  Fish5 = FishPurple,
-  Fish6 = FishOrange,
   Fish7 = FishWhite,
   /// <summary>
   /// A level cell that gets a random colour when the board is built.

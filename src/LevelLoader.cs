@@ -11,7 +11,6 @@ using UnityEngine;
 public class LevelLoader
 {
   private const string LEVELS_PATH = "levels";
-  private const int FIELD_SIZE = 8;
 
   private string _hash = string.Empty;
   private LevelLoading.Season[] _seasons = new LevelLoading.Season[0];
@@ -69,139 +68,38 @@ public class LevelLoader
   }
 
   #region reading
+  /// <summary>
+  /// JsonUtility reads the levels; only a boss's bomb factors, which the data keys by colour, are
+  /// read by hand.
+  /// </summary>
   private LevelLoading.Season ReadSeason(JsonObject.JSON json)
   {
-    LevelLoading.Season season = new LevelLoading.Season();
-    season.levels = ReadLevels(json.ToArray<JsonObject.JSON>("levels"));
-    season.bonus_levels = ReadLevels(json.ToArray<JsonObject.JSON>("bonus_levels"));
+    LevelLoading.Season season = JsonUtility.FromJson<LevelLoading.Season>(json.serialized);
+    ReadBombFactors(season.levels, json.ToArray<JsonObject.JSON>("levels"));
+    ReadBombFactors(season.bonus_levels, json.ToArray<JsonObject.JSON>("bonus_levels"));
     return season;
   }
 
-  private SeasonLevel[] ReadLevels(JsonObject.JSON[] array)
+  private void ReadBombFactors(SeasonLevel[] levels, JsonObject.JSON[] json)
   {
-    SeasonLevel[] result = new SeasonLevel[array.Length];
-    for (int i = 0; i < array.Length; i++)
+    for (int l = 0; l < json.Length; l++)
     {
-      result[i] = ReadLevel(array[i]);
-    }
-    return result;
-  }
-
-  private SeasonLevel ReadLevel(JsonObject.JSON json)
-  {
-    SeasonLevel level = new SeasonLevel();
-    level.level = json.ToInt("level");
-    level.cols = json.ToInt("cols");
-    level.rows = json.ToInt("rows");
-    level.isBonusLevel = json.ToBoolean("isBonusLevel");
-    level.need_points = json.ToInt("need_points");
-    level.rewards = new Rewards();
-
-    JsonObject.JSON factor = json.ToJSON("factor") ?? new JsonObject.JSON();
-    level.factor = new Factor
-    {
-      red = factor.ToFloat("red"),
-      green = factor.ToFloat("green"),
-      blue = factor.ToFloat("blue"),
-      yellow = factor.ToFloat("yellow"),
-      purple = factor.ToFloat("purple"),
-      orange = factor.ToFloat("orange"),
-      white = factor.ToFloat("white"),
-      maxTurtles = factor.ToInt("maxTurtles")
-    };
-
-    JsonObject.JSON terms = json.ToJSON("terms") ?? new JsonObject.JSON();
-    level.terms = new LevelTermContaner
-    {
-      a = ReadTerm(terms.ToJSON("a")),
-      b = ReadTerm(terms.ToJSON("b")),
-      c = ReadTerm(terms.ToJSON("c"))
-    };
-
-    JsonObject.JSON targets = json.ToJSON("target_items") ?? new JsonObject.JSON();
-    level.target_items = new LevelTargetItem
-    {
-      allcolor = targets.ToInt("allcolor"),
-      red = targets.ToInt("red"),
-      green = targets.ToInt("green"),
-      blue = targets.ToInt("blue"),
-      yellow = targets.ToInt("yellow"),
-      purple = targets.ToInt("purple"),
-      orange = targets.ToInt("orange"),
-      white = targets.ToInt("white"),
-      turtle = targets.ToInt("turtle"),
-      star = targets.ToInt("star"),
-      royal_eel = targets.ToInt("royal_eel"),
-      electric_eel = targets.ToInt("electric_eel"),
-      octopus = targets.ToInt("octopus"),
-      crab = targets.ToInt("crab"),
-      seaweed = targets.ToInt("seaweed")
-    };
-
-    JsonObject.JSON[] rows = json.ToArray<JsonObject.JSON>("items");
-    level.items = new LevelItemsRow[rows.Length];
-    for (int r = 0; r < rows.Length; r++)
-    {
-      JsonObject.JSON[] cells = rows[r].ToArray<JsonObject.JSON>("items");
-      level.items[r] = new LevelItemsRow(cells.Length);
-      for (int c = 0; c < cells.Length; c++)
+      JsonObject.JSON[] rows = json[l].ToArray<JsonObject.JSON>("items");
+      for (int r = 0; r < rows.Length; r++)
       {
-        level.items[r][c] = ReadItem(cells[c]);
+        JsonObject.JSON[] cells = rows[r].ToArray<JsonObject.JSON>("items");
+        for (int c = 0; c < cells.Length; c++)
+        {
+          JsonObject.JSON octopus = cells[c].ToJSON("octopus");
+          if (octopus != null)
+          {
+            BombFactor bombFactor = new BombFactor();
+            bombFactor.ReadFromJson(octopus.ToJSON("bombFactor"));
+            levels[l].items[r][c].octopus.bombFactor = bombFactor;
+          }
+        }
       }
     }
-    return level;
-  }
-
-  private LevelTerm ReadTerm(JsonObject.JSON json)
-  {
-    LevelTerm term = new LevelTerm();
-    if (json != null)
-    {
-      term.moves = json.ToInt("moves");
-      term.time = json.ToInt("time");
-      term.bronze = json.ToInt("bronze");
-      term.silver = json.ToInt("silver");
-      term.gold = json.ToInt("gold");
-    }
-    return term;
-  }
-
-  private LevelItem ReadItem(JsonObject.JSON json)
-  {
-    LevelItem item = new LevelItem();
-    item.tile = json.ToString("tile");
-    item.hole = json.ToBoolean("hole");
-    item.turtle = json.ToBoolean("turtle");
-    item.coral = json.ToBoolean("coral");
-    item.actinia = json.ToBoolean("actinia");
-    item.seaweed_sheaf = json.ToBoolean("seaweed_sheaf");
-    item.crab = json.ToInt("crab");
-    item.electric_eel = json.ToBoolean("electric_eel");
-    item.royal_eel = json.ToBoolean("royal_eel");
-    item.bomb = json.ToInt("bomb");
-    item.@lock = json.ToInt("lock");
-    item.crate = json.ToInt("crate");
-    item.stone = json.ToInt("stone");
-    item.star = json.ToBoolean("star");
-    item.worm = json.ToBoolean("worm");
-    item.sand = json.ToBoolean("sand");
-    item.rocks = json.ToBoolean("rocks");
-    item.seaweed = json.ToBoolean("seaweed");
-
-    JsonObject.JSON eelHole = json.ToJSON("eelHole");
-    if (eelHole != null)
-    {
-      item.eelHole = new EelHole();
-      item.eelHole.ReadFromJson(eelHole);
-    }
-
-    JsonObject.JSON octopus = json.ToJSON("octopus");
-    if (octopus != null)
-    {
-      item.octopus = new OctopusData();
-      item.octopus.ReadFromJson(octopus);
-    }
-    return item;
   }
   #endregion
 
@@ -220,9 +118,9 @@ public class LevelLoader
     field.MaxTurtles = factor.maxTurtles;
 
     int jars = 0;
-    for (int c = 0; c < FIELD_SIZE; c++)
+    for (int c = 0; c < Constants.FIELD_SIZE; c++)
     {
-      for (int r = 0; r < FIELD_SIZE; r++)
+      for (int r = 0; r < Constants.FIELD_SIZE; r++)
       {
         bool onBoard = c < level.cols && r < level.rows && r < level.items.Length && c < level.items[r].Length;
         LevelItem item = onBoard ? level.items[r][c] : null;
@@ -369,9 +267,9 @@ public class LevelLoader
     AddTask(tasks, TaskType.seaweed, targets.seaweed);
 
     int packages = 0, boots = 0, bottles = 0, wheels = 0, anchors = 0;
-    for (int c = 0; c < FIELD_SIZE; c++)
+    for (int c = 0; c < Constants.FIELD_SIZE; c++)
     {
-      for (int r = 0; r < FIELD_SIZE; r++)
+      for (int r = 0; r < Constants.FIELD_SIZE; r++)
       {
         if (field.Package[c, r] && IsFishCell(field.MainField[c, r]))
         {

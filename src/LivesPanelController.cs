@@ -7,9 +7,6 @@ using UnityEngine;
 /// </summary>
 public class LivesPanelController : MonoBehaviour
 {
-  private const int LIFE_RESTORE_SECONDS = 1800;
-  private const int UNLIMITED_SECONDS = 24 * 60 * 60;
-
   public TextMeshController LivesText;
   public TextMeshController TimerText;
 
@@ -30,7 +27,7 @@ public class LivesPanelController : MonoBehaviour
   private void OnTimerTick()
   {
     UserDataHolder.IncreaseTimer();
-    if (!UserDataHolder.GetUnlimitedState() && UserDataHolder.GetLives() < Constants.MAX_LIVES && UserDataHolder.GetTimer() > LIFE_RESTORE_SECONDS)
+    if (!UserDataHolder.GetUnlimitedState() && UserDataHolder.GetLives() < Constants.MAX_LIVES && UserDataHolder.GetTimer() > Constants.LIVE_RESTORE_TIME)
     {
       UserDataHolder.CalcualteLives();
     }
@@ -46,11 +43,11 @@ public class LivesPanelController : MonoBehaviour
     string timer = string.Empty;
     if (UserDataHolder.GetUnlimitedState())
     {
-      timer = TimerHelper.FormatTimerHours(TimeSpan.FromSeconds(Math.Max(0, UNLIMITED_SECONDS - UserDataHolder.GetUnlimitedTime())));
+      timer = TimerHelper.FormatTimerHours(TimeSpan.FromSeconds(Math.Max(0, Constants.UNLIMITED_TIME - UserDataHolder.GetUnlimitedTime())));
     }
     else if (lives < Constants.MAX_LIVES)
     {
-      timer = TimerHelper.FormatTimerHours(TimeSpan.FromSeconds(Math.Max(0, LIFE_RESTORE_SECONDS - (int)UserDataHolder.GetTimer())));
+      timer = TimerHelper.FormatTimerHours(TimeSpan.FromSeconds(Math.Max(0, Constants.LIVE_RESTORE_TIME - (int)UserDataHolder.GetTimer())));
     }
 
     LivesText.Text = lives.ToString();

@@ -815,12 +815,10 @@ internal class MapGUIController : BaseMapController
 		PrevSeneName = "map";
 	}
 
-	/// <summary>
-	/// While today's bonus is not taken, the check window asks the time server whether it is due and
-	/// runs the callback when it closes; otherwise the callback runs at once.
-	/// </summary>
 	private bool CheckDailyBonus(Action callback)
 	{
+		// While today's bonus is not taken, the check window asks the time server whether it is
+		// due and runs the callback when it closes; otherwise the callback runs at once.
 		if (UserDataHolder.IsDailyBonusToken())
 		{
 			callback();

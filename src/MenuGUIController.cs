@@ -266,7 +266,10 @@ public class MenuGUIController : MonoBehaviour
     private void OnLanmezaLoginEnd(LoginResponse loginResponse)
     {
         // A resume that came first has already started play.
-        if (!_lanmezaLogin) return;
+        if (!_lanmezaLogin)
+        {
+            return;
+        }
         if (loginResponse.Code == 10)
         {
             Integration.CheckToken(Integration.GetAuthData().AccessToken, string.Empty,

@@ -6,8 +6,6 @@ using JsonObject;
 /// </summary>
 public class OfferWallCacheItem
 {
-  private const string TIME_FORMAT = "yyyy.MM.dd HH:mm:ss";
-
   public int ID;
   public DateTime ExpirationTime;
   public string Path;
@@ -24,7 +22,7 @@ public class OfferWallCacheItem
     JSON result = new JSON();
     result.fields.Add("id", ID);
     result.fields.Add("path", Path);
-    result.fields.Add("expiration_time", ExpirationTime.ToString(TIME_FORMAT));
+    result.fields.Add("expiration_time", ExpirationTime.ToString(Constants.TIME_PATTERN));
     return result;
   }
 }

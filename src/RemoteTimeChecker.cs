@@ -71,7 +71,10 @@ public class RemoteTimeChecker
 			
 			connectArgs.Completed += OperationCompleted;
 			
-			if (!socket.ConnectAsync(connectArgs)) OperationCompleted(null, connectArgs);
+			if (!socket.ConnectAsync(connectArgs))
+			{
+				OperationCompleted(null, connectArgs);
+			}
 		}
 		catch (Exception e)
 		{
@@ -116,7 +119,10 @@ public class RemoteTimeChecker
 
 			sendArgs.SetBuffer(ntpData, 0, ntpData.Length);
 
-			if (!socket.SendAsync(sendArgs)) OperationCompleted(null, sendArgs);
+			if (!socket.SendAsync(sendArgs))
+			{
+				OperationCompleted(null, sendArgs);
+			}
 		}
 		catch (Exception e)
 		{
@@ -148,7 +154,10 @@ public class RemoteTimeChecker
 
 			recieveArgs.SetBuffer(ntpData, 0, ntpData.Length);
 
-			if (!socket.ReceiveAsync(recieveArgs)) OperationCompleted(null, recieveArgs);
+			if (!socket.ReceiveAsync(recieveArgs))
+			{
+				OperationCompleted(null, recieveArgs);
+			}
 		}
 		catch (Exception e)
 		{

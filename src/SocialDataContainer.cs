@@ -57,7 +57,6 @@ public class SocialDataContainer
 
   /// <summary>
   /// The data belongs to the network given, which every read profile gets as its NetworkType.
-  /// Scores outside the array are skipped.
   /// </summary>
   public void ReadFromJson(string text, SocialNetworkType type)
   {
@@ -76,10 +75,7 @@ public class SocialDataContainer
       score.Season = scoreJson.ToInt("season");
       score.Level = scoreJson.ToInt("level");
       score.Friends = ReadProgress(scoreJson.ToArray<JSON>("friends"), type);
-      if (score.Season >= 0 && score.Season < FriendsScores.GetLength(0) && score.Level >= 0 && score.Level < FriendsScores.GetLength(1))
-      {
-        FriendsScores[score.Season, score.Level] = score;
-      }
+      FriendsScores[score.Season, score.Level] = score;
     }
   }
 

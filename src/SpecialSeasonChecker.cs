@@ -6,12 +6,11 @@ using JsonObject;
 /// <summary>
 /// Knows when each special season runs. The season is cached in PlayerPrefs and refreshed from the
 /// season server, which sends it again only when its hash changed. Without data a season is not
-/// available; no member throws.
+/// available.
 /// </summary>
 public class SpecialSeasonChecker : MonoBehaviour
 {
   private const string URL_PATTERN = "http://203.0.113.10:3030/mobile/get_seasons/?hash={0}&name={1}";
-  private const string TIME_FORMAT = "yyyy.MM.dd HH:mm:ss";
   private const string START_TIME_KEY = "start_time";
   private const string END_TIME_KEY = "end_time";
   private const double CHECK_PERIOD_HOURS = 1;
@@ -56,30 +55,23 @@ public class SpecialSeasonChecker : MonoBehaviour
   /// </summary>
   public void RefreshSpecialSeason(SpecialSeasonMode mode)
   {
-    try
+    SpecialSeasonCheckData check = PlayerPrefsSaver.ReadSpecialSeasonCheckData(mode);
+    DateTime prevCheck;
+    if (_requests.Contains(mode) ||
+        (DateTime.TryParse(check.PrevCheckTime, out prevCheck) && (DateTime.Now - prevCheck).TotalHours < CHECK_PERIOD_HOURS))
     {
-      SpecialSeasonCheckData check = PlayerPrefsSaver.ReadSpecialSeasonCheckData(mode);
-      DateTime prevCheck;
-      if (mode == SpecialSeasonMode.None || _requests.Contains(mode) ||
-          (DateTime.TryParse(check.PrevCheckTime, out prevCheck) && (DateTime.Now - prevCheck).TotalHours < CHECK_PERIOD_HOURS))
-      {
-        return;
-      }
-
-      check.StartCheckTime = DateTime.Now.ToString(TIME_FORMAT);
-      PlayerPrefsSaver.WriteSpecialSeasonCheckData(mode, check);
-      _requests.Add(mode);
-
-      string url = string.Format(URL_PATTERN, WWW.EscapeURL(check.CheckHash ?? string.Empty), WWW.EscapeURL(GetServerName(mode)));
-      // The request object is kept under this persistent object, so a scene change does not end it.
-      WWWRequset request = new GameObject("SpecialSeasonRequest").AddComponent<WWWRequset>();
-      request.transform.parent = transform;
-      request.Init(url, null, (success, www) => OnSeasonLoaded(mode, check, success, www));
+      return;
     }
-    catch (Exception e)
-    {
-      Debug.LogException(e);
-    }
+
+    check.StartCheckTime = DateTime.Now.ToString(Constants.TIME_PATTERN);
+    PlayerPrefsSaver.WriteSpecialSeasonCheckData(mode, check);
+    _requests.Add(mode);
+
+    string url = string.Format(URL_PATTERN, WWW.EscapeURL(check.CheckHash ?? string.Empty), WWW.EscapeURL(GetServerName(mode)));
+    // The request object is kept under this persistent object, so a scene change does not end it.
+    WWWRequset request = new GameObject("SpecialSeasonRequest").AddComponent<WWWRequset>();
+    request.transform.parent = transform;
+    request.Init(url, null, (success, www) => OnSeasonLoaded(mode, check, success, www));
   }
 
   /// <summary>
@@ -88,36 +80,25 @@ public class SpecialSeasonChecker : MonoBehaviour
   private void OnSeasonLoaded(SpecialSeasonMode mode, SpecialSeasonCheckData check, bool success, WWW www)
   {
     _requests.Remove(mode);
-    try
+    if (!success || !string.IsNullOrEmpty(www.error))
     {
-      if (!success || !string.IsNullOrEmpty(www.error))
-      {
-        return;
-      }
+      return;
+    }
 
-      BaseSpecialSeasonResponse response = new BaseSpecialSeasonResponse();
-      response.ReadFromJson(new JSON(www.text));
-      if (response.season != null)
-      {
-        PlayerPrefsSaver.WriteSpecialSeason(mode, response.season);
-        check.CheckHash = response.hash;
-        _seasons[mode] = ParseSeason(mode, response.season);
-      }
-      check.PrevCheckTime = DateTime.Now.ToString(TIME_FORMAT);
-      PlayerPrefsSaver.WriteSpecialSeasonCheckData(mode, check);
-    }
-    catch (Exception e)
+    BaseSpecialSeasonResponse response = new BaseSpecialSeasonResponse();
+    response.ReadFromJson(new JSON(www.text));
+    if (response.season != null)
     {
-      Debug.LogException(e);
+      PlayerPrefsSaver.WriteSpecialSeason(mode, response.season);
+      check.CheckHash = response.hash;
+      _seasons[mode] = ParseSeason(mode, response.season);
     }
+    check.PrevCheckTime = DateTime.Now.ToString(Constants.TIME_PATTERN);
+    PlayerPrefsSaver.WriteSpecialSeasonCheckData(mode, check);
   }
 
   private SpecialSeasonData GetSeason(SpecialSeasonMode mode)
   {
-    if (mode == SpecialSeasonMode.None)
-    {
-      return null;
-    }
     if (!_seasons.ContainsKey(mode))
     {
       _seasons[mode] = ParseSeason(mode, PlayerPrefsSaver.ReadSpecialSeason(mode));
@@ -126,27 +107,20 @@ public class SpecialSeasonChecker : MonoBehaviour
   }
 
   /// <summary>
-  /// Reads {"start_time": ..., "end_time": ...} in the "yyyy.MM.dd HH:mm:ss" format; anything else
-  /// gives null.
+  /// Reads {"start_time": ..., "end_time": ...} in the "yyyy.MM.dd HH:mm:ss" format; no season or
+  /// one without both dates gives null.
   /// </summary>
   private SpecialSeasonData ParseSeason(SpecialSeasonMode mode, string serialized)
   {
-    try
+    if (!string.IsNullOrEmpty(serialized))
     {
-      if (!string.IsNullOrEmpty(serialized))
+      JSON json = new JSON(serialized);
+      DateTime start;
+      DateTime end;
+      if (DateTime.TryParse(json.ToString(START_TIME_KEY), out start) && DateTime.TryParse(json.ToString(END_TIME_KEY), out end))
       {
-        JSON json = new JSON(serialized);
-        DateTime start;
-        DateTime end;
-        if (DateTime.TryParse(json.ToString(START_TIME_KEY), out start) && DateTime.TryParse(json.ToString(END_TIME_KEY), out end))
-        {
-          return new SpecialSeasonData(GetServerName(mode), start, end);
-        }
+        return new SpecialSeasonData(GetServerName(mode), start, end);
       }
-    }
-    catch (Exception e)
-    {
-      Debug.LogException(e);
     }
     return null;
   }

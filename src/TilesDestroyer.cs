@@ -315,15 +315,15 @@ public class TilesDestroyer
      
     /// <summary>
     /// Scans a column both ways from the centre, the centre included once. A coral stops that
-    /// direction when isCoralCalc is true. The field is assumed 8 by 8 with no null cells on the
-    /// scanned line.
+    /// direction when isCoralCalc is true. The field is assumed 8 by 8; a cell left empty by a
+    /// collected item is passed over.
     /// </summary>
     public int GetVerticalAndRun(ItemCoords centerCoords, List<BaseItem> listToAdd, bool isCoralCalc = true)
     {
         int count = 0;
         for (int j = centerCoords.J; j < 8; j++)
         {
-            if (isCoralCalc && _mainField[centerCoords.I, j].Type == ItemType.Coral)
+            if (isCoralCalc && _mainField[centerCoords.I, j]?.Type == ItemType.Coral)
             {
                 break;
             }
@@ -340,7 +340,7 @@ public class TilesDestroyer
         }
         for (int j = centerCoords.J - 1; j >= 0; j--)
         {
-            if (isCoralCalc && _mainField[centerCoords.I, j].Type == ItemType.Coral)
+            if (isCoralCalc && _mainField[centerCoords.I, j]?.Type == ItemType.Coral)
             {
                 break;
             }
@@ -366,7 +366,7 @@ public class TilesDestroyer
         int count = 0;
         for (int i = centerCoords.I; i < 8; i++)
         {
-            if (isCoralCalc && _mainField[i, centerCoords.J].Type == ItemType.Coral)
+            if (isCoralCalc && _mainField[i, centerCoords.J]?.Type == ItemType.Coral)
             {
                 break;
             }
@@ -382,7 +382,7 @@ public class TilesDestroyer
         }
         for (int i = centerCoords.I - 1; i >= 0; i--)
         {
-            if (isCoralCalc && _mainField[i, centerCoords.J].Type == ItemType.Coral)
+            if (isCoralCalc && _mainField[i, centerCoords.J]?.Type == ItemType.Coral)
             {
                 break;
             }
@@ -412,7 +412,7 @@ public class TilesDestroyer
         int delta = 0;
         while ((destI = centerCoords.I + delta) < 8 && (destJ = centerCoords.J + delta) < 8)
         {
-            if (isCoralCalc && _mainField[destI, destJ].Type == ItemType.Coral)
+            if (isCoralCalc && _mainField[destI, destJ]?.Type == ItemType.Coral)
             {
                 break;
             }
@@ -433,7 +433,7 @@ public class TilesDestroyer
         int delta2 = 0;
         while ((destI = centerCoords.I - delta2) >= 0 && (destJ = centerCoords.J - delta2) >= 0)
         {
-            if (isCoralCalc && _mainField[destI, destJ].Type == ItemType.Coral)
+            if (isCoralCalc && _mainField[destI, destJ]?.Type == ItemType.Coral)
             {
                 break;
             }
@@ -455,7 +455,7 @@ public class TilesDestroyer
         int delta3 = 0;
         while ((destI = centerCoords.I + delta3) < 8 && (destJ = centerCoords.J - delta3) >= 0)
         {
-            if (isCoralCalc && _mainField[destI, destJ].Type == ItemType.Coral)
+            if (isCoralCalc && _mainField[destI, destJ]?.Type == ItemType.Coral)
             {
                 break;
             }
@@ -478,7 +478,7 @@ public class TilesDestroyer
         // This direction always stops at coral, whatever isCoralCalc says.
         while ((destI = centerCoords.I - delta4) >= 0 && (destJ = centerCoords.J + delta4) < 8)
         {
-            if (_mainField[destI, destJ].Type == ItemType.Coral)
+            if (_mainField[destI, destJ]?.Type == ItemType.Coral)
             {
                 break;
             }

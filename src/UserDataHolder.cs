@@ -923,6 +923,7 @@ public class UserDataHolder
         if (AppController.GetInstance ().SpecialMode == SpecialSeasonMode.None) {
             return EndBattleNormal (data);
         } else {
+            WriteUserData();
             return SpecialSeasonUserDataHolder.EndBattle (data);
         }
     }

@@ -47,6 +47,7 @@ public enum WindowType
   SelectFriend,
   Settings,
   StepsFromFriend,
+  Treasure,
   MakeWord2016,
   MakeWord2016Reward,
   PaperBoat2016,

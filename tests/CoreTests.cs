@@ -7,8 +7,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The player's data across restarts, lives coming back, options and texts, analytics batches and
-/// the sync merge.
+/// The player's data across restarts, lives coming back, the chosen language and its texts,
+/// analytics batches and the sync merge.
 /// </summary>
 public class CoreTests
 {
@@ -82,12 +82,10 @@ public class CoreTests
   }
 
   [Fact]
-  public void TheChosenLanguageAndMusicComeBackAfterARestart()
+  public void TheChosenLanguageComesBackAfterARestart()
   {
     World.Start();
     Tap("SettingsButton");
-    Tap("MusicButton");
-    Assert.False(AppController.GetInstance().TitleMusic.isPlaying);
     Tap("LangButton");
     Tap("LanguageRU");
 
@@ -96,7 +94,8 @@ public class CoreTests
     Assert.Equal(LangType.RU, LangManager.GetCurrentLanguage());
     Assert.Equal("Попросить друзей", LangManager.GetText(LangElement.AskFriends));
     Assert.Equal("logo_ru", AppController.GetInstance().GetComponentInChildren<LogoController>().Logos[1].CurrentSprite.name);
-    Assert.False(AppController.GetInstance().TitleMusic.isPlaying);
+    Tap("SettingsButton");
+    Assert.Equal("flag_ru", UnityEngine.Object.FindObjectOfType<SettingsWindow>().LangButton.GetComponentInChildren<tk2dSprite>().CurrentSprite.name);
   }
 
   [Fact]
@@ -109,30 +108,21 @@ public class CoreTests
     Assert.Equal("22 дня", TimerHelper.FormatTimer(new TimeSpan(22, 3, 0, 0)));
   }
 
+  /// <summary>
+  /// A pause event is stored at once; with the resumes and the pauses after it, the events go to
+  /// the tracker in batches of at most ten, each once and in order, and leave the store.
+  /// </summary>
   [Fact]
-  public void APauseEventIsStoredThenSentInABatchAndLeavesTheStore()
-  {
-    World.Start();
-    SendStoredEvents();
-
-    Engine.Broadcast("OnApplicationPause", true);
-    Assert.Contains(Storage.Get(), e => e["event_id"].Value == "10.16");
-    Engine.Broadcast("OnApplicationPause", false);
-    SendStoredEvents();
-
-    var batch = StandInServers.Tracker.Batches.Last();
-    Assert.Equal("/packet", batch.Path);
-    Assert.Equal(new[] { "10.16", "10.15" }, PauseEvents(new[] { batch }));
-  }
-
-  [Fact]
-  public void EventsBeyondOneBatchGoInTheNextOnesEachOnceInOrder()
+  public void EventsAreStoredThenSentInBatchesEachOnceInOrder()
   {
     World.Start();
     SendStoredEvents();
     int before = StandInServers.Tracker.Batches.Count;
 
-    for (int i = 0; i < 7; i++)
+    Engine.Broadcast("OnApplicationPause", true);
+    Assert.Contains(Storage.Get(), e => e["event_id"].Value == "10.16");
+    Engine.Broadcast("OnApplicationPause", false);
+    for (int i = 1; i < 7; i++)
     {
       Engine.Broadcast("OnApplicationPause", true);
       Engine.Broadcast("OnApplicationPause", false);
@@ -140,7 +130,7 @@ public class CoreTests
     SendStoredEvents();
 
     var batches = StandInServers.Tracker.Batches.Skip(before).ToList();
-    Assert.True(batches.Count >= 2 && batches.All(b => b.Events.Count <= 10));
+    Assert.True(batches.Count >= 2 && batches.All(b => b.Path == "/packet" && b.Events.Count <= 10));
     Assert.Equal(Enumerable.Repeat(new[] { "10.16", "10.15" }, 7).SelectMany(p => p), PauseEvents(batches));
   }
 

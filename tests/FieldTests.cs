@@ -62,6 +62,16 @@ public class FieldTests
     return null;
   }
 
+  /// <summary>
+  /// Paints a board with no line: the given cells in their colours, the other fish in a pattern of
+  /// red, green, blue and yellow.
+  /// </summary>
+  private static void Paint(Dictionary<(int, int), ItemType> cells)
+  {
+    foreach (var fish in Object.FindObjectsOfType<Fish>())
+      fish.Type = cells.TryGetValue((fish.Coords.I, fish.Coords.J), out var type) ? type : (ItemType)((fish.Coords.I + 2 * fish.Coords.J) % 4 + 1);
+  }
+
   private static void Swipe(string[] swipe)
   {
     Assert.StartsWith("swiped", Program.Command(swipe));
@@ -81,7 +91,7 @@ public class FieldTests
     Assert.True(World.RunUntil(() => !Locked || Windows > 0, 30));
   }
 
-  private static void Tap(string name) => Assert.StartsWith("tapped", Program.Command(new[] { "tap", name }));
+  private static void Tap(string name) => Assert.Equal("tapped " + name, Program.Command(new[] { "tap", name }));
 
   /// <summary>Closes each window that opens until the map is loaded.</summary>
   private static void CloseWindowsUntilTheMap()
@@ -117,6 +127,18 @@ public class FieldTests
     Assert.True(task.GetTaskCount(TaskType.anyColor) <= 12);
   }
 
+  /// <summary>The fish that a match removes go to Play Games as steps of their colours' achievements.</summary>
+  [Fact]
+  public void MatchedFishAreReportedToPlayGamesAsAchievementSteps()
+  {
+    Play(0);
+
+    Swipe(FindSwap(true));
+    Engine.RunSeconds(3);
+
+    Assert.True(GooglePlayGames.PlayGamesPlatform.Instance.AchievementSteps.Values.Sum() >= 3);
+  }
+
   [Fact]
   public void ASwapThatMakesNoLineSwapsBackAndCostsNoMove()
   {
@@ -141,8 +163,7 @@ public class FieldTests
     // piece at column 2, row 1 is swapped down.
     var cells = new List<(int, int)> { (0, 2), (1, 2), (2, 1) };
     cells.AddRange(shape == "4" ? new[] { (3, 2) } : shape == "5" ? new[] { (3, 2), (4, 2) } : new[] { (2, 3), (2, 4) });
-    foreach (var fish in Object.FindObjectsOfType<Fish>())
-      fish.Type = cells.Contains((fish.Coords.I, fish.Coords.J)) ? ItemType.FishPurple : (ItemType)((fish.Coords.I + 2 * fish.Coords.J) % 4 + 1);
+    Paint(cells.ToDictionary(c => c, c => ItemType.FishPurple));
 
     Swipe(new[] { "swipe", "2", "1", "down" });
 
@@ -151,18 +172,67 @@ public class FieldTests
     Assert.Equal(expected == FigureType.SuperLong, special.Type == ItemType.RunFish);
   }
 
+  /// <summary>
+  /// A boot reaches the bottom in the cascade in which a line fish fires down its column; the boot
+  /// is collected first, and the board must still settle.
+  /// </summary>
+  [Fact]
+  public void ABootCollectedWhileALineFiresThroughItsColumnLeavesTheBoardPlayable()
+  {
+    var task = Play(7);
+    var boot = Object.FindObjectsOfType<Boot>().Single(b => b.Coords.I == 2);
+    // Orange and white, colours the level never refills: two lines at once under the boot at
+    // column 2, row 0 drop it one above the bottom.
+    const ItemType o = ItemType.FishOrange, w = ItemType.FishWhite;
+    Paint(new Dictionary<(int, int), ItemType> { [(2, 1)] = o, [(2, 2)] = o, [(2, 4)] = o, [(2, 3)] = w, [(2, 5)] = w, [(2, 6)] = w });
+    QuickSwipe(new[] { "swipe", "2", "3", "down" });
+    Assert.Equal((2, 6), (boot.Coords.I, boot.Coords.J));
+
+    // The bottom line drops the boot to the bottom and the white fish above it into a line with a
+    // vertical line fish, which fires down the boot's column in the same cascade.
+    Paint(new Dictionary<(int, int), ItemType> { [(1, 7)] = o, [(2, 7)] = o, [(3, 6)] = o, [(2, 5)] = w, [(3, 5)] = w, [(4, 6)] = w });
+    Object.FindObjectsOfType<Fish>().Single(f => f.Coords.I == 2 && f.Coords.J == 5).ChangeSuperType(FigureType.LongVertical);
+    QuickSwipe(new[] { "swipe", "3", "6", "down" });
+
+    Assert.False(Locked);
+    Assert.False(boot);
+    Swipe(FindSwap(true));
+    Assert.Equal(3, task.UsedSteps);
+  }
+
+  /// <summary>Swaps lines until the level's goals are reached.</summary>
+  private static void Win(TaskController task)
+  {
+    for (int n = 0; n < 25 && !task.GetIsWinState(); n++)
+      QuickSwipe(FindSwap(true));
+    Assert.True(task.GetIsWinState());
+  }
+
   [Fact]
   public void ReachingTheGoalsWinsSavesTheLevelAndReturnsTheLifeAndTheMap()
   {
     var task = Play(0);
 
-    for (int n = 0; n < 15 && !task.GetIsWinState(); n++)
-      QuickSwipe(FindSwap(true));
-    Assert.True(task.GetIsWinState());
+    Win(task);
     CloseWindowsUntilTheMap();
 
     Assert.True(UserDataHolder.IsLevelPassed(0, 0, LevelType.Normal));
     Assert.Equal(5, UserDataHolder.GetLives());
+  }
+
+  [Fact]
+  public void TheFirstWinOfABonusLevelShowsItsTreasureCoinsThenTheMap()
+  {
+    var task = Play(0, LevelType.Bonus);
+    int coins = UserDataHolder.GetCoins();
+
+    Win(task);
+    Assert.True(World.RunUntil(() => Object.FindObjectOfType<TreasureWindow>() != null, 30), "no treasure window");
+    Assert.Contains(Object.FindObjectsOfType<TextMesh>(), t => t.text == "100 coins");
+    Assert.Equal(coins + 100, UserDataHolder.GetCoins());
+    Tap("TakeButton");
+
+    Assert.True(World.RunUntil(() => World.Scene == "map", 30));
   }
 
   [Fact]

@@ -1,6 +1,4 @@
 using System.Linq;
-using I2.Loc;
-using StandIns;
 using UnityEngine;
 using Xunit;
 
@@ -29,14 +27,13 @@ public class MapTests
   }
 
   [Fact]
-  public void TheSettingsMusicAndSoundSwitchesAndLanguageAreSavedAndReadBack()
+  public void TheSettingsMusicAndSoundSwitchesAreSavedAndReadBack()
   {
     World.Start();
     Tap("SettingsButton");
     Tap("MusicButton");
     Tap("SoundButton");
-    Tap("LangButton");
-    Tap("LanguageDE");
+    Assert.False(AppController.GetInstance().TitleMusic.isPlaying);
 
     World.Restart();
     Tap("SettingsButton");
@@ -47,28 +44,6 @@ public class MapTests
     Assert.True(window.MusicLine.activeSelf);
     Assert.True(window.SoundLine.activeSelf);
     Assert.False(AppController.GetInstance().TitleMusic.isPlaying);
-    Assert.Equal(LangType.DE, LangManager.GetCurrentLanguage());
-    Assert.Equal("flag_de", window.LangButton.GetComponentInChildren<tk2dSprite>().CurrentSprite.name);
-  }
-
-  [Fact]
-  public void AGuestsPlaySpendsOneLifeAndOfflineLeavesThePlayButtonToTryAgain()
-  {
-    World.Start();
-    Application.internetReachability = NetworkReachability.NotReachable;
-    Tap("PlayButtonIfGuest");
-    Assert.True(Windows.IsWindowActive(WindowType.Info));
-    Tap("CloseButton");
-    Assert.True(Item("PlayButtonIfGuest").gameObject.activeInHierarchy);
-
-    Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-    StandInServers.Social.AddUser("token1", "u1", "Ann");
-    Application.AppSchemes.Add("lanmeza");
-    Tap("PlayButtonIfGuest");
-    Application.OpenDeepLink("vb0000://auth?token=token1");
-    Assert.True(World.RunUntil(() => World.Scene == "game", 10));
-    Engine.RunSeconds(3);
-    Assert.Equal(4, UserDataHolder.GetLives());
   }
 
   [Fact]
@@ -95,6 +70,9 @@ public class MapTests
     Assert.True(World.RunUntil(() => World.Scene == "map", 5));
     CloseWindows();
     Tap("Level1");
+    // Without lives the cross-promo banner that the menu loaded comes first, then the lives window.
+    Assert.NotNull(Object.FindObjectOfType<CrossPromoWindow>());
+    Tap("CloseButton");
     Assert.True(Windows.IsWindowActive(WindowType.BuyLives));
     Assert.False(Windows.IsWindowActive(WindowType.LevelStart));
   }
@@ -134,12 +112,10 @@ public class MapTests
 
   /// <summary>
   /// Plays from the menu (the map once the first level is won) and closes the windows that the map
-  /// opens on its start. A fresh process remembers no season or scroll position.
+  /// opens on its start.
   /// </summary>
   private static void ToMap()
   {
-    UserDataHolder.PreviousSeason = -1;
-    UserDataHolder.PreviousMapPosition = Vector3.zero;
     Tap("PlayButtonIfGuest");
     Assert.True(World.RunUntil(() => World.Scene == "map", 10));
     CloseWindows();

@@ -171,4 +171,33 @@ public class OffersTests
     Assert.Equal(0, SpecialSeasonUserDataHolder.GetStarsForLevel(0));
     Assert.False(IsOpen<EnterWindowSpecial>());
   }
+
+  /// <summary>
+  /// The level is won with the level's own win button (hidden in the scene), which ends it as
+  /// reaching the goals does.
+  /// </summary>
+  [Fact]
+  public void AWonSpecialLevelGivesBackItsLifeAlsoAfterARestart()
+  {
+    World.Start(servers: () => SetSeason(-1, 10));
+    PassFirstTenLevels();
+    GoToMapAndLoadTheSeason();
+    World.Restart();
+    GoToMap();
+    Tap("SpecialSeasonButton");
+    Reach("special_season");
+    Tap("CloseButton");
+    Tap("Level1");
+    Tap("PlayButton");
+    Reach("game");
+    Assert.Equal(4, UserDataHolder.GetLives());
+
+    UnityEngine.Object.FindObjectOfType<TaskController>().WinButton.gameObject.SetActive(true);
+    Tap("WinButton");
+    Reach("special_season");
+    Assert.Equal(5, UserDataHolder.GetLives());
+    World.Restart();
+
+    Assert.Equal(5, UserDataHolder.GetLives());
+  }
 }

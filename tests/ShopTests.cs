@@ -100,15 +100,39 @@ public class ShopTests
   }
 
   /// <summary>
-  /// Starts the game, spends lives as level starts do, loads the map and closes the daily bonus
-  /// that it offers; returns the coins.
+  /// After three level starts the map offers free coins for a rewarded ad; one watched to its end
+  /// gives 50 coins and starts the count again.
   /// </summary>
-  private static int OpenMap(int livesUsed = 0)
+  [Fact]
+  public void AnAdWatchedAfterThreeLevelStartsGivesFiftyCoins()
+  {
+    int coins = OpenMap(adLoaded: true, levelStarts: 3);
+
+    Tap("FreeCoinsButton");
+    Tap("AdButton");
+    Assert.True(World.RunUntil(() => UnityEngine.Object.FindObjectOfType<RewardWindow>() != null, 5));
+    Assert.Equal(coins + 50, UserDataHolder.GetCoins());
+    Assert.False(AdHelper.IsSessionReady());
+  }
+
+  /// <summary>
+  /// Starts the game, spends lives and counts level starts as level starts do, loads the map and
+  /// closes the daily bonus that it offers; returns the coins.
+  /// </summary>
+  private static int OpenMap(int livesUsed = 0, int levelStarts = 0, bool adLoaded = false)
   {
     World.Start();
     for (int i = 0; i < livesUsed; i++)
     {
       UserDataHolder.StartBattle();
+    }
+    for (int i = 0; i < levelStarts; i++)
+    {
+      AdHelper.ReportSessionStarted();
+    }
+    if (adLoaded)
+    {
+      AppodealAds.Unity.Api.Appodeal.StandInLoad(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO);
     }
     SceneManager.LoadScene(AppController.MAP_SCENE_NAME);
     // The time check asks the time server over UDP: frames let real time pass meanwhile.

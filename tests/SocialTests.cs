@@ -61,6 +61,26 @@ public class SocialTests
     Engine.RunSeconds(2);
   }
 
+  /// <summary>
+  /// Closes the windows that the map opens on its start (the daily bonus), as a player does.
+  /// </summary>
+  static void CloseWindows()
+  {
+    for (int i = 0; i < 5 && AppController.GetInstance().WindowsController.GetWindowsCount() > 0; i++)
+      Tap("CloseButton");
+  }
+
+  /// <summary>
+  /// Wins the level through its win button, once the board is laid and its goals panel has closed.
+  /// </summary>
+  static void Win()
+  {
+    Assert.True(World.RunUntil(() => Object.FindObjectOfType<Fish>() != null && AppController.GetInstance().WindowsController.GetWindowsCount() == 0, 10));
+    Object.FindObjectOfType<TaskController>().WinButton.gameObject.SetActive(true);
+    Tap("WinButton");
+    Engine.RunSeconds(3);
+  }
+
   [Fact]
   public void TheGuestPlayButtonLogsInThroughTheSocialAppOnce()
   {
@@ -76,6 +96,10 @@ public class SocialTests
     Assert.Equal("Cid", Worker.GetInvitableFriends().Single().Name);
     Assert.Equal(new[] { "f1" }, StandInServers.Game.Players["u1"].Friends);
     Assert.Equal(1150, UserDataHolder.GetCoins());
+    // Then the first level starts with one life spent.
+    Assert.True(World.RunUntil(() => World.Scene == "game", 10));
+    Engine.RunSeconds(3);
+    Assert.Equal(4, UserDataHolder.GetLives());
   }
 
   [Fact]
@@ -86,6 +110,7 @@ public class SocialTests
 
     Restart();
     Assert.Contains("PlayButtonIfLogined", Program.Look());
+    Assert.Equal("Ann", Worker.GetCurrentSocialProfile().Name);
     var avatars = new List<LoadedAvatarData>();
     AppController.GetInstance().AvatarLoader.OnAvatarLoaded += avatars.Add;
     Load("map");
@@ -133,10 +158,7 @@ public class SocialTests
 
     Tap("PlayButtonIfLogined");
     Assert.True(World.RunUntil(() => scores != null, 20));
-    var task = Object.FindObjectOfType<TaskController>();
-    task.WinButton.gameObject.SetActive(true);
-    Tap("WinButton");
-    Engine.RunSeconds(3);
+    Win();
 
     Assert.Equal(new[] { "Dan 300", "Bob 100" }, scores.Friends.Select(f => f.profile.Name + " " + f.Score));
     Assert.NotNull(Object.FindObjectOfType<ChampionWindow>());
@@ -152,6 +174,7 @@ public class SocialTests
     World.Start(servers: Seed);
     LogIn();
     Load("map");
+    CloseWindows();
     Tap("MapInviteButton");
     Tap("FriendButton1");
     Assert.Equal("f2", (string)StandInServers.Social.Messages.Single()["dest"]);
@@ -161,6 +184,7 @@ public class SocialTests
     Restart();
     LogIn();
     Load("map");
+    CloseWindows();
     Tap("MapInviteButton");
 
     Assert.Contains("Cid", Program.Look());
@@ -176,7 +200,7 @@ public class SocialTests
     Application.AppSchemes.Add("lanmeza");
     Worker.Login(SocialNetworkType.Lanmeza, r => { });
     Application.OpenDeepLink("vb0000://auth?token=tok1");
-    World.RunUntil(() => Worker.IsLogined(), 20);
+    Assert.True(World.RunUntil(() => Worker.IsLogined(), 20));
 
     Worker.GetFriendsScore(0, 0);
 
@@ -190,12 +214,8 @@ public class SocialTests
   {
     World.Start();
     Tap("PlayButtonIfGuest");
-    World.RunUntil(() => World.Scene == "game", 10);
-    Engine.RunSeconds(2);
-    var task = Object.FindObjectOfType<TaskController>();
-    task.WinButton.gameObject.SetActive(true);
-    Tap("WinButton");
-    Engine.RunSeconds(3);
+    Assert.True(World.RunUntil(() => World.Scene == "game", 10));
+    Win();
     Tap("CloseButton");
 
     Assert.True(World.RunUntil(() => World.Scene == "map", 20));

@@ -20,6 +20,7 @@ public class StartTests
 
     try
     {
+      World.NewProcess();
       Assert.Equal(0, Program.Main(new string[0]));
     }
     finally

@@ -72,6 +72,10 @@ public class UiTests
     Assert.False(reward.gameObject.activeSelf);
   }
 
+  /// <summary>
+  /// The menu's Play without a connection tells so in an Info window, its message wrapped at the
+  /// window's width; the guest Play stays for another try.
+  /// </summary>
   [Fact]
   public void TheInfoMessageWrapsAtItsWidth()
   {
@@ -90,6 +94,8 @@ public class UiTests
       if (i + 1 < lines.Length)
         Assert.True(message.WidthTextWithoutChange(lines[i] + " " + lines[i + 1].Split(' ')[0]) >= message.WordWrapPixelWidth);
     }
+    Tap("CloseButton");
+    Assert.Contains("PlayButtonIfGuest", Program.Look());
   }
 
   [Fact]

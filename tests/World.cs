@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using StandIns;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -31,9 +35,29 @@ public static class World
     StandInServers.Reset();
     servers?.Invoke();
     Engine.Reset();
+    NewProcess();
     Engine.RealTime = realTime;
     Scenes.Start();
     Xunit.Assert.True(RunUntil(() => Scene == "menu", 60), "the menu did not load");
+  }
+
+  private static Dictionary<FieldInfo, object> _firstValues;
+
+  /// <summary>
+  /// Gives the game's static fields the values that a new process of the game starts with (the
+  /// first menu load, no season remembered, no listeners of the last run), as the tests share one.
+  /// </summary>
+  public static void NewProcess()
+  {
+    if (_firstValues == null)
+    {
+      var types = typeof(AppController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToList();
+      types.ForEach(t => RuntimeHelpers.RunClassConstructor(t.TypeHandle));
+      _firstValues = types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+    }
+    foreach (var pair in _firstValues)
+      pair.Key.SetValue(null, pair.Value);
   }
 
   public static string Scene

@@ -117,8 +117,8 @@ public static partial class Scenes
 
   /// <summary>
   /// The windows that the menu, the map and the settings open, where a template with the class
-  /// alone can't do: the level start (modes, goals, Play), settings, language, help, exit, and
-  /// the plain windows with a close button.
+  /// alone can't do: the level start (modes, goals, Play), settings (with HelpButton), language,
+  /// help, exit, and the plain windows with a close button.
   /// </summary>
   private static void MapWindows()
   {
@@ -162,6 +162,10 @@ public static partial class Scenes
       window.SocialProfileMesh = MapPart<TextMeshController>(profile, "ProfileName");
       window.LangButton = MapPart<tk2dUIItem>(window.transform, "LangButton");
       MapPart<tk2dSprite>(window.LangButton.transform, "Flag");
+      // The help button calls the window's handler by message, as the prefab wires it.
+      var help = MapPart<tk2dUIItem>(window.transform, "HelpButton");
+      help.sendMessageTarget = window.gameObject;
+      help.SendMessageOnClickMethodName = "OnHelpButtonPressed";
       var layout = MapPart<SettingsWindowLayoutHelper>(window.transform, "Layout");
       MapSet(layout, "_groups", new LayoutGroup[0]);
       MapSet(window, "_layoutHelper", layout);

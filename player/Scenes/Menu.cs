@@ -4,7 +4,7 @@ using UnityEngine;
 public static partial class Scenes
 {
   /// <summary>
-  /// The menu: MenuGUIController with its play (guest and logged-in), exit, windows-test and
+  /// The menu: MenuGUIController with its play (guest and logged-in), exit, windows-test, help and
   /// update buttons, points, indicator and reward group; the settings panel; the windows that the
   /// menu, settings and map open.
   /// </summary>
@@ -21,6 +21,10 @@ public static partial class Scenes
     menu.AppUpdateButton.gameObject.SetActive(false);
     menu.Indicator.SetActive(false);
     ((GameObject)MapGet(menu, "_indication")).SetActive(false);
+    // The help button calls the menu's handler by message, as the scene wires it.
+    var help = MapPart<tk2dUIItem>(go.transform, "HelpButton");
+    help.sendMessageTarget = go;
+    help.SendMessageOnClickMethodName = "ShowHelpWindow";
     menu.gameObject.SetActive(true);
     Spawn("SettingsPanel", typeof(SettingsPanelController));
   }

@@ -85,6 +85,15 @@ public static partial class Scenes
       return window.gameObject;
     });
 
+    // The bonus level's coins, taken with TakeButton.
+    Resources.RegisterPrefab("Windows/TreasureWindow", () =>
+    {
+      var window = new GameObject("TreasureWindow", typeof(TreasureWindow)).GetComponent<TreasureWindow>();
+      SetField(window, "_panel", RewardPanel<SingleCoinRewardNode>(window.transform, "Panel", 1));
+      SetField(window, "_takeButton", ShopChild<tk2dUIItem>(window.transform, "TakeButton"));
+      return window.gameObject;
+    });
+
     Resources.RegisterPrefab("Windows/RestorePurchasesWindow", () =>
     {
       var window = new GameObject("RestorePurchasesWindow", typeof(RestorePurchasesWindow));

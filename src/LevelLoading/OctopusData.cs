@@ -14,15 +14,5 @@ namespace LevelLoading
     public int bombMaxCount;
     public int bombMaxOnField;
     public BombFactor bombFactor;
-
-    public void ReadFromJson(JsonObject.JSON jsonObject)
-    {
-      hp = jsonObject.ToInt("hp");
-      generationStep = jsonObject.ToInt("generationStep");
-      bombMaxCount = jsonObject.ToInt("bombMaxCount");
-      bombMaxOnField = jsonObject.ToInt("bombMaxOnField");
-      bombFactor = new BombFactor();
-      bombFactor.ReadFromJson(jsonObject.ToJSON("bombFactor"));
-    }
   }
 }

@@ -1,19 +1,17 @@
 using System;
 using System.Globalization;
-using System.Text;
 using UnityEngine;
 
 namespace MobileEventTracker
 {
   /// <summary>
   /// The tracker's keys in PlayerPrefs, which keep changes in memory until Flush saves them.
-  /// Values are kept as strings; with encryption on they are written obfuscated and marked, so
-  /// either form reads back.
+  /// Values are kept as strings; with encryption on they are written obfuscated as the game's own
+  /// data is, and marked, so either form reads back.
   /// </summary>
   public static class CachedPlayerPrefs
   {
     private const string ENCRYPTED_MARK = "~";
-    private const string CIPHER_KEY = "MobileEventTracker";
 
     private static bool _isEncryptionEnabled;
 
@@ -89,7 +87,7 @@ namespace MobileEventTracker
 
     private static string Encrypt(string value)
     {
-      return ENCRYPTED_MARK + Convert.ToBase64String(Xor(Encoding.UTF8.GetBytes(value)));
+      return ENCRYPTED_MARK + PlayerPrefsSaver.Encrypt(value);
     }
 
     private static string Decrypt(string stored)
@@ -98,16 +96,7 @@ namespace MobileEventTracker
       {
         return stored;
       }
-      return Encoding.UTF8.GetString(Xor(Convert.FromBase64String(stored.Substring(ENCRYPTED_MARK.Length))));
-    }
-
-    private static byte[] Xor(byte[] data)
-    {
-      for (int i = 0; i < data.Length; i++)
-      {
-        data[i] ^= (byte)CIPHER_KEY[i % CIPHER_KEY.Length];
-      }
-      return data;
+      return PlayerPrefsSaver.Decrypt(stored.Substring(ENCRYPTED_MARK.Length));
     }
   }
 }

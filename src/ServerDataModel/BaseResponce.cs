@@ -17,11 +17,6 @@ namespace ServerDataModel
 
     public void ReadFromJson(string text)
     {
-      if (string.IsNullOrEmpty(text))
-      {
-        return;
-      }
-
       JSON json;
       try
       {

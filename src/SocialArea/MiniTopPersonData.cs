@@ -1,10 +1,10 @@
 namespace SocialArea
 {
   /// <summary>
-  /// A person in a level's mini top of friends, ranked by Score.
+  /// A person in a level's mini top of friends. The champion window takes these but reads none,
+  /// so it holds nothing.
   /// </summary>
-  public class MiniTopPersonData : PersonDispalyData
+  public class MiniTopPersonData
   {
-    public int Score;
   }
 }

@@ -20,8 +20,6 @@ namespace AppodealAds.Unity.Api
   /// <summary>The ads calls of the game; it keeps what it was given.</summary>
   public static class Appodeal
   {
-    public const int NONE = 0;
-    public const int INTERSTITIAL = 3;
     public const int BANNER = 4;
     public const int REWARDED_VIDEO = 128;
 

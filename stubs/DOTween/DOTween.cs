@@ -1,7 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens, eases and OnComplete, run on the frame loop.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -97,7 +96,6 @@ namespace DG.Tweening
       if (runner == null)
       {
         var go = new GameObject("[DOTween]");
-        go.hideFlags = HideFlags.HideAndDontSave;
         Object.DontDestroyOnLoad(go);
         runner = go.AddComponent<DOTweenComponent>();
       }
@@ -106,20 +104,10 @@ namespace DG.Tweening
       return tween;
     }
 
-    /// <summary>The object whose script made the setter (itself, or captured by a closure); the tween ends with it.</summary>
-    private static Object OwnerOf(Delegate d)
-    {
-      object t = d.Target;
-      if (t != null && !(t is Object) && t.GetType().Name.Contains("<>"))
-      {
-        t = t.GetType().GetFields().Select(f => f.GetValue(t)).OfType<Object>().FirstOrDefault();
-      }
-      return t as Object;
-    }
-
+    /// <summary>The tween ends with the script whose method the setter is.</summary>
     public static Tweener ToAlpha(DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration)
     {
-      return Add(OwnerOf(setter), duration, () =>
+      return Add(setter.Target as Object, duration, () =>
       {
         float from = getter().a;
         return e => { Color c = getter(); c.a = Tween.Lerp(from, endValue, e); setter(c); };
@@ -159,7 +147,7 @@ namespace DG.Tweening
 
   public static class ShortcutExtensions
   {
-    public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+    public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
     {
       return DOTween.Add(target, duration, () =>
       {
@@ -168,7 +156,7 @@ namespace DG.Tweening
       });
     }
 
-    public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+    public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
     {
       return DOTween.Add(target, duration, () =>
       {

@@ -13,10 +13,8 @@ namespace GooglePlayGames
 
     static PlayGamesPlatform()
     {
-      Engine.Resetting += () => { instance = null; DebugLogEnabled = false; };
+      Engine.Resetting += () => instance = null;
     }
-
-    public static bool DebugLogEnabled { get; set; }
 
     public static PlayGamesPlatform Instance
     {
@@ -36,8 +34,6 @@ namespace GooglePlayGames
 
     public ILocalUser localUser { get { return this; } }
     public bool authenticated { get; private set; }
-    public string id { get { return authenticated ? "player" : ""; } }
-    public string userName { get { return authenticated ? "Player" : ""; } }
 
     public void Authenticate(Action<bool> callback)
     {

@@ -32,7 +32,6 @@ namespace JsonObject
 
     public object this[string key]
     {
-      get { return Get(key); }
       set { fields[key] = value; }
     }
 

@@ -8,9 +8,9 @@ namespace MobileTrackerSimpleJSON
   /// <summary>A JSON value: object, array, string, number, bool or null. ToString gives compact JSON text.</summary>
   public class JSONNode
   {
-    internal readonly JToken Token;
+    private readonly JToken Token;
 
-    internal JSONNode(JToken token)
+    private JSONNode(JToken token)
     {
       Token = token;
     }
@@ -21,7 +21,7 @@ namespace MobileTrackerSimpleJSON
       return new JSONNode(JToken.Load(reader));
     }
 
-    /// <summary>The member of an object (null when missing); setting one adds or replaces it.</summary>
+    /// <summary>The member of an object (null when missing).</summary>
     public JSONNode this[string aKey]
     {
       get
@@ -29,7 +29,6 @@ namespace MobileTrackerSimpleJSON
         var token = Token is JObject ? Token[aKey] : null;
         return token != null ? new JSONNode(token) : null;
       }
-      set { Token[aKey] = value != null ? value.Token : JValue.CreateNull(); }
     }
 
     /// <summary>The text of a plain value ("" for objects and arrays).</summary>
@@ -38,33 +37,9 @@ namespace MobileTrackerSimpleJSON
       get { var v = Token as JValue; return v != null && v.Value != null ? System.Convert.ToString(v.Value, System.Globalization.CultureInfo.InvariantCulture) : ""; }
     }
 
-    public int Count
-    {
-      get { return Token is JContainer ? ((JContainer)Token).Count : 0; }
-    }
-
     public override string ToString()
     {
       return Token.ToString(Formatting.None);
-    }
-  }
-
-  public class JSONClass : JSONNode
-  {
-    public JSONClass() : base(new JObject())
-    {
-    }
-  }
-
-  public class JSONArray : JSONNode
-  {
-    public JSONArray() : base(new JArray())
-    {
-    }
-
-    public void Add(JSONNode aItem)
-    {
-      ((JArray)Token).Add(aItem != null ? aItem.Token : JValue.CreateNull());
     }
   }
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace OnePF
 {
-  public enum OptionsVerifyMode { VERIFY_EVERYTHING = 0, VERIFY_SKIP = 1, VERIFY_ONLY_KNOWN = 2 }
+  public enum OptionsVerifyMode { VERIFY_EVERYTHING = 0 }
 
   public class Options
   {
@@ -29,36 +29,23 @@ namespace OnePF
   /// <summary>Store data of a product.</summary>
   public class SkuDetails
   {
-    public string Sku = "", Type = "inapp", Title = "", Description = "", Price = "", PriceValue = "", CurrencyCode = "";
-
-    public override string ToString()
-    {
-      return string.Format("[SkuDetails: Sku={0}, Price={1}, PriceValue={2}, CurrencyCode={3}]", Sku, Price, PriceValue, CurrencyCode);
-    }
+    public string Price = "", PriceValue = "", CurrencyCode = "";
   }
 
   /// <summary>A product the store says was bought.</summary>
   public class Purchase
   {
-    public string ItemType = "inapp", OrderId = "", PackageName = "", Sku = "", DeveloperPayload = "", Token = "", OriginalJson = "", Signature = "", AppstoreName = "";
-    public long PurchaseTime;
-    public int PurchaseState;
+    public string OrderId = "", PackageName = "", Sku = "", Token = "";
 
     public string Serialize()
     {
-      return JsonConvert.SerializeObject(new { itemType = ItemType, orderId = OrderId, packageName = PackageName, sku = Sku, purchaseTime = PurchaseTime, purchaseState = PurchaseState, developerPayload = DeveloperPayload, token = Token, signature = Signature, appstoreName = AppstoreName });
-    }
-
-    public override string ToString()
-    {
-      return "SKU:" + Sku + ";" + OriginalJson;
+      return JsonConvert.SerializeObject(this);
     }
   }
 
-  /// <summary>The store's answer to queryInventory: owned purchases and product data.</summary>
+  /// <summary>The store's answer to queryInventory: the owned purchases; product data is not known.</summary>
   public class Inventory
   {
-    private readonly Dictionary<string, SkuDetails> skus = new Dictionary<string, SkuDetails>();
     private readonly Dictionary<string, Purchase> purchases = new Dictionary<string, Purchase>();
 
     internal Inventory(IEnumerable<Purchase> owned)
@@ -71,8 +58,7 @@ namespace OnePF
 
     public SkuDetails GetSkuDetails(string sku)
     {
-      SkuDetails d;
-      return skus.TryGetValue(sku, out d) ? d : null;
+      return null;
     }
 
     public Purchase GetPurchase(string sku)
@@ -94,23 +80,22 @@ namespace OnePF
 
   /// <summary>
   /// Billing events. The store answers on a later frame, as the device's billing service does
-  /// (through a hidden object kept across scenes).
+  /// (through a hidden object kept across scenes). It supports billing, always answers an
+  /// inventory query and restores nothing, so the events of those answers keep no listeners.
   /// </summary>
   public class OpenIABEventManager : MonoBehaviour
   {
-#pragma warning disable CS0067 // raised by no answer of this store
     public static event Action billingSupportedEvent;
-    public static event Action<string> billingNotSupportedEvent;
+    public static event Action<string> billingNotSupportedEvent { add { } remove { } }
     public static event Action<Inventory> queryInventorySucceededEvent;
-    public static event Action<string> queryInventoryFailedEvent;
+    public static event Action<string> queryInventoryFailedEvent { add { } remove { } }
     public static event Action<Purchase> purchaseSucceededEvent;
     public static event Action<int, string> purchaseFailedEvent;
     public static event Action<Purchase> consumePurchaseSucceededEvent;
     public static event Action<string> consumePurchaseFailedEvent;
-    public static event Action<string> transactionRestoredEvent;
-    public static event Action restoreSucceededEvent;
-    public static event Action<string> restoreFailedEvent;
-#pragma warning restore CS0067
+    public static event Action<string> transactionRestoredEvent { add { } remove { } }
+    public static event Action restoreSucceededEvent { add { } remove { } }
+    public static event Action<string> restoreFailedEvent { add { } remove { } }
 
     private static readonly Queue<Action> pending = new Queue<Action>();
     private static OpenIABEventManager runner;
@@ -121,9 +106,8 @@ namespace OnePF
       Engine.Resetting += () =>
       {
         pending.Clear();
-        billingSupportedEvent = null; billingNotSupportedEvent = null; queryInventorySucceededEvent = null; queryInventoryFailedEvent = null;
-        purchaseSucceededEvent = null; purchaseFailedEvent = null; consumePurchaseSucceededEvent = null; consumePurchaseFailedEvent = null;
-        transactionRestoredEvent = null; restoreSucceededEvent = null; restoreFailedEvent = null;
+        billingSupportedEvent = null; queryInventorySucceededEvent = null; purchaseSucceededEvent = null;
+        purchaseFailedEvent = null; consumePurchaseSucceededEvent = null; consumePurchaseFailedEvent = null;
       };
     }
 
@@ -157,8 +141,8 @@ namespace OnePF
   /// <summary>The billing calls of the game.</summary>
   public static class OpenIAB
   {
-    /// <summary>The purchase of the user who cancelled (OpenIAB's IABHELPER_USER_CANCELLED).</summary>
-    public const int UserCancelledCode = -1005;
+    /// <summary>The error code of a purchase that the user cancelled.</summary>
+    private const int Cancelled = 1;
 
     private static readonly Dictionary<string, Purchase> owned = new Dictionary<string, Purchase>();
 
@@ -184,14 +168,14 @@ namespace OnePF
     }
 
     /// <summary>Fails as cancelled, unless a test has paid for this purchase.</summary>
-    public static void purchaseProduct(string sku, string developerPayload = "")
+    public static void purchaseProduct(string sku)
     {
       if (!BillingStandIn.TakePayment())
       {
-        OpenIABEventManager.Later(() => OpenIABEventManager.PurchaseFailed(UserCancelledCode, "User canceled."));
+        OpenIABEventManager.Later(() => OpenIABEventManager.PurchaseFailed(Cancelled, "cancelled"));
         return;
       }
-      var purchase = BillingStandIn.MakePurchase(sku, developerPayload);
+      var purchase = BillingStandIn.MakePurchase(sku);
       owned[sku] = purchase;
       OpenIABEventManager.Later(() => OpenIABEventManager.PurchaseSucceeded(purchase));
     }
@@ -242,21 +226,16 @@ namespace OnePF
       return true;
     }
 
-    internal static Purchase MakePurchase(string sku, string payload)
+    internal static Purchase MakePurchase(string sku)
     {
       orders++;
-      var p = new Purchase
+      return new Purchase
       {
         OrderId = "GPA.0000-0000-0000-" + orders.ToString("D5"),
         PackageName = Application.identifier,
         Sku = sku,
-        DeveloperPayload = payload,
         Token = "token-" + orders + "-" + sku,
-        PurchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
-        AppstoreName = OpenIAB_Android.STORE_GOOGLE,
       };
-      p.OriginalJson = p.Serialize();
-      return p;
     }
   }
 }

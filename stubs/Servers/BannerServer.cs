@@ -7,7 +7,7 @@ namespace StandIns
 {
   /// <summary>
   /// Answers GET /v1?clientId=...&amp;targetLocale=... with the banners it keeps, a GET of any .png
-  /// (banners and post pictures) with a tiny PNG, and keeps the banner statistics posted to /v1/stats.
+  /// (banners and post pictures) with a tiny PNG, and takes the banner statistics posted to /v1/stats.
   /// </summary>
   public class BannerServer : HttpStandIn
   {
@@ -29,13 +29,8 @@ namespace StandIns
       public int Height;
     }
 
-    /// <summary>The banners the list answers with (a test may change them; lock the server first).</summary>
-    public readonly List<Banner> Banners = new List<Banner>();
-
-    private readonly List<JObject> _stats = new List<JObject>();
-
-    /// <summary>The statistics records posted to /v1/stats.</summary>
-    public List<JObject> Stats { get { lock (this) return new List<JObject>(_stats); } }
+    /// <summary>The banners the list answers with.</summary>
+    private readonly List<Banner> _banners = new List<Banner>();
 
     public BannerServer()
     {
@@ -43,19 +38,18 @@ namespace StandIns
     }
 
     /// <summary>
-    /// Forgets the statistics and keeps one big and two small banners.
+    /// Keeps one big and two small banners.
     /// </summary>
     public override void Reset()
     {
       base.Reset();
       lock (this)
       {
-        _stats.Clear();
-        Banners.Clear();
-        Banners.Add(new Banner { Id = 1, Weight = 100, ProjectSlug = "funny-farm", Code = BigCode, Width = 510, Height = 280 });
-        Banners.Add(new Banner { Id = 2, Weight = 50, ProjectSlug = "goodies", Code = SmallCode, Width = 250, Height = 137 });
-        Banners.Add(new Banner { Id = 3, Weight = 40, ProjectSlug = "sea-tales", Code = SmallCode, Width = 250, Height = 137 });
-        foreach (Banner b in Banners) b.ClickUrl = "market://details?id=com.example." + b.ProjectSlug.Replace("-", "");
+        _banners.Clear();
+        _banners.Add(new Banner { Id = 1, Weight = 100, ProjectSlug = "funny-farm", Code = BigCode, Width = 510, Height = 280 });
+        _banners.Add(new Banner { Id = 2, Weight = 50, ProjectSlug = "goodies", Code = SmallCode, Width = 250, Height = 137 });
+        _banners.Add(new Banner { Id = 3, Weight = 40, ProjectSlug = "sea-tales", Code = SmallCode, Width = 250, Height = 137 });
+        foreach (Banner b in _banners) b.ClickUrl = "market://details?id=com.example." + b.ProjectSlug.Replace("-", "");
       }
     }
 
@@ -64,17 +58,15 @@ namespace StandIns
       if (call.Path.EndsWith(".png") && call.Method == "GET") return new HttpAnswer { ContentType = "image/png", Body = Png };
       if (call.Path == "/v1/stats" && call.Method == "POST")
       {
-        JObject record;
-        try { record = JObject.Parse(call.Form()["event"] ?? ""); }
+        try { JObject.Parse(call.Form()["event"] ?? ""); }
         catch (Exception) { return HttpAnswer.Error(400, "event wanted"); }
-        _stats.Add(record);
         return HttpAnswer.Json(new JObject { ["status"] = "ok" });
       }
       if (call.Path.TrimEnd('/') != "/v1" || call.Method != "GET") return HttpAnswer.Error(404, "not found");
       string client = call.Query["clientId"];
       if (string.IsNullOrEmpty(client)) return HttpAnswer.Error(400, "clientId wanted");
       var banners = new JArray();
-      foreach (Banner b in Banners)
+      foreach (Banner b in _banners)
         banners.Add(new JObject
         {
           ["id"] = b.Id, ["weight"] = b.Weight, ["projectSlug"] = b.ProjectSlug, ["clickUrl"] = b.ClickUrl, ["statsSendShow"] = b.StatsSendShow,

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
@@ -40,8 +39,6 @@ namespace StandIns
       public List<Season> Seasons = new List<Season>();
       public List<bool> UnlockedLevels = new List<bool>();
       public string[] Friends = new string[0];
-      /// <summary>The params of the last authentication/start or player/sync.</summary>
-      public JObject LastParams;
     }
 
     private TcpListener _listener;
@@ -234,7 +231,6 @@ namespace StandIns
     private Player Merge(string ppid, JObject p)
     {
       Player player = GetPlayer(ppid);
-      player.LastParams = p;
       if (p["friends"] is JArray friends) player.Friends = friends.Select(f => (string)f).Where(f => !string.IsNullOrEmpty(f)).ToArray();
       if (p["seasons"] is JArray seasons)
         for (int i = 0; i < seasons.Count; i++)

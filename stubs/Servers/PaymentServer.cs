@@ -15,12 +15,9 @@ namespace StandIns
   {
     public const int StatusMalformed = 21002;
 
-    /// <summary>One receipt check and the status it was answered with.</summary>
+    /// <summary>One receipt check: the status it was answered with.</summary>
     public class Check
     {
-      public string Path;
-      public string Receipt;
-      public string Price;
       public int Status;
     }
 
@@ -42,17 +39,15 @@ namespace StandIns
     {
       if (call.Method != "POST") return HttpAnswer.Error(405, "POST wanted");
       var form = call.Form();
-      var check = new Check { Path = call.Path, Price = form["price"] };
+      var check = new Check();
       if (call.Path == "/mobile/ipurchasesLanmeza/")
       {
-        check.Receipt = form["receipt"];
-        check.Status = IsWellFormed(check.Receipt) ? 0 : StatusMalformed;
+        check.Status = IsWellFormed(form["receipt"]) ? 0 : StatusMalformed;
       }
       else if (call.Path == "/mobile/gpurchasesLanmeza/")
       {
-        check.Receipt = form["token"];
         bool item = !string.IsNullOrEmpty(form["packageName"]) && !string.IsNullOrEmpty(form["productId"]);
-        check.Status = item && Regex.IsMatch(check.Receipt ?? "", "^[A-Za-z0-9._:-]+$") ? 0 : 1;
+        check.Status = item && Regex.IsMatch(form["token"] ?? "", "^[A-Za-z0-9._:-]+$") ? 0 : 1;
       }
       else return HttpAnswer.Error(404, "no such check");
       _checks.Add(check);

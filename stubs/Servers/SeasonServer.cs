@@ -15,33 +15,26 @@ namespace StandIns
   /// </summary>
   public class SeasonServer : HttpStandIn
   {
-    public const string TimeFormat = "yyyy.MM.dd HH:mm:ss";
+    private const string TimeFormat = "yyyy.MM.dd HH:mm:ss";
 
     private readonly Dictionary<string, JObject> _seasons = new Dictionary<string, JObject>();
     private string _last;
 
     /// <summary>
-    /// Keeps the season's data under its name (the game asks for "turtleLily").
+    /// Keeps, under its name (the game asks for "turtleLily"), a season that runs from start to end
+    /// (local time, as the game reads it).
     /// </summary>
-    public void SetSeason(string name, JObject season)
+    public void SetSeason(string name, DateTime start, DateTime end)
     {
       lock (this)
       {
-        _seasons[name] = season;
+        _seasons[name] = new JObject { ["start_time"] = start.ToString(TimeFormat), ["end_time"] = end.ToString(TimeFormat) };
         _last = name;
       }
     }
 
-    /// <summary>
-    /// Keeps a season that runs from start to end (local time, as the game reads it).
-    /// </summary>
-    public void SetSeason(string name, DateTime start, DateTime end)
-    {
-      SetSeason(name, new JObject { ["start_time"] = start.ToString(TimeFormat), ["end_time"] = end.ToString(TimeFormat) });
-    }
-
     /// <summary>The hash the server gives a season: the SHA-1 of its JSON text.</summary>
-    public static string Hash(JObject season)
+    private static string Hash(JObject season)
     {
       byte[] text = Encoding.UTF8.GetBytes(season.ToString(Newtonsoft.Json.Formatting.None));
       return string.Concat(SHA1.HashData(text).Select(b => b.ToString("x2")));

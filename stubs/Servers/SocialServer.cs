@@ -13,7 +13,6 @@ namespace StandIns
   {
     public const int StatusBadToken = 2;
     public const int StatusBadReceiver = 3;
-    public const int StatusBlocked = 12;
 
     public class Contact
     {
@@ -21,13 +20,10 @@ namespace StandIns
       public string Photo = "";
       /// <summary>The contact plays the game.</summary>
       public bool Has;
-      /// <summary>The contact blocked messages from the game.</summary>
-      public bool Blocked;
     }
 
     public class User
     {
-      public string Token;
       public string Id;
       public string Name;
       public string Photo = "";
@@ -36,22 +32,16 @@ namespace StandIns
 
     private readonly Dictionary<string, User> _users = new Dictionary<string, User>();
     private readonly List<JObject> _messages = new List<JObject>();
-    private readonly List<JObject> _events = new List<JObject>();
-    private readonly List<JObject> _pings = new List<JObject>();
 
     /// <summary>The send_message bodies that were accepted.</summary>
     public List<JObject> Messages { get { lock (this) return new List<JObject>(_messages); } }
-    /// <summary>The report_event bodies.</summary>
-    public List<JObject> Events { get { lock (this) return new List<JObject>(_events); } }
-    /// <summary>The on_active_user bodies.</summary>
-    public List<JObject> Pings { get { lock (this) return new List<JObject>(_pings); } }
 
     /// <summary>
     /// Adds a user that the access token logs in as.
     /// </summary>
     public User AddUser(string token, string id, string name, string photo = "")
     {
-      lock (this) return _users[token] = new User { Token = token, Id = id, Name = name, Photo = photo };
+      lock (this) return _users[token] = new User { Id = id, Name = name, Photo = photo };
     }
 
     /// <summary>
@@ -69,8 +59,6 @@ namespace StandIns
       {
         _users.Clear();
         _messages.Clear();
-        _events.Clear();
-        _pings.Clear();
       }
     }
 
@@ -80,11 +68,7 @@ namespace StandIns
       string method = call.Path.StartsWith("/viberapi/1/") ? call.Path.Substring(12) : null;
       JObject body = call.Json();
       if (call.Method != "POST" || method == null || body == null) return HttpAnswer.Error(400, "POST of a JSON object to /viberapi/1/<method> wanted");
-      if (method == "on_active_user")
-      {
-        _pings.Add(body);
-        return Status(0);
-      }
+      if (method == "on_active_user") return Status(0);
       _users.TryGetValue((string)body["token"] ?? "", out User user);
       if (user == null) return Status(StatusBadToken);
       switch (method)
@@ -96,12 +80,10 @@ namespace StandIns
           foreach (var c in user.Contacts) book[c.Key] = new JObject { ["Name"] = c.Value.Name, ["Photo"] = c.Value.Photo, ["Has"] = c.Value.Has };
           return HttpAnswer.Json(new JObject { ["status"] = 0, ["AppAddressBook"] = book });
         case "send_message":
-          if (!user.Contacts.TryGetValue((string)body["dest"] ?? "", out Contact dest)) return Status(StatusBadReceiver);
-          if (dest.Blocked) return Status(StatusBlocked);
+          if (!user.Contacts.ContainsKey((string)body["dest"] ?? "")) return Status(StatusBadReceiver);
           _messages.Add(body);
           return Status(0);
         case "report_event":
-          _events.Add(body);
           return Status(0);
       }
       return HttpAnswer.Error(404, "no method " + method);

@@ -39,8 +39,6 @@ namespace StandIns
     private static readonly object _lock = new object();
     private static bool _started;
 
-    public static bool IsStarted { get { return _started; } }
-
     /// <summary>
     /// Starts the servers that are not running yet and sets GAME_HOSTS; calling it again does nothing.
     /// </summary>
@@ -90,7 +88,7 @@ namespace StandIns
     /// <summary>
     /// Each host, host:port or address:port that the game names, with the stand-in that answers it.
     /// </summary>
-    public static Dictionary<string, string> Mappings()
+    private static Dictionary<string, string> Mappings()
     {
       string game = Address + ":" + GameServer.Port;
       return new Dictionary<string, string>
@@ -144,7 +142,6 @@ namespace StandIns
     public string Method;
     public string Path;
     public NameValueCollection Query;
-    public string ContentType;
     public byte[] Body;
 
     public string Text { get { return Encoding.UTF8.GetString(Body); } }
@@ -256,7 +253,6 @@ namespace StandIns
           Method = context.Request.HttpMethod,
           Path = context.Request.Url.AbsolutePath,
           Query = HttpUtility.ParseQueryString(context.Request.Url.Query),
-          ContentType = context.Request.ContentType,
           Body = body.ToArray(),
         };
         lock (_calls) _calls.Add(call);

@@ -22,8 +22,6 @@ namespace StandIns
 
     public int Requests { get { return _requests; } }
 
-    public bool IsRunning { get { return _udp != null; } }
-
     /// <summary>
     /// Binds port 123 of StandInServers.Address; when that fails (an unprivileged process, or the port taken) it logs and runs without it.
     /// </summary>

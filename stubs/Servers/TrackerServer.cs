@@ -15,9 +15,6 @@ namespace StandIns
     public class Batch
     {
       public string Path;
-      public string App;
-      public string Version;
-      public string Session;
       public List<JObject> Events;
     }
 
@@ -44,7 +41,7 @@ namespace StandIns
       catch (Exception) { return HttpAnswer.Error(400, "events wanted"); }
       if (events is JObject one) events = new JArray(one);
       if (!(events is JArray list) || list.Any(e => !(e is JObject))) return HttpAnswer.Error(400, "events must be JSON objects");
-      _batches.Add(new Batch { Path = call.Path, App = form["app"], Version = form["version"], Session = form["session"], Events = list.Cast<JObject>().ToList() });
+      _batches.Add(new Batch { Path = call.Path, Events = list.Cast<JObject>().ToList() });
       return HttpAnswer.Json(new JObject { ["status"] = "ok", ["count"] = list.Count });
     }
   }

@@ -9,27 +9,25 @@ namespace SocialNetworks
   /// </summary>
   public class SignInService
   {
-    public readonly string Network;
+    private readonly string network;
 
     public SignInService(string network)
     {
-      Network = network;
+      this.network = network;
     }
 
-    public bool IsSignedIn { get; private set; }
+    public bool IsSignedIn { get { return false; } }
 
     /// <summary>
     /// Answers whether the player is signed in, with a message.
     /// </summary>
     public void SignIn(Action<bool, string> callback)
     {
-      IsSignedIn = false;
-      callback(false, Network + " sign-in is not available");
+      callback(false, network + " sign-in is not available");
     }
 
     public void SignOut()
     {
-      IsSignedIn = false;
     }
   }
 }

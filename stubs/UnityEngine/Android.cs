@@ -4,17 +4,13 @@ using System;
 namespace UnityEngine
 {
 
-  /// <summary>Constructing works; Call/Get answer default(T) (null for strings and objects).</summary>
+  /// <summary>Constructing works; Call/CallStatic/GetStatic answer default(T) (null for strings and objects).</summary>
   public class AndroidJavaObject : IDisposable
   {
-    public string ClassName { get; }
-    public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
+    public AndroidJavaObject(string className, params object[] args) { }
     public void Call(string methodName, params object[] args) { }
     public T Call<T>(string methodName, params object[] args) => default;
-    public void CallStatic(string methodName, params object[] args) { }
     public T CallStatic<T>(string methodName, params object[] args) => default;
-    public T Get<T>(string fieldName) => default;
-    public void Set<T>(string fieldName, T val) { }
     public T GetStatic<T>(string fieldName) => default;
     public void Dispose() { }
   }

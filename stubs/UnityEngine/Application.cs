@@ -11,43 +11,30 @@ namespace UnityEngine
   public enum RuntimePlatform
   {
     OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, WindowsWebPlayer = 5, WindowsEditor = 7,
-    IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, WP8Player = 21
+    IPhonePlayer = 8, Android = 11, LinuxEditor = 16, WebGLPlayer = 17, WP8Player = 21
   }
   public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-  public enum SystemLanguage
-  {
-    Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-    Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-    Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-    Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
-  }
+  public enum SystemLanguage { English, French, German, Portuguese, Russian, Spanish, Ukrainian }
 
   /// <summary>Device and app state; platform, reachability and language are settable; OpenURL and Quit are recorded.</summary>
   public static class Application
   {
-    public delegate void LogCallback(string condition, string stackTrace, LogType type);
     static string _dataPath;
 
     public static RuntimePlatform platform { get; set; }
     public static NetworkReachability internetReachability { get; set; }
     public static SystemLanguage systemLanguage { get; set; }
     public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
-    public static bool isPlaying => true;
-    public static bool runInBackground { get; set; }
     public static int targetFrameRate { get; set; }
     public static string version { get; set; }
-    public static string bundleIdentifier { get; set; }
-    public static string identifier { get => bundleIdentifier; set => bundleIdentifier = value; }
-    /// <summary>The link that opened the app last (set through OpenDeepLink).</summary>
-    public static string absoluteURL { get; private set; } = "";
+    public static string identifier { get; set; }
     public static event Action<string> deepLinkActivated;
-    /// <summary>Stand-in: the app is opened by a link; sets absoluteURL, brings the app back from the background
+    /// <summary>Stand-in: the app is opened by a link; brings the app back from the background
     /// (OnApplicationPause(false)) if an app that OpenURL opened had sent it there, and raises deepLinkActivated.</summary>
     public static void OpenDeepLink(string url)
     {
-      absoluteURL = url ?? "";
       if (_inBackground) { _inBackground = false; Engine.Broadcast("OnApplicationPause", false); }
-      deepLinkActivated?.Invoke(absoluteURL);
+      deepLinkActivated?.Invoke(url ?? "");
     }
     /// <summary>Stand-in: the URL schemes that apps on the device open (none by default). OpenURL of such a link
     /// opens that app, and the game goes to the background (OnApplicationPause(true)).</summary>
@@ -68,10 +55,7 @@ namespace UnityEngine
         return _dataPath;
       }
     }
-    public static string temporaryCachePath => Dir("cache");
-    public static string dataPath => Dir("data");
-    public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-    static string Dir(string n) { var d = Path.Combine(persistentDataPath, n); Directory.CreateDirectory(d); return d; }
+    public static string streamingAssetsPath => Path.Combine(persistentDataPath, "data", "StreamingAssets");
 
     /// <summary>URLs given to OpenURL, in order.</summary>
     public static readonly List<string> OpenedUrls = new List<string>();
@@ -87,37 +71,28 @@ namespace UnityEngine
     public static void Quit() { if (!QuitRequested) _quitPending = true; QuitRequested = true; Debug.Log("Application.Quit"); }
     internal static bool _quitPending;
 
-    public static event LogCallback logMessageReceived;
-    internal static void RaiseLog(string msg, string stack, LogType t)
-    {
-      logMessageReceived?.Invoke(msg, stack, t);
-    }
-
     public static int loadedLevel => SceneManager.GetActiveScene().buildIndex;
     public static string loadedLevelName => SceneManager.GetActiveScene().name;
     public static void LoadLevel(string name) => SceneManager.LoadScene(name);
     public static void LoadLevel(int index) => SceneManager.LoadScene(index);
     public static AsyncOperation LoadLevelAsync(string name) => SceneManager.LoadSceneAsync(name);
-    public static AsyncOperation LoadLevelAsync(int index) => SceneManager.LoadSceneAsync(index);
 
     internal static void ResetState()
     {
       platform = RuntimePlatform.Android;
       internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
       systemLanguage = SystemLanguage.English;
-      version = "1.0"; bundleIdentifier = "com.example.game";
-      targetFrameRate = -1; runInBackground = false;
+      version = "1.0"; identifier = "com.example.game";
+      targetFrameRate = -1;
       QuitRequested = _quitPending = false;
       lock (OpenedUrls) OpenedUrls.Clear();
       _dataPath = null;
-      logMessageReceived = null;
-      deepLinkActivated = null; absoluteURL = "";
+      deepLinkActivated = null;
       AppSchemes.Clear(); _inBackground = false;
     }
     static Application() => ResetState();
   }
 
-  public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
   public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
   /// <summary>Screen size (settable, 1080x1920 by default).</summary>
@@ -125,13 +100,10 @@ namespace UnityEngine
   {
     public static int width { get; set; }
     public static int height { get; set; }
-    public static float dpi { get; set; }
     public static int sleepTimeout { get; set; }
-    public static ScreenOrientation orientation { get; set; }
     internal static void ResetState()
     {
-      width = 1080; height = 1920; dpi = 320; sleepTimeout = SleepTimeout.SystemSetting;
-      orientation = ScreenOrientation.Portrait;
+      width = 1080; height = 1920; sleepTimeout = SleepTimeout.SystemSetting;
     }
     static Screen() => ResetState();
   }
@@ -148,23 +120,18 @@ namespace UnityEngine
       }
     }
     public static string deviceModel { get; set; } = "Stand-in Phone";
-    public static string deviceName { get; set; } = "stand-in";
     public static string operatingSystem { get; set; } = "Android OS 7.0 / API-24";
     public static int systemMemorySize { get; set; } = 2048;
   }
 
-  /// <summary>The on-screen keyboard: a holder of its text; the player/tests type through Opened.</summary>
+  /// <summary>The on-screen keyboard: a holder of its text; nothing is typed on it.</summary>
   public class TouchScreenKeyboard
   {
     public string text { get; set; }
     public bool active { get; set; }
     public bool done { get; set; }
     public static bool hideInput { get; set; }
-    public static bool visible => Opened != null && Opened.active && !Opened.done;
-    /// <summary>The last keyboard opened (stand-in).</summary>
-    public static TouchScreenKeyboard Opened { get; internal set; }
-    public static TouchScreenKeyboard Open(string text) =>
-      Opened = new TouchScreenKeyboard { text = text ?? "", active = true };
+    public static TouchScreenKeyboard Open(string text) => new TouchScreenKeyboard { text = text ?? "", active = true };
   }
 
   /// <summary>The asset bundle cache: nothing is ever cached.</summary>

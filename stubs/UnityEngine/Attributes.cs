@@ -20,6 +20,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Events
 {
-  public delegate void UnityAction<T0>(T0 arg0);
   public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 }

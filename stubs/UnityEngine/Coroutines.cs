@@ -11,7 +11,6 @@ namespace UnityEngine
   {
     internal MonoBehaviour _owner;
     internal IEnumerator _routine;
-    internal string _method;
     internal bool _done;
     internal int _kind, _frame; // kind: 0 next frame, 1 game seconds, 2 real seconds, 3 end of frame, 4 coroutine, 5 condition
     internal float _until;
@@ -25,7 +24,6 @@ namespace UnityEngine
     public WaitForSeconds(float seconds) { m_Seconds = seconds; }
   }
   public sealed class WaitForEndOfFrame : YieldInstruction { }
-  public sealed class WaitForFixedUpdate : YieldInstruction { }
 
   public abstract class CustomYieldInstruction : IEnumerator
   {
@@ -34,33 +32,13 @@ namespace UnityEngine
     public bool MoveNext() => keepWaiting;
     public virtual void Reset() { }
   }
-  public class WaitForSecondsRealtime : CustomYieldInstruction
-  {
-    float _end = -1;
-    public float waitTime { get; set; }
-    public WaitForSecondsRealtime(float time) { waitTime = time; }
-    public override bool keepWaiting
-    {
-      get
-      {
-        if (_end < 0) _end = Time.realtimeSinceStartup + waitTime;
-        if (Time.realtimeSinceStartup < _end) return true;
-        _end = -1;
-        return false;
-      }
-    }
-  }
 
   /// <summary>An operation done later (scene load, resource load); yieldable until isDone.</summary>
   public class AsyncOperation : YieldInstruction
   {
     bool _done;
     public bool isDone => _done;
-    public float progress => _done ? 1f : 0f;
-    public bool allowSceneActivation { get; set; } = true;
-    public int priority { get; set; }
-    public event Action<AsyncOperation> completed;
-    internal void Finish() { if (_done) return; _done = true; completed?.Invoke(this); }
+    internal void Finish() => _done = true;
   }
 
   /// <summary>The scheduler: steps coroutines after Update and at the end of the frame.</summary>
@@ -70,15 +48,15 @@ namespace UnityEngine
 
     internal static void Clear() => _all.Clear();
 
-    internal static Coroutine Start(MonoBehaviour mb, IEnumerator routine, string method)
+    internal static Coroutine Start(MonoBehaviour mb, IEnumerator routine)
     {
       if (routine == null) return null;
       if (!Object.Alive(mb) || mb._go == null || !mb._go.activeInHierarchy)
       {
-        Debug.LogError($"Coroutine couldn't be started because the the game object '{mb?.name}' is inactive!");
+        Debug.LogError($"StartCoroutine refused: the object '{mb?.name}' is inactive.");
         return null;
       }
-      var c = new Coroutine { _owner = mb, _routine = routine, _method = method };
+      var c = new Coroutine { _owner = mb, _routine = routine };
       (mb._coroutines ??= new List<Coroutine>()).Add(c);
       _all.Add(c);
       Advance(c);
@@ -108,7 +86,7 @@ namespace UnityEngine
           case AsyncOperation op: c._kind = 5; c._ready = () => op.isDone; return;
           case CustomYieldInstruction cy: c._kind = 5; c._ready = () => !cy.keepWaiting; return;
           case IEnumerator e:
-            var sub = Start(c._owner, e, null);
+            var sub = Start(c._owner, e);
             if (sub == null || sub._done) continue;
             c._kind = 4; sub._waiters.Add(c); return;
           default: return;

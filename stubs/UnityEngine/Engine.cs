@@ -24,17 +24,16 @@ namespace UnityEngine
   /// Engine.Spawn("Name", typeof(AppController))  inactive object + components, Placeholders.Fill, then activated.
   /// Placeholders.Fill(go)           null serialized Component/GameObject fields get blank children.
   /// Resources.RegisterPrefab("Windows/BankWindow", () => build)  template factory, wins over the name lookup.
-  /// Input.SetMousePosition(v), Input.SetMouseButton(0, true), Input.SetKey(KeyCode.Escape, true): held
+  /// Input.mousePosition = v, Input.SetMouseButton(0, true), Input.SetKey(KeyCode.Escape, true): held
   ///   states; "Down"/"Up" last one frame. go.SendMessage("OnMouseDown") is a tap.
   /// Application.platform / internetReachability / systemLanguage are settable; Application.OpenedUrls,
   ///   Application.QuitRequested record OpenURL and Quit. Engine.Broadcast("OnApplicationPause", true).
   /// Animator.AddClip(trigger or state, clip with AnimationEvents): SetTrigger/Play send the events' functions.
-  /// TouchScreenKeyboard.Opened: the keyboard last opened (set text/done). Application.OpenDeepLink(url).
-  /// Application.AppSchemes.Add("scheme"): an app on the device; OpenURL of its link pauses the game
-  ///   (OnApplicationPause(true)) until OpenDeepLink brings it back (OnApplicationPause(false)).
-  /// Engine.SetBuildScenes(names...): scene build order (default preloader, menu, map, game, ...).
-  /// Debug.Messages (log buffer), Debug.MessageLogged event, Debug.Echo (console, default true); exceptions
-  ///   thrown by messages and coroutines are logged there (LogType.Exception), not thrown.
+  /// Application.OpenDeepLink(url). Application.AppSchemes.Add("scheme"): an app on the device; OpenURL of
+  ///   its link pauses the game (OnApplicationPause(true)) until OpenDeepLink brings it back (OnApplicationPause(false)).
+  /// Scenes in build order: preloader, menu, map, game, special_season, seafriends, windows_tester.
+  /// Debug.Messages (log buffer, also written to the console); exceptions thrown by messages and
+  ///   coroutines are logged there (LogType.Exception), not thrown.
   /// Settings: GAME_DATA_PATH = persistentDataPath (PlayerPrefs file); GAME_HOSTS = "host[:port]=host:port,..."
   ///   rewrites WWW urls and Dns.GetHostEntry answers to this machine.
   /// </code>
@@ -48,8 +47,8 @@ namespace UnityEngine
     static readonly List<Func<bool>> _pending = new List<Func<bool>>();
     static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
     internal static int _assetScope, _frame;
-    internal static float _time, _unscaledTime, _sinceLevel, _timeScale = 1;
-    internal static string[] _buildScenes = { "preloader", "menu", "map", "game", "special_season", "seafriends", "windows_tester" };
+    internal static float _time, _unscaledTime, _timeScale = 1;
+    internal static readonly string[] _buildScenes = { "preloader", "menu", "map", "game", "special_season", "seafriends", "windows_tester" };
     internal static string _scene = "preloader";
 
     /// <summary>Frames are paced to real time (the player sets it).</summary>
@@ -59,7 +58,6 @@ namespace UnityEngine
 
     class Timer { public MonoBehaviour mb; public string name; public float at, repeat; public Action act; public bool dead; }
 
-    public static void SetBuildScenes(params string[] names) => _buildScenes = names;
     internal static int BuildIndex(string name) => Array.IndexOf(_buildScenes, name);
 
     /// <summary>Destroys every object and resets time, scenes, Random, Input, settings and PlayerPrefs.</summary>
@@ -71,8 +69,8 @@ namespace UnityEngine
       _objects.Clear(); _loose.Clear(); _destroyQueue.Clear(); _timers.Clear();
       lock (_pending) _pending.Clear();
       Coroutines.Clear();
-      _frame = 0; _time = _unscaledTime = _sinceLevel = 0; _timeScale = 1;
-      _scene = _buildScenes.Length > 0 ? _buildScenes[0] : "";
+      _frame = 0; _time = _unscaledTime = 0; _timeScale = 1;
+      _scene = _buildScenes[0];
       SceneManager.ResetState();
       Random.InitState(seed);
       Application.ResetState(); Screen.ResetState(); Input.ResetState(); Debug.ResetState();
@@ -83,7 +81,6 @@ namespace UnityEngine
     public static void LoadFirstScene(string name = null)
     {
       _scene = name ?? _buildScenes[0];
-      _sinceLevel = 0;
       SceneManager.RaiseLoaded(false);
     }
 
@@ -92,7 +89,7 @@ namespace UnityEngine
     {
       var sw = Stopwatch.StartNew();
       _frame++;
-      _unscaledTime += FrameTime; _time += FrameTime * _timeScale; _sinceLevel += FrameTime * _timeScale;
+      _unscaledTime += FrameTime; _time += FrameTime * _timeScale;
       var mbs = new List<MonoBehaviour>();
       foreach (var go in _objects.ToArray())
         if (go.activeInHierarchy)
@@ -165,7 +162,6 @@ namespace UnityEngine
     internal static void Register(GameObject go)
     {
       if (_assetScope > 0) { go._asset = true; return; }
-      go._scene = _scene;
       _objects.Add(go);
     }
 
@@ -245,7 +241,7 @@ namespace UnityEngine
           foreach (var g in all) Kill(g);
           break;
         case Transform _:
-          Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+          Debug.LogError("Destroy: a Transform goes only with its GameObject.");
           break;
         case Component comp:
           if (comp is MonoBehaviour m)
@@ -253,7 +249,7 @@ namespace UnityEngine
             Sleep(m);
             if (m._awoken) Messages.Call(m, "OnDestroy");
             Coroutines.StopAll(m);
-            CancelTimers(m, null);
+            CancelTimers(m);
           }
           comp._destroyed = true;
           comp._go?._components.Remove(comp);
@@ -270,7 +266,7 @@ namespace UnityEngine
     {
       foreach (var c in g._components)
       {
-        if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); CancelTimers(mb, null); }
+        if (c is MonoBehaviour mb) { Coroutines.StopAll(mb); CancelTimers(mb); }
         c._destroyed = true;
       }
       g._destroyed = true;
@@ -280,12 +276,10 @@ namespace UnityEngine
     internal static void AddTimer(MonoBehaviour mb, string name, float time, float repeat) =>
       _timers.Add(new Timer { mb = mb, name = name, at = _time + time, repeat = repeat });
     internal static void After(float time, Action act) => _timers.Add(new Timer { act = act, at = _time + time });
-    internal static void CancelTimers(MonoBehaviour mb, string name)
+    internal static void CancelTimers(MonoBehaviour mb)
     {
-      foreach (var t in _timers) if (t.mb == (object)mb && (name == null || t.name == name)) t.dead = true;
+      foreach (var t in _timers) if (t.mb == (object)mb) t.dead = true;
     }
-    internal static bool HasTimer(MonoBehaviour mb, string name) =>
-      _timers.Any(t => !t.dead && t.mb == (object)mb && (name == null || t.name == name));
     static void RunTimers()
     {
       foreach (var t in _timers.ToArray())
@@ -318,20 +312,12 @@ namespace UnityEngine
         return _types[key] = t;
       }
     }
-    internal static bool TypeNamed(Type t, string name)
-    {
-      for (; t != null; t = t.BaseType) if (t.Name == name || t.FullName == name) return true;
-      return false;
-    }
   }
 
   public static class Time
   {
     public static float deltaTime => Engine.FrameTime * Engine._timeScale;
-    public static float unscaledDeltaTime => Engine.FrameTime;
     public static float time => Engine._time;
-    public static float unscaledTime => Engine._unscaledTime;
-    public static float timeSinceLevelLoad => Engine._sinceLevel;
     public static float realtimeSinceStartup => Engine._unscaledTime;
     public static int frameCount => Engine._frame;
     public static float timeScale { get => Engine._timeScale; set => Engine._timeScale = Math.Max(0, value); }

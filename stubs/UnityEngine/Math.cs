@@ -4,24 +4,12 @@ using System;
 namespace UnityEngine
 {
   [Serializable]
-  public struct Vector2 : IEquatable<Vector2>
+  public struct Vector2
   {
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
-    public static Vector2 zero => new Vector2(0, 0);
-    public static Vector2 one => new Vector2(1, 1);
-    public static Vector2 up => new Vector2(0, 1);
-    public static Vector2 down => new Vector2(0, -1);
-    public static Vector2 left => new Vector2(-1, 0);
-    public static Vector2 right => new Vector2(1, 0);
     public float sqrMagnitude => x * x + y * y;
     public float magnitude => (float)Math.Sqrt(sqrMagnitude);
-    public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-    public void Normalize() { this = normalized; }
-    public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-    public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-    public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-    public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
     public static Vector2 MoveTowards(Vector2 c, Vector2 t, float d)
     {
       Vector2 v = t - c; float m = v.magnitude;
@@ -29,18 +17,10 @@ namespace UnityEngine
     }
     public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-    public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
     public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-    public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-    public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
     public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-    public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
-    public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
     public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
     public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-    public bool Equals(Vector2 o) => x == o.x && y == o.y;
-    public override bool Equals(object o) => o is Vector2 v && Equals(v);
-    public override int GetHashCode() => HashCode.Combine(x, y);
     public override string ToString() => $"({x:F1}, {y:F1})";
   }
 
@@ -57,13 +37,9 @@ namespace UnityEngine
     public static Vector3 left => new Vector3(-1, 0, 0);
     public static Vector3 right => new Vector3(1, 0, 0);
     public static Vector3 forward => new Vector3(0, 0, 1);
-    public static Vector3 back => new Vector3(0, 0, -1);
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => (float)Math.Sqrt(sqrMagnitude);
     public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-    public void Normalize() { this = normalized; }
-    public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
-    public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 Cross(Vector3 a, Vector3 b) =>
       new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -100,7 +76,6 @@ namespace UnityEngine
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
     public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-    public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
     public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
     public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
     public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
@@ -122,40 +97,16 @@ namespace UnityEngine
     {
       return AngleAxis(ey, Vector3.up) * AngleAxis(ex, Vector3.right) * AngleAxis(ez, Vector3.forward);
     }
-    public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
     public static Quaternion AngleAxis(float deg, Vector3 axis)
     {
       Vector3 n = axis.normalized; float h = deg * Mathf.Deg2Rad / 2, s = (float)Math.Sin(h);
       return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
-    }
-    public Vector3 eulerAngles
-    {
-      get
-      {
-        // Inverse of Euler: z-x-y order.
-        float sx = 2 * (w * x - y * z);
-        float ax = Math.Abs(sx) >= 1 ? Math.Sign(sx) * 90f : (float)Math.Asin(sx) * Mathf.Rad2Deg;
-        float ay, az;
-        if (Math.Abs(sx) < 0.9999f)
-        {
-          ay = (float)Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y)) * Mathf.Rad2Deg;
-          az = (float)Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z)) * Mathf.Rad2Deg;
-        }
-        else
-        {
-          ay = (float)Math.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z)) * Mathf.Rad2Deg;
-          az = 0;
-        }
-        return new Vector3(Mathf.Repeat(ax, 360), Mathf.Repeat(ay, 360), Mathf.Repeat(az, 360));
-      }
-      set { this = Euler(value); }
     }
     public static Quaternion Inverse(Quaternion q)
     {
       float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
       return n < 1e-12f ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
     }
-    public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
     /// <summary>Rotation whose forward is fwd and whose up is as close to up as it can be.</summary>
     public static Quaternion LookRotation(Vector3 fwd, Vector3 up)
     {
@@ -168,22 +119,6 @@ namespace UnityEngine
       return new Quaternion((f.x + r.z) / s, (f.y + u.z) / s, s / 4, (r.y - u.x) / s);
     }
     public static Quaternion LookRotation(Vector3 fwd) => LookRotation(fwd, Vector3.up);
-    public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => Slerp(a, b, t);
-    public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-    {
-      t = Mathf.Clamp01(t);
-      float d = Dot(a, b);
-      if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-      float ka = 1 - t, kb = t;
-      if (d < 0.9995f)
-      {
-        float th = (float)Math.Acos(d), s = (float)Math.Sin(th);
-        ka = (float)Math.Sin((1 - t) * th) / s; kb = (float)Math.Sin(t * th) / s;
-      }
-      var q = new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb);
-      float m = (float)Math.Sqrt(Dot(q, q));
-      return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-    }
     public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
       a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
       a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -195,10 +130,6 @@ namespace UnityEngine
       Vector3 t = Vector3.Cross(u, v) * 2;
       return v + t * q.w + Vector3.Cross(u, t);
     }
-    public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-    public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-    public override bool Equals(object o) => o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
-    public override int GetHashCode() => HashCode.Combine(x, y, z, w);
     public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
   }
 
@@ -209,19 +140,10 @@ namespace UnityEngine
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public Color(float r, float g, float b) : this(r, g, b, 1) { }
     public static Color white => new Color(1, 1, 1, 1);
-    public static Color black => new Color(0, 0, 0, 1);
-    public static Color red => new Color(1, 0, 0, 1);
-    public static Color green => new Color(0, 1, 0, 1);
-    public static Color blue => new Color(0, 0, 1, 1);
-    public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
-    public static Color clear => new Color(0, 0, 0, 0);
     public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return x + (y - x) * t; }
     public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
     public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-    public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
     public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-    public static Color operator *(float d, Color x) => x * d;
-    public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
     public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
     public static bool operator !=(Color x, Color y) => !(x == y);
     public override bool Equals(object o) => o is Color c && this == c;
@@ -237,7 +159,6 @@ namespace UnityEngine
     public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
     public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
     static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255);
-    public static Color32 Lerp(Color32 x, Color32 y, float t) => Color.Lerp(x, y, t);
     public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
   }
 
@@ -246,12 +167,6 @@ namespace UnityEngine
   {
     public float x, y, width, height;
     public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-    public Rect(Vector2 pos, Vector2 size) : this(pos.x, pos.y, size.x, size.y) { }
-    public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
-    public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
-    public Vector2 center { get => new Vector2(x + width / 2, y + height / 2); set { x = value.x - width / 2; y = value.y - height / 2; } }
-    public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
-    public bool Contains(Vector3 p) => Contains((Vector2)p);
     public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
     public static bool operator !=(Rect a, Rect b) => !(a == b);
     public override bool Equals(object o) => o is Rect r && this == r;
@@ -272,11 +187,6 @@ namespace UnityEngine
     public void SetMinMax(Vector3 mn, Vector3 mx) { m_Extents = (mx - mn) * 0.5f; m_Center = mn + m_Extents; }
     public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
     public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-    public bool Contains(Vector3 p)
-    {
-      Vector3 mn = min, mx = max;
-      return p.x >= mn.x && p.x <= mx.x && p.y >= mn.y && p.y <= mx.y && p.z >= mn.z && p.z <= mx.z;
-    }
     public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
     public static bool operator !=(Bounds a, Bounds b) => !(a == b);
     public override bool Equals(object o) => o is Bounds b && this == b;
@@ -287,57 +197,21 @@ namespace UnityEngine
   public static class Mathf
   {
     public const float PI = (float)Math.PI;
-    public const float Infinity = float.PositiveInfinity;
     public const float Deg2Rad = PI / 180f;
     public const float Rad2Deg = 180f / PI;
-    public static readonly float Epsilon = float.Epsilon;
     public static float Sin(float f) => (float)Math.Sin(f);
     public static float Cos(float f) => (float)Math.Cos(f);
-    public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
     public static float Sqrt(float f) => (float)Math.Sqrt(f);
     public static float Abs(float f) => Math.Abs(f);
     public static int Abs(int i) => Math.Abs(i);
-    public static float Min(float a, float b) => a < b ? a : b;
     public static int Min(int a, int b) => a < b ? a : b;
     public static float Min(params float[] v) => v.Length == 0 ? 0 : System.Linq.Enumerable.Min(v);
-    public static float Max(params float[] v) => v.Length == 0 ? 0 : System.Linq.Enumerable.Max(v);
     public static float Max(float a, float b) => a > b ? a : b;
     public static int Max(int a, int b) => a > b ? a : b;
-    public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-    public static float Log(float f) => (float)Math.Log(f);
-    public static float Log(float f, float b) => (float)Math.Log(f, b);
-    public static float Ceil(float f) => (float)Math.Ceiling(f);
-    public static float Floor(float f) => (float)Math.Floor(f);
-    public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
     public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-    public static int FloorToInt(float f) => (int)Math.Floor(f);
     public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
-    public static float Sign(float f) => f >= 0 ? 1f : -1f;
     public static float Clamp(float v, float a, float b) => v < a ? a : v > b ? b : v;
-    public static int Clamp(int v, int a, int b) => v < a ? a : v > b ? b : v;
     public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static float MoveTowards(float c, float t, float d) => Math.Abs(t - c) <= d ? t : c + Sign(t - c) * d;
-    public static float SmoothDamp(float c, float t, ref float v, float time) =>
-      SmoothDamp(c, t, ref v, time, Infinity, Time.deltaTime);
-    public static float SmoothDamp(float c, float t, ref float v, float time, float maxSpeed) =>
-      SmoothDamp(c, t, ref v, time, maxSpeed, Time.deltaTime);
-    public static float SmoothDamp(float c, float target, ref float v, float time, float maxSpeed, float dt)
-    {
-      time = Math.Max(0.0001f, time);
-      float o = 2f / time, x = o * dt, e = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-      float ch = c - target, orig = target, maxCh = maxSpeed * time;
-      ch = Clamp(ch, -maxCh, maxCh);
-      target = c - ch;
-      float tmp = (v + o * ch) * dt;
-      v = (v - o * tmp) * e;
-      float r = target + (ch + tmp) * e;
-      if (orig - c > 0 == r > orig) { r = orig; v = (r - orig) / dt; }
-      return r;
-    }
-    public static bool Approximately(float a, float b) =>
-      Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8);
-    public static float Repeat(float t, float len) => Clamp(t - Floor(t / len) * len, 0, len);
-    public static float PingPong(float t, float len) { t = Repeat(t, len * 2); return len - Math.Abs(t - len); }
   }
 }

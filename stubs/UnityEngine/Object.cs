@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-  public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
   /// <summary>Base of engine objects. A destroyed object compares equal to null.</summary>
   public class Object
   {
@@ -16,7 +14,6 @@ namespace UnityEngine
     string _name;
 
     public virtual string name { get => _name; set => _name = value; }
-    public HideFlags hideFlags { get; set; }
     public int GetInstanceID() { if (_id == 0) _id = System.Threading.Interlocked.Increment(ref _nextId); return _id; }
     internal static bool Alive(Object o) => !ReferenceEquals(o, null) && !o._destroyed;
 
@@ -43,40 +40,25 @@ namespace UnityEngine
       else Engine.QueueDestroy(obj);
     }
     public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-    public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
     public static void DontDestroyOnLoad(Object target)
     {
       var go = target as GameObject ?? (target as Component)?.gameObject;
       if (go == null) return;
-      if (go.transform.parent != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
+      if (go.transform.parent != null) { Debug.LogWarning("DontDestroyOnLoad ignored: " + go.name + " is not a root object."); return; }
       go._dontDestroy = true;
     }
 
-    public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
-    public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null, null);
-    public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-      Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-      Cloner.Instantiate(original, null, true, position, rotation);
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-      Cloner.Instantiate(original, parent, true, position, rotation);
+    public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, null);
+    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, position, rotation);
     public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-    public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-    public static T Instantiate<T>(T original, Transform parent, bool worldSpace) where T : Object => (T)Instantiate((Object)original, parent, worldSpace);
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
       (T)Instantiate((Object)original, position, rotation);
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-      (T)Instantiate((Object)original, position, rotation, parent);
 
     /// <summary>Objects of a type (base types and interfaces too) on active GameObjects of the scene.</summary>
-    public static Object[] FindObjectsOfType(Type type) => FindAll(type, false).ToArray();
-    public static Object[] FindObjectsOfType(Type type, bool includeInactive) => FindAll(type, includeInactive).ToArray();
     public static T[] FindObjectsOfType<T>() where T : Object => FindAll(typeof(T), false).Cast<T>().ToArray();
     public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindAll(typeof(T), includeInactive).Cast<T>().ToArray();
     public static Object FindObjectOfType(Type type) => FindAll(type, false).FirstOrDefault();
-    public static Object FindObjectOfType(Type type, bool includeInactive) => FindAll(type, includeInactive).FirstOrDefault();
     public static T FindObjectOfType<T>() where T : Object => (T)FindAll(typeof(T), false).FirstOrDefault();
-    public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindAll(typeof(T), includeInactive).FirstOrDefault();
 
     static IEnumerable<Object> FindAll(Type type, bool includeInactive)
     {

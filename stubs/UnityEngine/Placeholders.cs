@@ -7,14 +7,14 @@ namespace UnityEngine
   /// <summary>
   /// Stand-in only. In a Resources template and in the objects the player builds, a null serialized
   /// reference to a GameObject or a concrete Component type gets a new child named after the field,
-  /// carrying that component; a null texture, sprite, audio clip, font, material or mesh gets a blank one. Abstract and interface types, arrays and lists stay as they are; a field
+  /// carrying that component; a null texture, audio clip, font, material or mesh gets a blank one. Abstract and interface types, arrays and lists stay as they are; a field
   /// typed as a component that its class requires ([RequireComponent]) points at the object's own one (as the
   /// prefab wires it); another field whose type is a component type of the object itself or one of its parents stays null.
   /// </summary>
   public static class Placeholders
   {
     const int MaxDepth = 6;
-    static readonly HashSet<Type> Blank = new HashSet<Type> { typeof(Texture), typeof(Texture2D), typeof(Sprite), typeof(AudioClip), typeof(Font), typeof(Material), typeof(Mesh) };
+    static readonly HashSet<Type> Blank = new HashSet<Type> { typeof(Texture), typeof(Texture2D), typeof(AudioClip), typeof(Font), typeof(Material), typeof(Mesh) };
 
     public static void Fill(GameObject root)
     {

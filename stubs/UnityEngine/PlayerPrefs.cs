@@ -26,7 +26,7 @@ namespace UnityEngine
           {
             var v = (JObject)p.Value;
             string t = (string)v["t"];
-            _values[p.Name] = t == "i" ? (int)v["v"] : t == "f" ? (float)v["v"] : (object)(string)v["v"];
+            _values[p.Name] = t == "i" ? (int)v["v"] : (object)(string)v["v"];
           }
         return _values;
       }
@@ -42,7 +42,7 @@ namespace UnityEngine
     {
       var o = new JObject();
       foreach (var kv in Values)
-        o[kv.Key] = new JObject { ["t"] = kv.Value is int ? "i" : kv.Value is float ? "f" : "s", ["v"] = JToken.FromObject(kv.Value) };
+        o[kv.Key] = new JObject { ["t"] = kv.Value is int ? "i" : "s", ["v"] = JToken.FromObject(kv.Value) };
       var tmp = FilePath + ".tmp";
       File.WriteAllText(tmp, o.ToString(Formatting.Indented));
       File.Move(tmp, FilePath, true);
@@ -50,16 +50,12 @@ namespace UnityEngine
 
     public static int GetInt(string key) => Get(key, 0);
     public static int GetInt(string key, int defaultValue) => Get(key, defaultValue);
-    public static float GetFloat(string key) => Get(key, 0f);
-    public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
     public static string GetString(string key) => Get(key, "");
     public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
     public static void SetInt(string key, int value) => Set(key, value);
-    public static void SetFloat(string key, float value) => Set(key, value);
     public static void SetString(string key, string value) => Set(key, value ?? "");
     public static bool HasKey(string key) { lock (_lock) return Values.ContainsKey(key); }
     public static void DeleteKey(string key) { lock (_lock) if (Values.Remove(key)) Write(); }
-    public static void DeleteAll() { lock (_lock) { Values.Clear(); Write(); } }
     public static void Save() { lock (_lock) Write(); }
   }
 }

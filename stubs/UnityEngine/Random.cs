@@ -6,19 +6,13 @@ namespace UnityEngine
   public static class Random
   {
     static System.Random _rng = new System.Random(0);
-    static int _seed;
 
-    public static int seed { get => _seed; set => InitState(value); }
-    public static void InitState(int s) { _seed = s; _rng = new System.Random(s); }
+    public static void InitState(int s) { _rng = new System.Random(s); }
     /// <summary>Float in [min, max], both ends included.</summary>
     public static float Range(float min, float max) => min + (float)_rng.NextDouble() * (max - min);
     /// <summary>Int in [min, max); min when max is not above min.</summary>
     public static int Range(int min, int max) => max <= min ? min : _rng.Next(min, max);
     public static float value => (float)_rng.NextDouble();
-    public static Vector2 insideUnitCircle
-    {
-      get { float a = Range(0, 2 * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); }
-    }
   }
 
   [Serializable]
@@ -35,9 +29,7 @@ namespace UnityEngine
   public class AnimationCurve
   {
     public Keyframe[] keys = new Keyframe[0];
-    public AnimationCurve() { }
     public AnimationCurve(params Keyframe[] keys) { this.keys = (Keyframe[])keys.Clone(); Sort(); }
-    public int length => keys.Length;
     void Sort() => Array.Sort(keys, (a, b) => a.time.CompareTo(b.time));
 
     public float Evaluate(float t)
@@ -65,7 +57,5 @@ namespace UnityEngine
       float k = t1 == t0 ? 0 : (v1 - v0) / (t1 - t0);
       return new AnimationCurve(new Keyframe(t0, v0, 0, k), new Keyframe(t1, v1, k, 0));
     }
-    public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) =>
-      new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
   }
 }

@@ -1,4 +1,4 @@
-// Engine stand-in (UnityEngine): renderers, TextMesh, Mesh, Material, Shader, Font, Sprite, Camera, colliders — plain holders.
+// Engine stand-in (UnityEngine): renderers, TextMesh, Mesh, Material, Font, Camera, colliders — plain holders.
 using System;
 using System.Linq;
 
@@ -16,14 +16,13 @@ namespace UnityEngine
     [SerializeField] Material m_Material;
     [SerializeField] bool m_Disabled;
     public bool enabled { get => !m_Disabled; set => m_Disabled = !value; }
-    public int sortingOrder { get; set; }
     public Material sharedMaterial { get => m_Material; set => m_Material = value; }
     /// <summary>This renderer's own material: a copy of the shared one made on first use, as Unity does.</summary>
     public Material material
     {
       get
       {
-        if (!_own) { m_Material = m_Material == null ? new Material((Shader)null) : new Material(m_Material); _own = true; }
+        if (!_own) { m_Material = m_Material == null ? new Material() : new Material(m_Material); _own = true; }
         return m_Material;
       }
       set { m_Material = value; _own = true; }
@@ -62,34 +61,14 @@ namespace UnityEngine
     public Vector2[] uv { get => Copy(_uv); set => _uv = Copy(value); }
     public Color[] colors { get => Copy(_c); set => _c = Copy(value); }
     public int[] triangles { get => Copy(_t); set => _t = Copy(value); }
-    public int vertexCount => _v.Length;
-    public Bounds bounds
-    {
-      get
-      {
-        if (_v.Length == 0) return default;
-        var b = new Bounds(_v[0], Vector3.zero);
-        foreach (var p in _v) b.Encapsulate(p);
-        return b;
-      }
-    }
-    public void RecalculateBounds() { }
     public void RecalculateNormals() { }
-    public void Clear() { _v = new Vector3[0]; _uv = new Vector2[0]; _c = new Color[0]; _t = new int[0]; }
   }
 
-  public class Shader : Object
-  {
-    public static Shader Find(string name) => new Shader { name = name };
-  }
-
-  /// <summary>Keeps the colour and texture set on it.</summary>
+  /// <summary>Keeps the texture set on it.</summary>
   public class Material : Object
   {
-    public Material(Shader shader) { this.shader = shader; name = ""; }
-    public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
-    public Shader shader { get; set; }
-    public Color color { get; set; } = Color.white;
+    public Material() { name = ""; }
+    public Material(Material source) { mainTexture = source.mainTexture; name = source.name; }
     public Texture mainTexture { get; set; }
   }
 
@@ -108,7 +87,6 @@ namespace UnityEngine
     [SerializeField] float m_CharacterSize = 1, m_LineSpacing = 1;
     [SerializeField] TextAnchor m_Anchor;
     [SerializeField] TextAlignment m_Alignment;
-    [SerializeField] bool m_RichText = true;
     [SerializeField] Color m_Color = Color.white;
     public string text { get => m_Text; set => m_Text = value ?? ""; }
     public Font font { get => m_Font; set => m_Font = value; }
@@ -117,15 +95,14 @@ namespace UnityEngine
     public float lineSpacing { get => m_LineSpacing; set => m_LineSpacing = value; }
     public TextAnchor anchor { get => m_Anchor; set => m_Anchor = value; }
     public TextAlignment alignment { get => m_Alignment; set => m_Alignment = value; }
-    public bool richText { get => m_RichText; set => m_RichText = value; }
     public Color color { get => m_Color; set => m_Color = value; }
 
-    /// <summary>World box: 0.1 high per line and 0.06 wide per character at characterSize 1 (font size 13), placed by anchor.</summary>
+    /// <summary>World box: 0.1 high per line and 0.06 wide per character (rich-text tags left out) at characterSize 1 (font size 13), placed by anchor.</summary>
     internal Bounds WorldBounds()
     {
       var t = transform;
       if (string.IsNullOrEmpty(m_Text)) return new Bounds(t.position, Vector3.zero);
-      var lines = (m_RichText ? System.Text.RegularExpressions.Regex.Replace(m_Text, "<[^>]*>", "") : m_Text).Split('\n');
+      var lines = System.Text.RegularExpressions.Regex.Replace(m_Text, "<[^>]*>", "").Split('\n');
       float h = 0.1f * m_CharacterSize * (m_FontSize > 0 ? m_FontSize / 13f : 1f);
       var size = new Vector2(lines.Max(l => l.Length) * h * 0.6f, h * (1 + (lines.Length - 1) * m_LineSpacing));
       int a = (int)m_Anchor;
@@ -142,36 +119,13 @@ namespace UnityEngine
     public virtual int height { get => m_Height; set => m_Height = value; }
   }
 
-  public sealed class Sprite : Object
-  {
-    public Texture2D texture { get; private set; }
-    public Rect rect { get; private set; }
-    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-      new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
-  }
-
   /// <summary>An orthographic view of the screen (Screen.width x Screen.height pixels), centred on the camera.</summary>
   public class Camera : Behaviour
   {
     [SerializeField] float m_OrthographicSize = 5;
-    public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
     public float aspect => Screen.height == 0 ? 1 : (float)Screen.width / Screen.height;
-    /// <summary>The enabled camera tagged MainCamera, else the first enabled camera.</summary>
-    public static Camera main
-    {
-      get
-      {
-        var all = FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
-        return all.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? all.FirstOrDefault();
-      }
-    }
     public Vector3 ScreenToWorldPoint(Vector3 p) => transform.TransformPoint(new Vector3(
       (p.x / Screen.width * 2 - 1) * m_OrthographicSize * aspect / Scale.x, (p.y / Screen.height * 2 - 1) * m_OrthographicSize / Scale.y, p.z));
-    public Vector3 WorldToScreenPoint(Vector3 w)
-    {
-      var l = transform.InverseTransformPoint(w);
-      return new Vector3((l.x * Scale.x / (m_OrthographicSize * aspect) + 1) / 2 * Screen.width, (l.y * Scale.y / m_OrthographicSize + 1) / 2 * Screen.height, l.z);
-    }
     Vector3 Scale { get { var s = transform.lossyScale; return new Vector3(s.x == 0 ? 1 : s.x, s.y == 0 ? 1 : s.y, 1); } }
   }
 

@@ -13,8 +13,6 @@ namespace UnityEngine
   public class TextAsset : Object
   {
     readonly byte[] _bytes;
-    public TextAsset() : this("") { }
-    public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text ?? ""); }
     internal TextAsset(byte[] bytes) { _bytes = bytes; }
     public string text
     {
@@ -24,24 +22,23 @@ namespace UnityEngine
         return Encoding.UTF8.GetString(_bytes, skip, _bytes.Length - skip);
       }
     }
-    public byte[] bytes => (byte[])_bytes.Clone();
     public override string ToString() => text;
   }
 
   /// <summary>
-  /// Loads from the output folder's Resources/: TextAssets (.json, .txt, .bytes), ScriptableObjects filled
+  /// Loads from the output folder's Resources/: TextAssets (.json, .txt), ScriptableObjects filled
   /// from their JSON, and prefab templates: a registered factory, else a GameObject with the component
-  /// that the path's last segment names (placeholders filled). Textures, sprites, clips, fonts are blank.
+  /// that the path's last segment names (placeholders filled). Textures, clips, fonts are blank.
   /// </summary>
   public static class Resources
   {
     static readonly Dictionary<string, Func<GameObject>> _factories = new Dictionary<string, Func<GameObject>>();
     static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();
-    static readonly string[] _exts = { "", ".json", ".txt", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml" };
-    static readonly Type[] _blank = { typeof(Texture), typeof(Texture2D), typeof(Sprite), typeof(AudioClip), typeof(Font), typeof(Material), typeof(Mesh) };
+    static readonly string[] _exts = { "", ".json", ".txt" };
+    static readonly Type[] _blank = { typeof(Texture), typeof(Texture2D), typeof(AudioClip), typeof(Font), typeof(Material), typeof(Mesh) };
 
     /// <summary>Folder of the data files (the output folder's Resources/ by default).</summary>
-    public static string Folder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+    static readonly string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
     /// <summary>Stand-in: a factory for a prefab path; it runs once, as an asset (no messages), then is cached.</summary>
     public static void RegisterPrefab(string path, Func<GameObject> build) { lock (_factories) _factories[Norm(path)] = build; }
@@ -119,23 +116,12 @@ namespace UnityEngine
 
     internal static Object Blank(Type type, string name)
     {
-      var o = type == typeof(Texture) || type == typeof(Texture2D) ? new Texture2D(2, 2) : type == typeof(Material) ? new Material((Shader)null) : (Object)Cloner.Create(type);
+      var o = type == typeof(Texture) || type == typeof(Texture2D) ? new Texture2D(2, 2) : (Object)Cloner.Create(type);
       o.name = name;
       return o;
     }
 
-    public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-    public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-    public static Object[] LoadAll(string path, Type type)
-    {
-      var dir = Path.Combine(Folder, Norm(path));
-      if (!Directory.Exists(dir)) { var one = Load(path, type); return one == null ? new Object[0] : new[] { one }; }
-      return Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
-        .Select(f => Path.GetRelativePath(Folder, f).Replace('\\', '/'))
-        .Select(f => Load(f.Substring(0, f.Length - Path.GetExtension(f).Length), type)).Where(o => o != null).ToArray();
-    }
     public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
-    public static void UnloadAsset(Object assetToUnload) { }
   }
 
   /// <summary>Unity's JSON: the serialized fields (public or [SerializeField]), handed on to Newtonsoft.Json.</summary>
@@ -160,14 +146,11 @@ namespace UnityEngine
       ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
       FloatParseHandling = FloatParseHandling.Double,
     };
-    public static string ToJson(object obj) => ToJson(obj, false);
-    public static string ToJson(object obj, bool prettyPrint) =>
-      obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, _settings);
     public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
     public static object FromJson(string json, Type type)
     {
       if (string.IsNullOrEmpty(json)) return null;
-      if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+      if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("JsonUtility.FromJson: engine objects (" + type.Name + ") are not made from JSON.");
       var o = Cloner.Create(type);
       JsonConvert.PopulateObject(json, o, _settings);
       return o;
@@ -181,8 +164,7 @@ namespace UnityEngine
   /// <summary>Asset bundles: none can be loaded off a device.</summary>
   public class AssetBundle : Object
   {
-    public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
-    public AssetBundleRequest LoadAssetAsync(string name, Type type) { var r = new AssetBundleRequest(); r.Finish(); return r; }
+    public AssetBundleRequest LoadAssetAsync(string name) { var r = new AssetBundleRequest(); r.Finish(); return r; }
     public void Unload(bool unloadAllLoadedObjects) => _destroyed = true;
   }
   public class AssetBundleRequest : AsyncOperation

@@ -6,7 +6,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-  public enum LoadSceneMode { Single = 0, Additive = 1 }
+  public enum LoadSceneMode { Single = 0 }
 
   public struct Scene
   {
@@ -14,18 +14,6 @@ namespace UnityEngine.SceneManagement
     internal Scene(string name) { _name = name; }
     public string name => _name;
     public int buildIndex => Engine.BuildIndex(_name);
-    public string path => _name == null ? "" : "Assets/Scenes/" + _name + ".unity";
-    public bool isLoaded => _name != null && _name == Engine._scene;
-    public bool IsValid() => !string.IsNullOrEmpty(_name);
-    public GameObject[] GetRootGameObjects()
-    {
-      var n = _name;
-      return Engine.SceneObjects().Where(g => !g._destroyed && g._transform._parent == null && !g._dontDestroy && g._scene == n).ToArray();
-    }
-    public static bool operator ==(Scene a, Scene b) => a._name == b._name;
-    public static bool operator !=(Scene a, Scene b) => a._name != b._name;
-    public override bool Equals(object o) => o is Scene s && s == this;
-    public override int GetHashCode() => _name?.GetHashCode() ?? 0;
   }
 
   /// <summary>
@@ -39,22 +27,12 @@ namespace UnityEngine.SceneManagement
     static readonly List<AsyncOperation> _ops = new List<AsyncOperation>();
 
     public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-    public static event UnityAction<Scene> sceneUnloaded;
-    public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-    public static int sceneCountInBuildSettings => Engine._buildScenes.Length;
     public static Scene GetActiveScene() => new Scene(Engine._scene);
-    public static Scene GetSceneByName(string name) => name == Engine._scene ? GetActiveScene() : default;
 
-    public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-    public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-    public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Request(NameOf(sceneBuildIndex), sceneBuildIndex.ToString());
-    public static void LoadScene(string sceneName, LoadSceneMode mode) => Request(sceneName, sceneName);
-    public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-    public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-    public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Request(sceneName, sceneName) ? Op() : null;
-    public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) =>
-      Request(NameOf(sceneBuildIndex), sceneBuildIndex.ToString()) ? Op() : null;
+    public static void LoadScene(string sceneName) => Request(sceneName, sceneName);
+    public static void LoadScene(int sceneBuildIndex) => Request(NameOf(sceneBuildIndex), sceneBuildIndex.ToString());
+    public static AsyncOperation LoadSceneAsync(string sceneName) => Request(sceneName, sceneName) ? Op() : null;
 
     static string NameOf(int i) => i >= 0 && i < Engine._buildScenes.Length ? Engine._buildScenes[i] : null;
     static AsyncOperation Op() { var op = new AsyncOperation(); _ops.Add(op); return op; }
@@ -62,7 +40,7 @@ namespace UnityEngine.SceneManagement
     {
       if (name == null || Engine.BuildIndex(name) < 0)
       {
-        Debug.LogError($"Scene '{asked}' couldn't be loaded because it has not been added to the build settings.");
+        Debug.LogError($"LoadScene: no scene '{asked}' in the build order.");
         return false;
       }
       _pendingLoad = name;
@@ -74,14 +52,10 @@ namespace UnityEngine.SceneManagement
       if (_pendingLoad == null) return;
       var name = _pendingLoad;
       _pendingLoad = null;
-      var old = GetActiveScene();
       foreach (var g in Engine.SceneObjects().ToArray())
         if (!g._destroyed && g._transform._parent == null && !g._dontDestroy) Engine.DestroyNow(g);
       Engine._scene = name;
-      Engine._sinceLevel = 0;
-      try { sceneUnloaded?.Invoke(old); } catch (Exception e) { Debug.LogException(e); }
       RaiseLoaded(true);
-      try { activeSceneChanged?.Invoke(old, GetActiveScene()); } catch (Exception e) { Debug.LogException(e); }
       var ops = _ops.ToArray();
       _ops.Clear();
       foreach (var op in ops) op.Finish();

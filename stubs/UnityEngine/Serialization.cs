@@ -83,9 +83,9 @@ namespace UnityEngine
     }
 
     /// <summary>Instantiate: a copy of the object's hierarchy; references into it point at the copy.</summary>
-    internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? pos, Quaternion? rot)
+    internal static Object Instantiate(Object original, Vector3? pos, Quaternion? rot)
     {
-      if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+      if (!Object.Alive(original)) throw new ArgumentException("Instantiate: the original is null or destroyed.");
       var srcGo = original as GameObject ?? (original as Component)?._go;
       if (srcGo == null)
       {
@@ -104,9 +104,8 @@ namespace UnityEngine
       foreach (var v in map.Values) if (v is MonoBehaviour mb) ApplyDefaults(mb);
       var rt = root._transform;
       var st = srcGo._transform;
-      if (parent != null) rt.SetParent(parent, false);
       if (pos.HasValue) { rt.position = pos.Value; rt.rotation = rot.Value; }
-      else if (parent == null || worldSpace) { rt.position = st.position; rt.rotation = st.rotation; if (parent == null) rt._ls = st.lossyScale; }
+      else { rt.position = st.position; rt.rotation = st.rotation; rt._ls = st.lossyScale; }
       bool was = root.activeInHierarchy;
       root._active = srcGo._active;
       Engine.ActivationChanged(root, was);

@@ -1,6 +1,5 @@
-// Engine stand-in (UnityEngine.SocialPlatforms, UnityEngine.Social): the active social platform, its local user and achievement progress.
+// Engine stand-in (UnityEngine.SocialPlatforms, UnityEngine.Social): the active social platform and its local user, who never signs in.
 using System;
-using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
@@ -8,8 +7,6 @@ namespace UnityEngine.SocialPlatforms
   public interface ILocalUser
   {
     bool authenticated { get; }
-    string id { get; }
-    string userName { get; }
     void Authenticate(Action<bool> callback);
   }
 
@@ -19,16 +16,11 @@ namespace UnityEngine.SocialPlatforms
     void ReportProgress(string achievementID, double progress, Action<bool> callback);
   }
 
-  /// <summary>The platform of a device with no game service: its user never signs in.</summary>
+  /// <summary>The platform of a device with no game service: its user never signs in and nothing is reported.</summary>
   public class Local : ISocialPlatform, ILocalUser
   {
-    /// <summary>Progress reported per achievement id.</summary>
-    public readonly Dictionary<string, double> Progress = new Dictionary<string, double>();
-
     public ILocalUser localUser { get { return this; } }
     public bool authenticated { get { return false; } }
-    public string id { get { return "0"; } }
-    public string userName { get { return ""; } }
 
     public void Authenticate(Action<bool> callback)
     {
@@ -37,7 +29,6 @@ namespace UnityEngine.SocialPlatforms
 
     public void ReportProgress(string achievementID, double progress, Action<bool> callback)
     {
-      Progress[achievementID] = progress;
       if (callback != null) callback(false);
     }
   }

@@ -6,28 +6,23 @@ using System.Linq;
 
 namespace UnityEngine
 {
-  public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, ETC_RGB4 = 34, RGB = 3, RGBA = 4 }
+  public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
+  /// <summary>Pixels are kept in RGBA whatever the format asked for.</summary>
   public class Texture2D : Texture
   {
     Color32[] _px;
-    public TextureFormat format { get; private set; }
     public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-    public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
-    public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear)
+    public Texture2D(int width, int height, TextureFormat format, bool mipmap)
     {
       name = "";
-      this.format = format;
       Resize(width, height);
     }
 
-    public bool Resize(int w, int h) { m_Width = Math.Max(0, w); m_Height = Math.Max(0, h); _px = new Color32[m_Width * m_Height]; return true; }
-    public void Apply() { }
-    public void Apply(bool updateMipmaps) { }
+    bool Resize(int w, int h) { m_Width = Math.Max(0, w); m_Height = Math.Max(0, h); _px = new Color32[m_Width * m_Height]; return true; }
 
     /// <summary>Takes the size of PNG or JPEG data (pixels stay blank); false for other data.</summary>
-    public bool LoadImage(byte[] data) => LoadImage(data, false);
-    public bool LoadImage(byte[] data, bool markNonReadable)
+    public bool LoadImage(byte[] data)
     {
       if (data == null) return false;
       if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
@@ -64,7 +59,7 @@ namespace UnityEngine
       Chunk(png, "IHDR", ihdr); Chunk(png, "IDAT", z.ToArray()); Chunk(png, "IEND", new byte[0]);
       return png.ToArray();
     }
-    public byte[] EncodeToJPG() => EncodeToPNG();
+    /// <summary>A PNG too: LoadImage reads either.</summary>
     public byte[] EncodeToJPG(int quality) => EncodeToPNG();
     static void PutBE(byte[] d, int o, int v) { d[o] = (byte)(v >> 24); d[o + 1] = (byte)(v >> 16); d[o + 2] = (byte)(v >> 8); d[o + 3] = (byte)v; }
     static void Chunk(Stream s, string type, byte[] data)

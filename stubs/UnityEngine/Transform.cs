@@ -1,13 +1,9 @@
 // Engine stand-in (UnityEngine): Transform — hierarchy, local and world position/rotation/scale.
-using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-  public enum Space { World = 0, Self = 1 }
-
-  public class Transform : Component, IEnumerable
+  public class Transform : Component
   {
     internal Transform _parent;
     internal readonly List<Transform> _children = new List<Transform>();
@@ -17,9 +13,7 @@ namespace UnityEngine
     internal Transform() { }
 
     public Vector3 localPosition { get => _lp; set => _lp = value; }
-    public Quaternion localRotation { get => _lr; set => _lr = value; }
     public Vector3 localScale { get => _ls; set => _ls = value; }
-    public Vector3 localEulerAngles { get => _lr.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
     public Vector3 position
     {
@@ -29,40 +23,26 @@ namespace UnityEngine
     public Quaternion rotation
     {
       get => _parent == null ? _lr : _parent.rotation * _lr;
-      set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
+      set => _lr = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
     }
-    public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 lossyScale => _parent == null ? _ls : Vector3.Scale(_parent.lossyScale, _ls);
-    public Vector3 right => rotation * Vector3.right;
-    public Vector3 up => rotation * Vector3.up;
-    public Vector3 forward => rotation * Vector3.forward;
 
     public Vector3 TransformPoint(Vector3 p)
     {
       var v = _lr * Vector3.Scale(_ls, p) + _lp;
       return _parent == null ? v : _parent.TransformPoint(v);
     }
-    public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
     public Vector3 InverseTransformPoint(Vector3 p)
     {
       var v = _parent == null ? p : _parent.InverseTransformPoint(p);
       v = Quaternion.Inverse(_lr) * (v - _lp);
       return new Vector3(Div(v.x, _ls.x), Div(v.y, _ls.y), Div(v.z, _ls.z));
     }
-    public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
     static float Div(float a, float b) => b == 0 ? 0 : a / b;
     public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-    public void Translate(Vector3 v) => Translate(v, Space.Self);
-    public void Translate(Vector3 v, Space relativeTo) => position += relativeTo == Space.World ? v : TransformDirection(v);
-    public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-    public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
-    public void Rotate(Vector3 euler, Space relativeTo)
-    {
-      var q = Quaternion.Euler(euler);
-      if (relativeTo == Space.Self) localRotation = _lr * q; else rotation = q * rotation;
-    }
-    public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+    /// <summary>Moves by v in the object's own axes.</summary>
+    public void Translate(Vector3 v) => position += TransformDirection(v);
     public void LookAt(Transform target) => LookAt(target.position);
     public void LookAt(Vector3 p) { var d = p - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d); }
 
@@ -89,7 +69,6 @@ namespace UnityEngine
     public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
     public int childCount => _children.Count;
     public Transform GetChild(int index) => _children[index];
-    public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
     /// <summary>A child by name or path ("a/b"), inactive ones included.</summary>
     public Transform Find(string path)
@@ -104,6 +83,5 @@ namespace UnityEngine
       }
       return t;
     }
-    public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
   }
 }

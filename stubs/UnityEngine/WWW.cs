@@ -82,7 +82,6 @@ namespace UnityEngine
     volatile bool _done;
     string _error;
     byte[] _bytes = new byte[0];
-    Dictionary<string, string> _headers = new Dictionary<string, string>();
 
     public WWW(string url) : this(url, (byte[])null, null) { }
     public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -100,7 +99,7 @@ namespace UnityEngine
       try
       {
         // Only this machine is reached: a host that GAME_HOSTS does not map fails as on a device offline.
-        if (!Uri.TryCreate(url, UriKind.Absolute, out var u) || !(u.IsFile || u.IsLoopback)) { _error = "Cannot resolve destination host"; return; }
+        if (!Uri.TryCreate(url, UriKind.Absolute, out var u) || !(u.IsFile || u.IsLoopback)) { _error = "host not found: " + url; return; }
         if (u.IsFile) { _bytes = File.ReadAllBytes(u.LocalPath); return; }
         var req = new HttpRequestMessage(post == null ? HttpMethod.Get : HttpMethod.Post, url);
         if (post != null) req.Content = new ByteArrayContent(post);
@@ -110,16 +109,12 @@ namespace UnityEngine
         if (post != null && req.Content.Headers.ContentType == null)
           req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
         using var resp = await _http.SendAsync(req).ConfigureAwait(false);
-        var bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-        var hs = new Dictionary<string, string> { ["STATUS"] = $"HTTP/{resp.Version} {(int)resp.StatusCode} {resp.ReasonPhrase}" };
-        foreach (var h in resp.Headers.Concat(resp.Content.Headers)) hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-        _headers = hs;
-        _bytes = bytes;
+        _bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
         if (!resp.IsSuccessStatusCode) _error = $"{(int)resp.StatusCode} {resp.ReasonPhrase}";
       }
       catch (Exception e)
       {
-        _error = e is TaskCanceledException ? "Request timeout" : "Cannot connect to destination host: " + (e.InnerException?.Message ?? e.Message);
+        _error = e is TaskCanceledException ? "Request timeout" : "connection failed: " + (e.InnerException?.Message ?? e.Message);
       }
       finally { _done = true; }
     }
@@ -127,10 +122,8 @@ namespace UnityEngine
     public string url => _url;
     public bool isDone => _done;
     public override bool keepWaiting => !_done;
-    public float progress => _done ? 1 : 0;
     /// <summary>Null on success; a message on an HTTP error or failure.</summary>
     public string error => _done ? _error : null;
-    public byte[] bytes => _done ? _bytes : new byte[0];
     public string text
     {
       get
@@ -140,63 +133,28 @@ namespace UnityEngine
         return Encoding.UTF8.GetString(_bytes, skip, _bytes.Length - skip);
       }
     }
-    public Dictionary<string, string> responseHeaders => _done ? _headers : new Dictionary<string, string>();
     /// <summary>A blank texture of the image's size.</summary>
     public Texture2D texture { get { var t = new Texture2D(2, 2); if (_done) t.LoadImage(_bytes); return t; } }
     public AssetBundle assetBundle => null;
     public void LoadImageIntoTexture(Texture2D tex) { if (_done) tex.LoadImage(_bytes); }
     public void Dispose() { }
 
-    public static string EscapeURL(string s) => EscapeURL(s, Encoding.UTF8);
-    public static string EscapeURL(string s, Encoding e) => s == null ? null : string.Concat(e.GetBytes(s).Select(b =>
+    public static string EscapeURL(string s) => s == null ? null : string.Concat(Encoding.UTF8.GetBytes(s).Select(b =>
       b == ' ' ? "+" : (b >= 'a' && b <= 'z') || (b >= 'A' && b <= 'Z') || (b >= '0' && b <= '9') || "-_.".IndexOf((char)b) >= 0 ? ((char)b).ToString() : "%" + b.ToString("x2")));
     public static string UnEscapeURL(string s) => s == null ? null : WebUtility.UrlDecode(s);
     /// <summary>Asset bundles are not rebuilt: the request fails.</summary>
     public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url, "AssetBundle downloads are not supported");
   }
 
-  /// <summary>Form fields for a POST: url-encoded, or multipart when binary data is added.</summary>
+  /// <summary>Form fields for a POST, url-encoded.</summary>
   public class WWWForm
   {
-    readonly List<(string name, byte[] data, string file, string mime)> _fields = new List<(string, byte[], string, string)>();
-    bool _multipart;
-    readonly string _boundary = "----StandInBoundary" + Guid.NewGuid().ToString("N").Substring(0, 16);
+    readonly List<(string name, string value)> _fields = new List<(string, string)>();
 
-    public void AddField(string fieldName, string value) => AddField(fieldName, value, Encoding.UTF8);
-    public void AddField(string fieldName, string value, Encoding e) => _fields.Add((fieldName, e.GetBytes(value ?? ""), null, null));
-    public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-    public void AddBinaryData(string fieldName, byte[] contents) => AddBinaryData(fieldName, contents, null, null);
-    public void AddBinaryData(string fieldName, byte[] contents, string fileName) => AddBinaryData(fieldName, contents, fileName, null);
-    public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-    {
-      _multipart = true;
-      _fields.Add((fieldName, contents ?? new byte[0], fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
-    }
+    public void AddField(string fieldName, string value) => _fields.Add((fieldName, value ?? ""));
 
-    public Dictionary<string, string> headers => new Dictionary<string, string>
-    {
-      ["Content-Type"] = _multipart ? "multipart/form-data; boundary=\"" + _boundary + "\"" : "application/x-www-form-urlencoded"
-    };
+    public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
 
-    public byte[] data
-    {
-      get
-      {
-        if (!_multipart)
-          return Encoding.ASCII.GetBytes(string.Join("&", _fields.Select(f => WWW.EscapeURL(f.name) + "=" + WWW.EscapeURL(Encoding.UTF8.GetString(f.data)))));
-        var ms = new MemoryStream();
-        void W(string s) { var b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); }
-        foreach (var f in _fields)
-        {
-          W("--" + _boundary + "\r\n");
-          if (f.file == null) W($"Content-Disposition: form-data; name=\"{f.name}\"\r\nContent-Type: text/plain; charset=\"utf-8\"\r\n\r\n");
-          else W($"Content-Disposition: form-data; name=\"{f.name}\"; filename=\"{f.file}\"\r\nContent-Type: {f.mime}\r\n\r\n");
-          ms.Write(f.data, 0, f.data.Length);
-          W("\r\n");
-        }
-        W("--" + _boundary + "--\r\n");
-        return ms.ToArray();
-      }
-    }
+    public byte[] data => Encoding.ASCII.GetBytes(string.Join("&", _fields.Select(f => WWW.EscapeURL(f.name) + "=" + WWW.EscapeURL(f.value))));
   }
 }

@@ -78,7 +78,6 @@ public class tk2dBaseSprite : MonoBehaviour
   [SerializeField] private Vector3 _scale = Vector3.one;
   /// <summary>Not serialized, so that built objects get no placeholder collection child.</summary>
   [System.NonSerialized] private tk2dSpriteCollectionData _collection;
-  [SerializeField] private int _spriteId;
   [SerializeField] private tk2dSpriteDefinition _sprite = new tk2dSpriteDefinition();
   /// <summary>Size of the art in world units; unknown art has none.</summary>
   [SerializeField] protected Vector2 _artSize;
@@ -86,23 +85,16 @@ public class tk2dBaseSprite : MonoBehaviour
   public Color color { get { return _color; } set { _color = value; } }
   public Vector3 scale { get { return _scale; } set { _scale = value; } }
   public tk2dSpriteCollectionData Collection { get { return _collection; } }
-  public int spriteId { get { return _spriteId; } }
   public tk2dSpriteDefinition CurrentSprite { get { return _sprite; } }
 
   public void SetSprite(string spriteName)
   {
-    _spriteId = -1;
-    if (_collection != null)
-    {
-      _spriteId = System.Array.FindIndex(_collection.spriteDefinitions, d => d != null && d.name == spriteName);
-    }
     _sprite = new tk2dSpriteDefinition { name = spriteName };
   }
 
   public void SetSprite(tk2dSpriteCollectionData collection, int id)
   {
     _collection = collection;
-    _spriteId = id;
     var defs = collection != null ? collection.spriteDefinitions : null;
     _sprite = defs != null && id >= 0 && id < defs.Length && defs[id] != null ? defs[id] : new tk2dSpriteDefinition { name = id.ToString() };
   }

@@ -8,17 +8,13 @@ using UnityEngine;
 /// </summary>
 public class tk2dUIItem : MonoBehaviour
 {
-  public event Action OnDown;
-  public event Action OnRelease;
   public event Action OnClick;
   public event Action<tk2dUIItem> OnDownUIItem;
   public event Action<tk2dUIItem> OnReleaseUIItem;
   public event Action<tk2dUIItem> OnClickUIItem;
 
-  /// <summary>Receives the named messages below (private methods too), with this item as the argument.</summary>
+  /// <summary>Receives the named message on a click (private methods too), with this item as the argument.</summary>
   public GameObject sendMessageTarget;
-  public string SendMessageOnDownMethodName = "";
-  public string SendMessageOnReleaseMethodName = "";
   public string SendMessageOnClickMethodName = "";
 
   private void Awake()
@@ -38,31 +34,20 @@ public class tk2dUIItem : MonoBehaviour
     try
     {
       manager.Press(this);
-      Fire(OnDown, OnDownUIItem, SendMessageOnDownMethodName);
-      Fire(OnRelease, OnReleaseUIItem, SendMessageOnReleaseMethodName);
-      Fire(OnClick, OnClickUIItem, SendMessageOnClickMethodName);
+      OnDownUIItem?.Invoke(this);
+      OnReleaseUIItem?.Invoke(this);
+      OnClick?.Invoke();
+      OnClickUIItem?.Invoke(this);
+      if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName))
+      {
+        sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this, SendMessageOptions.DontRequireReceiver);
+      }
       manager.Release(this);
     }
     catch (Exception e)
     {
       // As on a device, a handler's exception is logged and the game goes on.
       Debug.LogException(e);
-    }
-  }
-
-  private void Fire(Action plain, Action<tk2dUIItem> withItem, string message)
-  {
-    if (plain != null)
-    {
-      plain();
-    }
-    if (withItem != null)
-    {
-      withItem(this);
-    }
-    if (sendMessageTarget != null && !string.IsNullOrEmpty(message))
-    {
-      sendMessageTarget.SendMessage(message, this, SendMessageOptions.DontRequireReceiver);
     }
   }
 }
@@ -202,16 +187,8 @@ public class tk2dUIScrollableArea : MonoBehaviour
   public float ContentLength { get { return contentLength; } set { contentLength = value; } }
 }
 
-/// <summary>A resizable layout; OnReshape tells of a change of its corners (min and max deltas).</summary>
+/// <summary>A resizable layout; the screen never changes size here, so it is never reshaped and OnReshape keeps no listeners.</summary>
 public class tk2dUILayout : MonoBehaviour
 {
-  public event Action<Vector3, Vector3> OnReshape;
-
-  public void Reshape(Vector3 dMin, Vector3 dMax)
-  {
-    if (OnReshape != null)
-    {
-      OnReshape(dMin, dMax);
-    }
-  }
+  public event Action<Vector3, Vector3> OnReshape { add { } remove { } }
 }

@@ -79,12 +79,7 @@ namespace I2.Loc
       JSON texts = data.ToJSON("texts");
       foreach (string key in texts.fields.Keys)
       {
-        LangElement element;
-        if (!Enum.TryParse(key, out element))
-        {
-          Debug.LogError("unknown localization key: " + key);
-          continue;
-        }
+        LangElement element = (LangElement)Enum.Parse(typeof(LangElement), key);
         JSON byLanguage = texts.ToJSON(key);
         foreach (KeyValuePair<LangType, LanguageData> pair in _languages)
         {
