@@ -17,6 +17,8 @@ public class RemoteTimeChecker
 	private bool _isTimeout;
 
 	private SocketAsyncOperation _completedOperation;
+
+	private SocketError _socketError;
 	
 	public event Action<RemoteTimeCheckResult, DateTime> OnCheckFinished;
 
@@ -30,6 +32,8 @@ public class RemoteTimeChecker
 		}
 		
 		_completedOperation = SocketAsyncOperation.None;
+
+		_socketError = SocketError.Success;
 		
 		// 48 bytes is the NTP packet size. The same buffer is sent as the request and then
 		// overwritten by the reply.
@@ -146,6 +150,15 @@ public class RemoteTimeChecker
 			yield break;
 		}
 
+		if (_socketError != SocketError.Success)
+		{
+			FireOnCheckFinishedEvent(RemoteTimeCheckResult.Failed, DateTime.Now);
+
+			socket.Close();
+
+			yield break;
+		}
+
 		try
 		{
 			SocketAsyncEventArgs recieveArgs = new SocketAsyncEventArgs();
@@ -181,6 +194,15 @@ public class RemoteTimeChecker
 			yield break;
 		}
 
+		if (_socketError != SocketError.Success)
+		{
+			FireOnCheckFinishedEvent(RemoteTimeCheckResult.Failed, DateTime.Now);
+
+			socket.Close();
+
+			yield break;
+		}
+
 		socket.Close();
 		
 		// Bytes 40 to 47 hold the server's transmit timestamp. It is whole seconds since 1900,
@@ -200,10 +222,15 @@ public class RemoteTimeChecker
 	}
 
 	/// <summary>
-	/// Records which socket operation finished. WaitSocketOperation polls this field.
+	/// Records which socket operation finished, and the first error. WaitSocketOperation polls
+	/// the operation.
 	/// </summary>
 	private void OperationCompleted(object sender, SocketAsyncEventArgs e)
 	{
+		if (_socketError == SocketError.Success)
+		{
+			_socketError = e.SocketError;
+		}
 		_completedOperation = e.LastOperation;
 	}
 

@@ -111,6 +111,8 @@ public class FieldTests
     Assert.Equal(36, board.Cast<int>().Count(t => t > 0));
     Assert.Equal(15, task.GetCurrentMoves());
     Assert.Equal(15, task.GetTaskCount(TaskType.anyColor));
+    // The boosters are locked on the first levels: no count shows on them.
+    Assert.DoesNotContain(Object.FindObjectsOfType<TextMesh>(), t => t.name.EndsWith("Quantity"));
   }
 
   [Fact]
@@ -125,6 +127,11 @@ public class FieldTests
     Assert.Equal(36, board.Cast<int>().Count(t => t > 0));
     Assert.Equal(1, task.UsedSteps);
     Assert.True(task.GetTaskCount(TaskType.anyColor) <= 12);
+    // The tutorial's last words go two seconds after the swap.
+    var tutorialText = Object.FindObjectOfType<FieldTutorialsContoller>().YourselfText;
+    Assert.NotEmpty(tutorialText.Text);
+    Engine.RunSeconds(2);
+    Assert.False(tutorialText.gameObject.activeInHierarchy);
   }
 
   /// <summary>The fish that a match removes go to Play Games as steps of their colours' achievements.</summary>
@@ -261,6 +268,7 @@ public class FieldTests
       QuickSwipe(FindSwap(true));
 
     Assert.Contains(Object.FindObjectsOfType<Fish>(), f => f.IsEchinus());
+    Assert.DoesNotContain(Object.FindObjectsOfType<Fish>(), f => f.Type == ItemType.FishOrange || f.Type == ItemType.FishWhite);
   }
 
   [Fact]

@@ -86,16 +86,26 @@ public class NetworkTests
   }
 
   [Fact]
-  public void TheDailyBonusCheckTakesTheTimeFromTheTimeServer()
+  public void TheDailyBonusCheckTakesTheTimeFromTheTimeServerAndOffersRetryWhileItIsDown()
   {
     World.Start();
     UserDataHolder.ConsumeDailyBonus(new RewardData(10)); // taken just now by the device's clock
     StandInServers.Time.Offset = TimeSpan.FromDays(2);
+    StandInServers.Time.Stop();
 
     bool? bonusDue = null;
     // The window that the map opens before the daily bonus (MapGUIController.CheckDailyBonus).
     var window = AppController.GetInstance().WindowsController.ShowWindow(WindowType.DailyBonusCheck) as DailyBonusCheckWindow;
     window.Init(due => bonusDue = due, null);
+    try
+    {
+      Assert.True(RunRealTime(() => bonusDue.HasValue, 5), "the failed time check did not end");
+    }
+    finally { StandInServers.Time.Start(); }
+    Assert.False(bonusDue);
+    var retry = UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Single(i => i.name == "RetryButton");
+    bonusDue = null;
+    retry.SimulateClick();
 
     Assert.True(RunRealTime(() => bonusDue.HasValue, 5), "the time check did not finish");
     Assert.True(bonusDue);

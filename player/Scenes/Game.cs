@@ -132,6 +132,13 @@ public static partial class Scenes
     bonuses.HoopButton = Part<tk2dUIItem>(bonuses.ButtonsGroup.transform, "HoopButton");
     bonuses.DolphinButton = Part<tk2dUIItem>(bonuses.ButtonsGroup.transform, "DolphinButton");
     bonuses.TornadoButton = Part<tk2dUIItem>(bonuses.ButtonsGroup.transform, "TornadoButton");
+    // Each button's count sits in the group that a locked booster hides.
+    bonuses.QuantityHoop = Part<Transform>(bonuses.HoopButton.transform, "QuantityHoop").gameObject;
+    bonuses.HoopQuantity = Part<TextMesh>(bonuses.QuantityHoop.transform, "HoopQuantity");
+    bonuses.QuantityDolphin = Part<Transform>(bonuses.DolphinButton.transform, "QuantityDolphin").gameObject;
+    bonuses.DolphinQuantity = Part<TextMesh>(bonuses.QuantityDolphin.transform, "DolphinQuantity");
+    bonuses.QuantityTornado = Part<Transform>(bonuses.TornadoButton.transform, "QuantityTornado").gameObject;
+    bonuses.TornadoQuantity = Part<TextMesh>(bonuses.QuantityTornado.transform, "TornadoQuantity");
     bonuses.DescriptionGroup = Part<Transform>(bonuses.transform, "DescriptionGroup").gameObject;
     bonuses.CancelButton = Part<tk2dUIItem>(bonuses.DescriptionGroup.transform, "BonusCancelButton");
     bonuses.BonusDescription = Part<TextMeshController>(bonuses.DescriptionGroup.transform, "BonusDescription");
@@ -155,6 +162,10 @@ public static partial class Scenes
     bonuses.Hoop.gameObject.SetActive(false);
 
     SetField(tutorials, "_fc", field);
+    // The text after a tutorial, in the group that is shown for two seconds.
+    tutorials.YourselfGroup = Part<Transform>(tutorials.transform, "YourselfGroup").gameObject;
+    tutorials.YourselfText = Part<TextMeshController>(tutorials.YourselfGroup.transform, "YourselfText");
+    tutorials.YourselfGroup.SetActive(false);
     tutorials.BonusesController = bonuses;
     tutorials.Tutorials = new FieldTutorial[Enum.GetValues(typeof(FieldTutorialType)).Length];
     for (int i = 1; i < tutorials.Tutorials.Length; i++)
