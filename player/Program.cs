@@ -20,6 +20,9 @@ public static class Program
     StandIns.StandInServers.Start();
     // The season server's schedule for this run: the special season is on, for two weeks.
     StandIns.StandInServers.Seasons.SetSeason(Constants.SPECIAL_SEASON_MODE.Value, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(13));
+    // GAME_UPDATE_VERSION, when set, is the newer version that the update server announces.
+    if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_UPDATE_VERSION")))
+      StandIns.StandInServers.Updates.Version = Environment.GetEnvironmentVariable("GAME_UPDATE_VERSION");
     Engine.Reset(Environment.TickCount);
     Engine.RealTime = true;
     Scenes.Start();

@@ -34,7 +34,8 @@ public class AppUpdateController : MonoBehaviour
   {
     get 
     {
-      return false;
+      // The server names the newest version, so one that differs from the app's own is newer.
+      return NewVersion != string.Empty && NewVersion != CurrentVersion;
     }
   }
   

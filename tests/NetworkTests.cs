@@ -113,12 +113,14 @@ public class NetworkTests
   }
 
   [Fact]
-  public void TheUpdateCheckReadsTheNewVersion()
+  public void TheUpdateCheckReadsANewerVersionAndTheMenuShowsTheUpdateLabel()
   {
     World.Start(servers: () => StandInServers.Updates.Version = "2.1");
 
     Assert.True(World.RunUntil(() => AppUpdateController.Instance.NewVersion != "", 5), "no update check");
     Assert.Equal("2.1", AppUpdateController.Instance.NewVersion);
+    Assert.True(AppUpdateController.Instance.IsUpdateAvailable);
+    Assert.True(World.RunUntil(() => UnityEngine.Object.FindObjectOfType<MenuGUIController>().AppUpdateButton.gameObject.activeSelf, 1), "no update label");
     Assert.Equal("Android", StandInServers.Updates.Calls.Single().Query["platform"]);
     Assert.Equal(Application.version, StandInServers.Updates.Calls.Single().Query["version"]);
   }
