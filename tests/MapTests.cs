@@ -140,6 +140,30 @@ public class MapTests
     Assert.Equal(0, Windows.GetWindowsCount());
   }
 
+  /// <summary>
+  /// The menu's windows tester opens the rating: a star lights the stars up to it and shows the
+  /// rate button; three stars ask for feedback by mail, four open the store. Its treasure test
+  /// gives the treasure window its coins.
+  /// </summary>
+  [Fact]
+  public void TheTestersRatingSendsFewStarsToMailAndManyToTheStoreAndItsTreasureShowsTheCoins()
+  {
+    World.Start();
+    Tap("WindowsTestButton");
+    Tap("Rate");
+    Tap("Star3");
+    Assert.Equal(new[] { true, true, true, false, false }, Object.FindObjectsOfType<StarButton>().OrderBy(s => s.name).Select(s => s.IsStarActive()));
+    Tap("_rateButton");
+    Assert.StartsWith("mailto:", Application.OpenedUrls.Last());
+    Tap("Rate");
+    Tap("Star4");
+    Tap("_rateButton");
+    Assert.StartsWith("market://", Application.OpenedUrls.Last());
+
+    Tap("Treasure");
+    Assert.Contains("120 coins", Program.Look());
+  }
+
   private static void Tap(string name)
   {
     Assert.Equal("tapped " + name, Program.Command(new[] { "tap", name }));

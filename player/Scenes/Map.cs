@@ -204,6 +204,23 @@ public static partial class Scenes
       window.ExitButton = MapPart<tk2dUIItem>(window.transform, "QuitButton");
       return window.gameObject;
     });
+
+    // The rating: five stars (Star1..Star5), each with its lit state, a text of its number.
+    Resources.RegisterPrefab("Windows/RateWindow", () =>
+    {
+      var window = MapWindow<RateWindow>();
+      var stars = new System.Collections.Generic.List<StarButton>();
+      for (int i = 0; i < 5; i++)
+      {
+        stars.Add(MapPart<StarButton>(window.transform, "Star" + (i + 1)));
+        MapSet(stars[i], "tk2dButton", stars[i].gameObject.AddComponent<tk2dUIItem>());
+        var lit = MapPart<TextMesh>(stars[i].transform, "Lit");
+        lit.text = (i + 1).ToString();
+        MapSet(stars[i], "_activeStateGameObject", lit.gameObject);
+      }
+      MapSet(window, "_starsButtons", stars);
+      return window.gameObject;
+    });
   }
 
   /// <summary>

@@ -4,7 +4,9 @@ public static partial class Scenes
 {
   /// <summary>
   /// The developers' windows tester: WindowsTester with its button prefab and exit button, and a
-  /// BaseWindowTest for every window type. Each button is named after its window type.
+  /// test for every window type: the project's own TreasureWindowTest (a coin reward) and
+  /// UpdateWindowTest (a version and its changes), the log-only BaseWindowTest for the others. Each
+  /// button is named after its window type.
   /// </summary>
   private static void WindowsTester()
   {
@@ -23,7 +25,11 @@ public static partial class Scenes
       return go;
     }));
     foreach (WindowType type in System.Enum.GetValues(typeof(WindowType)))
-      MapSet(MapPart<WindowsTest.BaseWindowTest>(root.transform, type + "Test"), "_windowType", type);
+      MapSet(MapPart(root.transform, type + "Test", Engine.FindType("WindowsTest." + type + "WindowTest") ?? typeof(WindowsTest.BaseWindowTest)), "_windowType", type);
+    MapSet(root.transform.Find("TreasureTest").GetComponent<WindowsTest.TreasureWindowTest>(), "rewards", RewardNodeItem.GetCoinReward(120));
+    var update = root.transform.Find("UpdateTest").GetComponent<WindowsTest.UpdateWindowTest>();
+    update.SetVersionString("1.1");
+    update.SetChangeLog("Bug fixes.");
     Placeholders.Fill(root);
     root.SetActive(true);
     foreach (var button in content.GetComponentsInChildren<WindowsTestButton>())
