@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 /// The start: does the engine's part of running the game. It runs as a device (Android), keeps
 /// PlayerPrefs in the folder that GAME_DATA_PATH names, starts the server stand-ins (which turn
 /// GAME_HOSTS on), builds the first scene and runs frames; then it takes typed commands:
-/// tap NAME | tap COL ROW (a board piece) | swipe COL ROW up|down|left|right | wait SECONDS | look | quit.
+/// tap NAME | tap COL ROW (a board piece) | swipe COL ROW up|down|left|right | wait SECONDS | pause | resume | look | quit.
 /// </summary>
 public static class Program
 {
@@ -98,10 +98,16 @@ public static class Program
       case "wait":
         Engine.RunSeconds(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
         return "waited";
+      case "pause":
+      case "resume":
+        // The device sends the game to the background and brings it back, as the engine tells every script.
+        Engine.Broadcast("OnApplicationPause", words[0] == "pause");
+        Engine.RunSeconds(1);
+        return words[0] + "d";
       case "look":
         return Look();
     }
-    return "commands: tap NAME | tap COL ROW | swipe COL ROW up|down|left|right | wait SECONDS | look | quit";
+    return "commands: tap NAME | tap COL ROW | swipe COL ROW up|down|left|right | wait SECONDS | pause | resume | look | quit";
   }
 
   /// <summary>

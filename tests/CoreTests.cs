@@ -81,6 +81,27 @@ public class CoreTests
     Assert.True(World.RunUntil(() => UserDataHolder.GetLives() == 5, 6), "the life did not come back");
   }
 
+  /// <summary>
+  /// Sent to the background with a life missing, the game schedules "lives are full" for when
+  /// they are; coming back clears it. With five lives nothing is scheduled.
+  /// </summary>
+  [Fact]
+  public void APauseSchedulesTheLivesFullNotificationOnlyWithALifeMissingAndResumingClearsIt()
+  {
+    World.Start();
+    Assert.Equal("paused", Program.Command(new[] { "pause" }));
+    Assert.Empty(Pushwoosh.PushwooshProxy.Scheduled);
+    Assert.Equal("resumed", Program.Command(new[] { "resume" }));
+
+    UserDataHolder.StartBattle();
+    Program.Command(new[] { "pause" });
+    var notification = Assert.Single(Pushwoosh.PushwooshProxy.Scheduled);
+    Assert.Equal(LangManager.GetText(LangElement.NotificationLivesFullMessage), notification.Key);
+    Assert.InRange(notification.Value, 1700, 1800);
+    Program.Command(new[] { "resume" });
+    Assert.Empty(Pushwoosh.PushwooshProxy.Scheduled);
+  }
+
   [Fact]
   public void TheChosenLanguageComesBackAfterARestart()
   {

@@ -70,9 +70,11 @@ public class MapTests
     Assert.True(World.RunUntil(() => World.Scene == "map", 5));
     CloseWindows();
     Tap("Level1");
-    // Without lives the cross-promo banner that the menu loaded comes first, then the lives window.
+    // Without lives the cross-promo banner that the menu loaded comes first; its Play opens the
+    // store (the promoted app is not installed), then the lives window.
     Assert.NotNull(Object.FindObjectOfType<CrossPromoWindow>());
-    Tap("CloseButton");
+    Tap("PlayButton");
+    Assert.StartsWith("market://", Application.OpenedUrls.Last());
     Assert.True(Windows.IsWindowActive(WindowType.BuyLives));
     Assert.False(Windows.IsWindowActive(WindowType.LevelStart));
   }

@@ -100,14 +100,20 @@ public class ShopTests
   }
 
   /// <summary>
-  /// After three level starts the map offers free coins for a rewarded ad; one watched to its end
-  /// gives 50 coins and starts the count again.
+  /// After three level starts the daily bonus offers a rewarded ad for twice its coins, and the
+  /// map offers free coins for the next one; one watched to its end gives 50 coins and starts the
+  /// count again.
   /// </summary>
   [Fact]
-  public void AnAdWatchedAfterThreeLevelStartsGivesFiftyCoins()
+  public void AnAdWatchedAfterThreeLevelStartsDoublesTheDailyBonusCoinsAndTheNextGivesFiftyCoins()
   {
-    int coins = OpenMap(adLoaded: true, levelStarts: 3);
+    int coins = OpenMap(adLoaded: true, levelStarts: 3, takeBonus: true);
 
+    Tap("WatchButton");
+    Assert.True(World.RunUntil(() => UnityEngine.Object.FindObjectOfType<DailyBonusAdRewardWindow>() != null, 5));
+    Assert.Equal(coins + 20, UserDataHolder.GetCoins()); // the first day's 10 coins, doubled
+    Tap("CloseButton");
+    coins = UserDataHolder.GetCoins();
     Tap("FreeCoinsButton");
     Tap("AdButton");
     Assert.True(World.RunUntil(() => UnityEngine.Object.FindObjectOfType<RewardWindow>() != null, 5));
@@ -117,9 +123,9 @@ public class ShopTests
 
   /// <summary>
   /// Starts the game, spends lives and counts level starts as level starts do, loads the map and
-  /// closes the daily bonus that it offers; returns the coins.
+  /// closes the daily bonus that it offers, or takes it; returns the coins.
   /// </summary>
-  private static int OpenMap(int livesUsed = 0, int levelStarts = 0, bool adLoaded = false)
+  private static int OpenMap(int livesUsed = 0, int levelStarts = 0, bool adLoaded = false, bool takeBonus = false)
   {
     World.Start();
     for (int i = 0; i < livesUsed; i++)
@@ -138,7 +144,15 @@ public class ShopTests
     // The time check asks the time server over UDP: frames let real time pass meanwhile.
     Engine.AddPendingWork(() => UnityEngine.Object.FindObjectOfType<DailyBonusCheckWindow>() != null);
     Assert.True(World.RunUntil(() => UnityEngine.Object.FindObjectOfType<DailyBonusWindow>() != null, 240));
-    Tap("CloseButton");
+    if (takeBonus)
+    {
+      Tap("Flower1");
+      Tap("TakeButton");
+    }
+    else
+    {
+      Tap("CloseButton");
+    }
     return UserDataHolder.GetCoins();
   }
 

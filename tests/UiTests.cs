@@ -73,6 +73,22 @@ public class UiTests
   }
 
   /// <summary>
+  /// The help window's text and the mail that it sends carry the device's Android id.
+  /// </summary>
+  [Fact]
+  public void TheHelpTextAndMailCarryTheDevicesId()
+  {
+    World.Start();
+    Engine.RunFrames(1); // the menu's Start
+    Tap("HelpButton");
+    string id = AppController.GetInstance().AnalyticsSender.IdBridge.GetAndroidID();
+    Assert.NotEmpty(id);
+    Assert.Contains("ID: " + id + " ", Program.Look());
+    Tap("SendMailButton");
+    Assert.Contains("Id%3a%20" + id + "%0a", Application.OpenedUrls.Last());
+  }
+
+  /// <summary>
   /// The menu's Play without a connection tells so in an Info window, its message wrapped at the
   /// window's width; the guest Play stays for another try.
   /// </summary>

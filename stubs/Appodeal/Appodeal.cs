@@ -1,4 +1,5 @@
-// Stand-in for the Appodeal ads SDK (AppodealAds.Unity): no ad is ever loaded unless a test calls Appodeal.StandInLoad.
+// Stand-in for the Appodeal ads SDK (AppodealAds.Unity): once initialised for rewarded video it has one loaded, and loads the
+// next after each is watched to its end; no network serves banners.
 using System.Collections.Generic;
 using AppodealAds.Unity.Common;
 
@@ -52,6 +53,7 @@ namespace AppodealAds.Unity.Api
     {
       AppKey = appKey;
       InitializedTypes |= adTypes;
+      loadedTypes |= adTypes & REWARDED_VIDEO;
     }
 
     public static void disableLocationPermissionCheck()
@@ -79,7 +81,7 @@ namespace AppodealAds.Unity.Api
       return (loadedTypes & adTypes) != 0;
     }
 
-    /// <summary>Shows a loaded ad (a rewarded video is watched to its end); with none loaded nothing happens.</summary>
+    /// <summary>Shows a loaded ad (a rewarded video is watched to its end, and the next one is loaded); with none loaded nothing happens.</summary>
     public static bool show(int adTypes)
     {
       bool shown = isLoaded(adTypes);
@@ -95,10 +97,11 @@ namespace AppodealAds.Unity.Api
         rewardedListener.onRewardedVideoFinished(1, "reward");
         rewardedListener.onRewardedVideoClosed();
       }
+      loadedTypes |= InitializedTypes & adTypes & REWARDED_VIDEO;
       return true;
     }
 
-    /// <summary>For tests only (no game file or start calls it): an ad of these types is now loaded.</summary>
+    /// <summary>For tests only (no game file or start calls it): an ad of these types is now loaded, initialised or not.</summary>
     public static void StandInLoad(int adTypes)
     {
       loadedTypes |= adTypes;
