@@ -8,7 +8,8 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The start: does the engine's part of running the game. It runs as a device (Android), keeps
 /// PlayerPrefs in the folder that GAME_DATA_PATH names, starts the server stand-ins (which turn
-/// GAME_HOSTS on), builds the first scene and runs frames; then it takes typed commands:
+/// GAME_HOSTS on), installs the social app (not with GAME_SOCIAL_APP=none), builds the first scene
+/// and runs frames; then it takes typed commands:
 /// tap NAME | tap COL ROW (a board piece) | swipe COL ROW up|down|left|right | wait SECONDS | pause | resume | look | quit.
 /// </summary>
 public static class Program
@@ -25,6 +26,9 @@ public static class Program
       StandIns.StandInServers.Updates.Version = Environment.GetEnvironmentVariable("GAME_UPDATE_VERSION");
     Engine.Reset(Environment.TickCount);
     Engine.RealTime = true;
+    SeedSocialNetwork();
+    if (Environment.GetEnvironmentVariable("GAME_SOCIAL_APP") != "none")
+      SocialNetworks.SocialApp.Install(SocialToken);
     Scenes.Start();
     Engine.RunUntil(() => SceneManager.GetActiveScene().name == "menu", 60);
     Engine.RunSeconds(1);
@@ -48,6 +52,30 @@ public static class Program
     }
     StandIns.StandInServers.Stop();
     return 0;
+  }
+
+  private const string SocialToken = "ann-token";
+
+  /// <summary>
+  /// The social network of this run: the device's social app is signed in as Ann, who has played
+  /// levels 1 and 2 on another device. Of her friends, Bob and Cid play (the game server holds their
+  /// levels and scores); Dan and Eve don't.
+  /// </summary>
+  private static void SeedSocialNetwork()
+  {
+    var social = StandIns.StandInServers.Social;
+    var game = StandIns.StandInServers.Game;
+    social.AddUser(SocialToken, "ann", "Ann");
+    social.AddContact(SocialToken, "bob", "Bob", true);
+    social.AddContact(SocialToken, "cid", "Cid", true);
+    social.AddContact(SocialToken, "dan", "Dan", false);
+    social.AddContact(SocialToken, "eve", "Eve", false);
+    game.SetLevel("ann", 0, 0, 2500, 2);
+    game.SetLevel("ann", 0, 1, 3000, 2);
+    game.SetLevel("bob", 0, 0, 900, 1);
+    game.SetLevel("bob", 0, 2, 1500, 1);
+    for (int level = 0; level < 6; level++)
+      game.SetLevel("cid", 0, level, 1000 + 500 * level, 3);
   }
 
   /// <summary>

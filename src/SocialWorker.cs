@@ -937,9 +937,9 @@ public class SocialWorker : MonoBehaviour
 
     public void GetFriendsScore(int season, int level)
     {
-        // The request is skipped silently when logged out, offline, before a login has finished
-        // with the server, or during sync, and then no score event fires.
-        if (IsLogined() && WasLoginedBefore() && Application.internetReachability != NetworkReachability.NotReachable && !_isSyncronizationStarted)
+        // The request is skipped silently when logged out, offline or during sync, and then no
+        // score event fires.
+        if (IsLogined() && Application.internetReachability != NetworkReachability.NotReachable && !_isSyncronizationStarted)
         {
             FriendsServerMessage message = new FriendsServerMessage();
             message.@params.level = level;

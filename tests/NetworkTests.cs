@@ -36,10 +36,8 @@ public class NetworkTests
     StandInServers.Game.SetLevel("bob", 0, 0, 900, 1);
     StandInServers.Game.SetLevel("ann", 0, 1, 5000, 3); // played on another device
     UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Season = 0, LevelNumber = 0, Type = LevelType.Normal, Points = 1200, Stars = 2 });
+    SocialNetworks.SocialApp.Install(Token);
     UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().First(i => i.name == "PlayButtonIfGuest").SimulateClick();
-    Engine.Broadcast("OnApplicationPause", true);
-    Engine.Broadcast("OnApplicationPause", false);
-    Application.OpenDeepLink("mermaid://auth/?token=" + Token);
     SocialWorker social = AppController.GetInstance().SocialWorker;
     Assert.True(RunRealTime(() => World.Scene == "map" && social.WasLoginedBefore() && !social.IsSyncStarted(), 10), "the login did not finish");
   }

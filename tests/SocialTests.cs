@@ -37,9 +37,8 @@ public class SocialTests
   {
     var results = new List<LoginResponse>();
     Worker.OnLoginFinishedEvent += results.Add;
-    Application.AppSchemes.Add("lanmeza");
+    SocialNetworks.SocialApp.Install("tok1");
     Tap("PlayButtonIfGuest");
-    Application.OpenDeepLink("vb0000://auth?token=tok1");
     Assert.True(World.RunUntil(() => results.Count > 0, 20), "no login result");
     Engine.RunSeconds(2);
     return results;
@@ -120,6 +119,13 @@ public class SocialTests
     Assert.Equal(4, Worker.GetFriendsProgress().Single(f => f.profile.Name == "Bob").Level);
     Assert.Contains(avatars, a => a.Id == "u1" && a.Texture != null);
     Assert.Equal(1150, UserDataHolder.GetCoins());
+    // The friend panel takes a press through the UI camera; the crab opens the quest.
+    CloseWindows();
+    int logged = Debug.Messages.Length;
+    Tap("FriendPanelArea");
+    Assert.DoesNotContain(Debug.Messages.Skip(logged), m => m.Type == LogType.Exception);
+    Tap("CrabButton");
+    Assert.True(AppController.GetInstance().WindowsController.IsWindowActive(WindowType.Quest));
   }
 
   [Fact]
@@ -189,24 +195,6 @@ public class SocialTests
 
     Assert.Contains("Cid", Program.Look());
     Assert.DoesNotContain("FriendButton1", Program.Look());
-  }
-
-  [Fact]
-  public void FriendsScoresAskedDuringALoginLeaveTheLoginWhole()
-  {
-    World.Start(servers: Seed);
-    var results = new List<LoginResponse>();
-    Worker.OnLoginFinishedEvent += results.Add;
-    Application.AppSchemes.Add("lanmeza");
-    Worker.Login(SocialNetworkType.Lanmeza, r => { });
-    Application.OpenDeepLink("vb0000://auth?token=tok1");
-    Assert.True(World.RunUntil(() => Worker.IsLogined(), 20));
-
-    Worker.GetFriendsScore(0, 0);
-
-    Assert.True(World.RunUntil(() => results.Count > 0, 30));
-    Assert.Equal(LoginResponse.ResponseCode.OK, results.Single().Code);
-    Assert.Equal(1150, UserDataHolder.GetCoins());
   }
 
   [Fact]

@@ -187,6 +187,7 @@ namespace StandIns
         {
           string method = (string)message["method"] ?? "";
           JObject p = message["params"] as JObject ?? new JObject();
+          StandInServers.Log("game server: " + method + " from " + ((string)p["ppid"] ?? session));
           if (method == "authentication/start")
           {
             string ppid = (string)p["ppid"];
@@ -323,7 +324,9 @@ namespace StandIns
           friendData.Add(new JObject { ["ppid"] = friend, ["data"] = LevelJson(levels[level]) });
       }
       JObject reply = Reply(id, true);
-      reply["friendData"] = new JArray(friendData.OrderByDescending(f => (int)f["data"]["score"]));
+      var best = friendData.OrderByDescending(f => (int)f["data"]["score"]).ToList();
+      StandInServers.Log("game server: friends' scores on level " + (level + 1) + ": " + string.Join(", ", best.Select(f => f["ppid"] + " " + f["data"]["score"])));
+      reply["friendData"] = new JArray(best);
       return reply;
     }
   }

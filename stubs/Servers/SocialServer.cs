@@ -82,6 +82,7 @@ namespace StandIns
         case "send_message":
           if (!user.Contacts.ContainsKey((string)body["dest"] ?? "")) return Status(StatusBadReceiver);
           _messages.Add(body);
+          StandInServers.Log("social API: a message from " + user.Id + " to " + (string)body["dest"]);
           return Status(0);
         case "report_event":
           return Status(0);

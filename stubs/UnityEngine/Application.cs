@@ -39,6 +39,8 @@ namespace UnityEngine
     /// <summary>Stand-in: the URL schemes that apps on the device open (none by default). OpenURL of such a link
     /// opens that app, and the game goes to the background (OnApplicationPause(true)).</summary>
     public static readonly HashSet<string> AppSchemes = new HashSet<string>();
+    /// <summary>Stand-in: raised with the link when OpenURL opens an app of AppSchemes, after the game went to the background.</summary>
+    public static event Action<string> AppOpened;
     static bool _inBackground;
 
     /// <summary>GAME_DATA_PATH, else a folder under the system temp directory.</summary>
@@ -65,7 +67,7 @@ namespace UnityEngine
     {
       lock (OpenedUrls) OpenedUrls.Add(url); Debug.Log("OpenURL: " + url);
       int colon = url.IndexOf(':');
-      if (!_inBackground && colon > 0 && AppSchemes.Contains(url.Substring(0, colon))) { _inBackground = true; Engine.Broadcast("OnApplicationPause", true); }
+      if (!_inBackground && colon > 0 && AppSchemes.Contains(url.Substring(0, colon))) { _inBackground = true; Engine.Broadcast("OnApplicationPause", true); AppOpened?.Invoke(url); }
     }
     /// <summary>Recorded; at the end of the frame every script gets OnApplicationQuit.</summary>
     public static void Quit() { if (!QuitRequested) _quitPending = true; QuitRequested = true; Debug.Log("Application.Quit"); }
@@ -87,7 +89,7 @@ namespace UnityEngine
       QuitRequested = _quitPending = false;
       lock (OpenedUrls) OpenedUrls.Clear();
       _dataPath = null;
-      deepLinkActivated = null;
+      deepLinkActivated = null; AppOpened = null;
       AppSchemes.Clear(); _inBackground = false;
     }
     static Application() => ResetState();

@@ -1,7 +1,8 @@
 // Stand-in for 2D Toolkit (tk2d) camera: tk2dCamera with its zoom and the screen extents it shows.
 using UnityEngine;
 
-/// <summary>A pixel camera: one world unit is one screen pixel at zoom 1.</summary>
+/// <summary>A pixel camera: one world unit is one screen pixel at zoom 1. It draws through its Camera.</summary>
+[RequireComponent(typeof(Camera))]
 public class tk2dCamera : MonoBehaviour
 {
   [SerializeField] private float zoomFactor = 1;
