@@ -22,8 +22,9 @@ public static class Program
     // The season server's schedule for this run: the special season is on, for two weeks.
     StandIns.StandInServers.Seasons.SetSeason(Constants.SPECIAL_SEASON_MODE.Value, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(13));
     // GAME_UPDATE_VERSION, when set, is the newer version that the update server announces.
-    if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_UPDATE_VERSION")))
-      StandIns.StandInServers.Updates.Version = Environment.GetEnvironmentVariable("GAME_UPDATE_VERSION");
+    string newVersion = Environment.GetEnvironmentVariable("GAME_UPDATE_VERSION");
+    if (!string.IsNullOrEmpty(newVersion))
+      StandIns.StandInServers.Updates.Version = newVersion;
     Engine.Reset(Environment.TickCount);
     Engine.RealTime = true;
     SeedSocialNetwork();
