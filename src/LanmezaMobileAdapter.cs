@@ -190,6 +190,7 @@ public class LanmezaMobileAdapter : BaseSocialAdapter {
     private IEnumerator TryLaunchEnumerator(string url, string fallbackUrl, Action<LoginResponse> callback)
     {
         UnityEngine.Debug.Log("[LanmezaMobileAdapter] -> TryLaunchEnumerator: request url = " + url);
+        _lostFocus = false;
         UnityEngine.Application.OpenURL(url);
         yield return new UnityEngine.WaitForSeconds(1.0f);
         if (_lostFocus)

@@ -201,6 +201,9 @@ public class SocialTests
   public void WithoutTheSocialAppTheFirstWinStillOpensTheNextLevelOnTheMap()
   {
     World.Start();
+    // A trip to the background before Play doesn't count as the social app opening.
+    Program.Command(new[] { "pause" });
+    Program.Command(new[] { "resume" });
     Tap("PlayButtonIfGuest");
     Assert.True(World.RunUntil(() => World.Scene == "game", 10));
     Win();
