@@ -46,6 +46,8 @@ namespace StandIns
     private readonly Dictionary<string, Player> _players = new Dictionary<string, Player>();
     private readonly List<string> _messages = new List<string>();
     private readonly List<TcpClient> _clients = new List<TcpClient>();
+    // Connections not yet through their first message, or answering one (lock _clients).
+    private readonly HashSet<TcpClient> _working = new HashSet<TcpClient>();
 
     /// <summary>The players as kept now, by ppid (the same objects the server keeps: lock the server to change them).</summary>
     public Dictionary<string, Player> Players { get { lock (this) return new Dictionary<string, Player>(_players); } }
@@ -71,6 +73,17 @@ namespace StandIns
     }
 
     /// <summary>
+    /// Whether a request is on its way through: a connection waiting to be taken, one whose first
+    /// message has not come, or a message received or being answered.
+    /// </summary>
+    internal bool Busy()
+    {
+      TcpListener listener = _listener;
+      if (listener != null && listener.Pending()) return true;
+      lock (_clients) return _working.Count > 0 || _clients.Any(c => c.Connected && c.Available > 0);
+    }
+
+    /// <summary>
     /// Stops listening and drops the open connections, as a server restart does.
     /// </summary>
     public void Stop()
@@ -82,6 +95,7 @@ namespace StandIns
       {
         foreach (TcpClient c in _clients) c.Close();
         _clients.Clear();
+        _working.Clear();
       }
     }
 
@@ -115,8 +129,8 @@ namespace StandIns
         TcpClient client;
         try { client = await listener.AcceptTcpClientAsync(); }
         catch (Exception) { return; }
-        lock (_clients) _clients.Add(client);
-        _ = Task.Run(async () => { await Serve(client); lock (_clients) _clients.Remove(client); });
+        lock (_clients) { _clients.Add(client); _working.Add(client); }
+        _ = Task.Run(() => Serve(client));
       }
     }
 
@@ -134,11 +148,9 @@ namespace StandIns
         {
           while (true)
           {
-            byte[] head = await Read(stream, 4);
+            await Task.Delay(300); byte[] head = await Read(stream, 4);
             if (head == null) return;
-            // The engine's frames let real time pass until the answer is written.
-            bool answering = true;
-            UnityEngine.Engine.AddPendingWork(() => answering);
+            lock (_clients) _working.Add(client);
             try
             {
               byte[] body = await Read(stream, head[0] << 24 | head[1] << 16 | head[2] << 8 | head[3]);
@@ -150,13 +162,17 @@ namespace StandIns
               data.CopyTo(frame, 4);
               await stream.WriteAsync(frame);
             }
-            finally { answering = false; }
+            finally { lock (_clients) _working.Remove(client); }
           }
         }
         catch (Exception e) when (e is System.IO.IOException || e is SocketException || e is ObjectDisposedException) { }
         catch (Exception e)
         {
           StandInServers.Log("game server: " + e);
+        }
+        finally
+        {
+          lock (_clients) { _clients.Remove(client); _working.Remove(client); }
         }
       }
     }

@@ -51,6 +51,9 @@ namespace StandIns
         Time.Start();
         foreach (HttpStandIn s in HttpServers()) s.Start();
         SetHosts(Mappings());
+        // The engine's frames let real time pass while a request to these is on its way, so the
+        // game's timeouts don't run out before the answer.
+        UnityEngine.Engine.ServerBusy = () => Game.Busy() || Time.Busy();
         _started = true;
       }
     }

@@ -16,6 +16,7 @@ namespace StandIns
 
     private UdpClient _udp;
     private int _requests;
+    private volatile bool _answering;
 
     /// <summary>Added to the time the server tells, so a test can move the clock.</summary>
     public TimeSpan Offset;
@@ -38,6 +39,15 @@ namespace StandIns
         return;
       }
       Task.Run(Loop);
+    }
+
+    /// <summary>
+    /// Whether a request is waiting or being answered.
+    /// </summary>
+    internal bool Busy()
+    {
+      UdpClient udp = _udp;
+      return _answering || udp != null && udp.Available > 0;
     }
 
     public void Stop()
@@ -64,9 +74,7 @@ namespace StandIns
         catch (SocketException) { if (_udp != udp) return; continue; }
         if (request.Buffer.Length < 48) continue;
         System.Threading.Interlocked.Increment(ref _requests);
-        // The engine's frames let real time pass until the answer is sent.
-        bool answering = true;
-        UnityEngine.Engine.AddPendingWork(() => answering);
+        _answering = true;
         byte[] reply = new byte[48];
         reply[0] = 0x24; // leap 0, version 4, mode 4 (server)
         reply[1] = 1; // stratum 1
@@ -80,7 +88,7 @@ namespace StandIns
         Stamp(reply, 40, now);
         try { await udp.SendAsync(reply, reply.Length, request.RemoteEndPoint); }
         catch (Exception e) when (e is SocketException || e is ObjectDisposedException) { }
-        answering = false;
+        _answering = false;
       }
     }
 

@@ -20,7 +20,7 @@ namespace UnityEngine
   ///   destroys, then a pending scene load (roots destroyed, sceneLoaded, OnLevelWasLoaded), and
   ///   OnApplicationQuit after Application.Quit.
   /// Engine.RealTime = true          pace frames to real time (the player); otherwise a frame sleeps ~1 ms
-  ///                                 only while a WWW or AddPendingWork(() => busy) is pending.
+  ///                                 only while a WWW, AddPendingWork(() => busy) or ServerBusy is pending.
   /// Engine.Spawn("Name", typeof(AppController))  inactive object + components, Placeholders.Fill, then activated.
   /// Placeholders.Fill(go)           null serialized Component/GameObject fields get blank children.
   /// Resources.RegisterPrefab("Windows/BankWindow", () => build)  template factory, wins over the name lookup.
@@ -127,7 +127,9 @@ namespace UnityEngine
 
     /// <summary>Real-time work in flight (e.g. a request to a loopback server); frames let real time pass meanwhile.</summary>
     public static void AddPendingWork(Func<bool> stillPending) { lock (_pending) _pending.Add(stillPending); }
-    static bool AnyPending() { lock (_pending) { _pending.RemoveAll(p => !p()); return _pending.Count > 0; } }
+    /// <summary>A server stand-in's own check, kept across Reset: true while it has a connection to take or a request to answer.</summary>
+    public static Func<bool> ServerBusy;
+    static bool AnyPending() { lock (_pending) { _pending.RemoveAll(p => !p()); return _pending.Count > 0 || (ServerBusy?.Invoke() ?? false); } }
 
     /// <summary>Sends a message (e.g. OnApplicationPause, true) to every script on active objects.</summary>
     public static void Broadcast(string message, object arg = null)
