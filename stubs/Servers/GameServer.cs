@@ -148,7 +148,7 @@ namespace StandIns
         {
           while (true)
           {
-            await Task.Delay(300); byte[] head = await Read(stream, 4);
+            byte[] head = await Read(stream, 4);
             if (head == null) return;
             lock (_clients) _working.Add(client);
             try
