@@ -21,7 +21,7 @@ public static class Program
     StandIns.StandInServers.Start();
     // The season server's schedule for this run: the special season is on, for two weeks.
     StandIns.StandInServers.Seasons.SetSeason(Constants.SPECIAL_SEASON_MODE.Value, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(13));
-    // GAME_UPDATE_VERSION, when set, is the newer version that the update server announces.
+    // GAME_UPDATE_VERSION, when set, is the version that the update server announces (an update if newer).
     string newVersion = Environment.GetEnvironmentVariable("GAME_UPDATE_VERSION");
     if (!string.IsNullOrEmpty(newVersion))
       StandIns.StandInServers.Updates.Version = newVersion;

@@ -34,8 +34,10 @@ public class AppUpdateController : MonoBehaviour
   {
     get 
     {
-      // The server names the newest version, so one that differs from the app's own is newer.
-      return NewVersion != string.Empty && NewVersion != CurrentVersion;
+      // Only a version above the app's own is an update; "1.10" is above "1.9".
+      Version newVersion, currentVersion;
+      return Version.TryParse(NewVersion, out newVersion) && Version.TryParse(CurrentVersion, out currentVersion)
+        && newVersion > currentVersion;
     }
   }
   

@@ -110,15 +110,17 @@ public class NetworkTests
     Assert.Equal(1, StandInServers.Time.Requests);
   }
 
-  [Fact]
-  public void TheUpdateCheckReadsANewerVersionAndTheMenuShowsTheUpdateLabel()
+  [Theory]
+  [InlineData("1.10", true)]
+  [InlineData("0.9", false)]
+  public void TheUpdateCheckReadsTheServersVersionAndTheMenuShowsTheUpdateLabelOnlyForANewerOne(string version, bool newer)
   {
-    World.Start(servers: () => StandInServers.Updates.Version = "2.1");
+    World.Start(servers: () => StandInServers.Updates.Version = version);
 
     Assert.True(World.RunUntil(() => AppUpdateController.Instance.NewVersion != "", 5), "no update check");
-    Assert.Equal("2.1", AppUpdateController.Instance.NewVersion);
-    Assert.True(AppUpdateController.Instance.IsUpdateAvailable);
-    Assert.True(World.RunUntil(() => UnityEngine.Object.FindObjectOfType<MenuGUIController>().AppUpdateButton.gameObject.activeSelf, 1), "no update label");
+    Assert.Equal(version, AppUpdateController.Instance.NewVersion);
+    Assert.Equal(newer, AppUpdateController.Instance.IsUpdateAvailable);
+    Assert.Equal(newer, World.RunUntil(() => UnityEngine.Object.FindObjectOfType<MenuGUIController>().AppUpdateButton.gameObject.activeSelf, 1));
     Assert.Equal("Android", StandInServers.Updates.Calls.Single().Query["platform"]);
     Assert.Equal(Application.version, StandInServers.Updates.Calls.Single().Query["version"]);
   }

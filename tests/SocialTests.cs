@@ -149,6 +149,31 @@ public class SocialTests
   }
 
   [Fact]
+  public void ALoginAfterALogoutShowsEachFriendOnceOnTheMapThatWasBuiltEmpty()
+  {
+    // Ann has won the first level on another device, so the second Play opens the map.
+    World.Start(servers: () => { Seed(); StandInServers.Game.SetLevel("u1", 0, 0, 100, 1); });
+    LogIn();
+    // The first level, started at the login, left for the map, and the map for the menu.
+    Assert.True(World.RunUntil(() => World.Scene == "game", 10));
+    Engine.RunSeconds(3);
+    Tap("ExitButton");
+    Tap("LeaveButton");
+    Assert.True(World.RunUntil(() => World.Scene == "map", 20));
+    Load("menu");
+    Tap("SettingsButton");
+    Tap("LogoutButton");
+    Tap("CloseButton");
+
+    LogIn();
+    Assert.True(World.RunUntil(() => World.Scene == "map", 20));
+    Engine.RunSeconds(2);
+
+    Assert.Contains("Name: Ann, Bob |", Program.Look());
+    Assert.Contains("InviteButton", Program.Look());
+  }
+
+  [Fact]
   public void FriendsScoresForALevelComeBackInOrderOfScoreAndMakeAWinnerAboveThemChampion()
   {
     World.Start(servers: () =>

@@ -61,6 +61,8 @@ public static partial class Scenes
     MapSet(panel, "_items", items);
     MapSet(panel, "_maxCount", items.Length);
     MapSet(panel, "_direction", ScrollDirection.Horizontal);
+    // The panel's visible width, as the prefab sets it: six slots of 100.
+    panel.AreaSize = 600;
     MapSet(panel, "_mainButton", MapPart<tk2dUIItem>(panel.transform, "FriendPanelArea"));
     MapSet(map, "_friendPanel", panel);
 

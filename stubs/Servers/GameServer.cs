@@ -254,8 +254,9 @@ namespace StandIns
         {
           if (!(seasons[i] is JObject season)) continue;
           Season kept = Slot(player.Seasons, i, () => new Season());
-          MergeLevels(kept.Levels, season["levels"] as JArray);
-          MergeLevels(kept.BonusLevels, season["bonus_levels"] as JArray);
+          int first = i * 40 + 1; // the first readable level number of season i
+          MergeLevels(kept.Levels, season["levels"] as JArray, ppid, j => "level " + (first + j));
+          MergeLevels(kept.BonusLevels, season["bonus_levels"] as JArray, ppid, j => "season " + (i + 1) + " bonus level " + (j + 1));
         }
       if (p["unlocked_levels"] is JArray unlocked)
         for (int i = 0; i < unlocked.Count; i++)
@@ -266,7 +267,10 @@ namespace StandIns
       return player;
     }
 
-    private static void MergeLevels(List<Level> kept, JArray sent)
+    /// <summary>
+    /// Keeps the best of each sent level's results and logs what is kept for it.
+    /// </summary>
+    private static void MergeLevels(List<Level> kept, JArray sent, string ppid, Func<int, string> name)
     {
       for (int j = 0; sent != null && j < sent.Count; j++)
       {
@@ -278,6 +282,7 @@ namespace StandIns
         l.Stars = Math.Max(l.Stars, stars);
         l.Moves = Math.Max(l.Moves, moves);
         l.Time = Math.Max(l.Time, time);
+        StandInServers.Log("game server: " + ppid + " keeps " + name(j) + ": " + l.Score + ", " + l.Stars + " stars");
       }
     }
 
