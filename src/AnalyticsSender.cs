@@ -603,9 +603,9 @@ public class AppsflyerEventData
         var returnedValue = new AppsflyerEventData();
         returnedValue.EventName = "af_purchase";
         returnedValue.Data.Add("af_currency", @event.CurrencyCode);
-        // Revenue uses the current culture's ToString, so the decimal separator can differ between
-        // devices.
-        returnedValue.Data.Add("af_revenue", @event.RealPrice.ToString());
+        // Revenue is formatted with the invariant culture, so the decimal separator is always a
+        // dot.
+        returnedValue.Data.Add("af_revenue", @event.RealPrice.ToString(CultureInfo.InvariantCulture));
         returnedValue.Data.Add("af_quantity", "1");
         return returnedValue;
     }
