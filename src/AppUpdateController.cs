@@ -119,6 +119,12 @@ public class AppUpdateController : MonoBehaviour
       return;
     }
 
+    if (CurrentVersion == _dataHolder.Data.AppVersionWhenMarketWasOpened)
+    {
+      return;
+    }
+
+    SendUpdateCompletedSystemEvent();
     ResetSavedMarketData();
   }
 
