@@ -40,6 +40,8 @@ public class BaseAsyncIndication : MonoBehaviour
 
     public virtual void ReportOperationStart()
     {
+        _isSuccessAnimation = false;
+        _isFailedAnimation = false;
         ProgressGroup.SetActive(true);
         Failed.gameObject.SetActive(false);
         Success.gameObject.SetActive(false);
