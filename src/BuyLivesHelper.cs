@@ -14,9 +14,10 @@ public class BuyLivesHelper
 {
     public static void ShowBuyLivesWindow(BuyLivesReason reason)
     {
-        // FindGameObjectWithTag returns null when nothing has the tag; GetComponent is then called
-        // on null and throws.
-        CrossPromo promo = GameObject.FindGameObjectWithTag("CrossPromo").GetComponent<CrossPromo>();
+        // FindGameObjectWithTag returns null when nothing has the tag; GetComponent is then skipped
+        // and promo stays null.
+        GameObject promoObject = GameObject.FindGameObjectWithTag("CrossPromo");
+        CrossPromo promo = promoObject != null ? promoObject.GetComponent<CrossPromo>() : null;
         CrossPromoShowData showData = UserDataHolder.GetCrossPromoShowData();
 
         if (promo != null && showData.IsLevelReady() && UserDataHolder.GetLives() == 0)
