@@ -134,8 +134,8 @@ public class CrossPromoWindow : BaseWindow
 
     public void SetPromoPicture ( tk2dSpriteCollectionData collection )
     {
-        // The first sprite of the collection is set but its renderer is hidden.
+        // The first sprite of the collection is set and its renderer is shown.
         BackgroundGraphics.SetSprite(collection, 0);
-        BackgroundGraphics.GetComponent<MeshRenderer>().enabled = false;
+        BackgroundGraphics.GetComponent<MeshRenderer>().enabled = true;
     }
 }
