@@ -27,8 +27,9 @@ public class DailyBonusAdWindow : BaseInfoWindow
 
     private void TakeRewardButtonOnClick(tk2dUIItem obj)
     {
-        // The handler stays until a reward token arrives, so every press adds one more
-        // subscription, and each would grant the coins.
+        // The handler stays until a reward token arrives or the window is destroyed; it is
+        // removed first so repeated presses keep a single subscription.
+        AdHelper.OnCustomRewardToken -= OnCustomRewardToken;
         AdHelper.OnCustomRewardToken += OnCustomRewardToken;
         AdHelper.ShowAd(AdShowType.CustomReward);
     }
@@ -60,6 +61,11 @@ public class DailyBonusAdWindow : BaseInfoWindow
         {
             _takeButton.OnClickUIItem -= TakeRewardButtonOnClick;
         }
+    }
+
+    private void OnDestroy()
+    {
+        AdHelper.OnCustomRewardToken -= OnCustomRewardToken;
     }
 
     /// <summary>
