@@ -50,12 +50,15 @@ public class EhinusExpodeEffect : MonoBehaviour
     }
 
     /// <summary>
-    /// Calling this again during a shake overwrites the saved parents with ShakePoint itself, so
-    /// the objects would not return to their old parents.
+    /// Calling this again during a shake keeps the saved parents, so the objects still return
+    /// to their old parents.
     /// </summary>
     public void ShowEffect()
     {
-        this.PrepareTransforms();
+        if (!this._isShake)
+        {
+            this.PrepareTransforms();
+        }
         this._isShake = true;
         this.Explode.Emit(2);
         this.Bubbles.Emit(80);
