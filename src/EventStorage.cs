@@ -124,7 +124,7 @@ public class EventStorage : MonoBehaviour, IConfigurable
         }
         else
         {
-            FirstEventIndex = FirstEventIndex + remoded;
+            FirstEventIndex = FirstEventIndex + max;
             TotalEventsCount -= remoded;
         }
     }
@@ -163,10 +163,11 @@ public class EventStorage : MonoBehaviour, IConfigurable
         if (UseMemoryCache)
         {
             this.Log(string.Format("Save node {0} to memory", node));
-            // The key is the current count, so keys stay sequential only while nothing is removed
-            // from the cache.
-            TmpCache.Cache.Add(TmpCache.Cache.Count, node.ToString());
-            return TmpCache.Cache.Count - 1;
+            // The key is one past the highest existing key, so keys keep increasing while the
+            // cache holds events.
+            int key = TmpCache.Cache.Count == 0 ? 0 : TmpCache.Cache.Keys.Max() + 1;
+            TmpCache.Cache.Add(key, node.ToString());
+            return key;
         }
         else
         {
