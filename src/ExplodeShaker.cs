@@ -74,12 +74,15 @@ public class ExplodeShaker : MonoBehaviour
     }
 
     /// <summary>
-    /// Calling this again during a shake re-saves the current, already-shaken parents and
-    /// positions.
+    /// Calling this again during a shake keeps the parents and positions saved when the shake
+    /// began.
     /// </summary>
     public void ShowEffect(Action callback)
     {
-        PrepareTransforms();
+        if (!_isShake)
+        {
+            PrepareTransforms();
+        }
         _isShake = true;
         _callback = callback;
     }
