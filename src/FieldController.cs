@@ -289,7 +289,10 @@ public class FieldController : MonoBehaviour
                     move = curCoords;
                 }
                 MoveInfo moveInfo = new MoveInfo(crab, move);
-                (_mainField[crab.Coords.I, crab.Coords.J] as Fish).SetCrabState(false);
+                if (_mainField[crab.Coords.I, crab.Coords.J] is Fish)
+                {
+                    (_mainField[crab.Coords.I, crab.Coords.J] as Fish).SetCrabState(false);
+                }
 
                 // Sand on the landing tile is delayed 0.25 s so it appears after the walk
                 // animation has started.
@@ -1855,6 +1858,7 @@ public class FieldController : MonoBehaviour
         {
             if (!removeList.Contains(hor))
             {
+                foundedList.Clear();
                 bool hasCenter = false;
                 BaseItem centerItem = null;
                 foreach (var item in hor)
