@@ -116,8 +116,13 @@ public class FieldParticlesController : MonoBehaviour
 	/// </summary>
 	public void ShowEchinusEffect(ItemCoords coords, Action callback)
 	{
-		PrepareTransforms();
+		Action previous = _isShake ? _callback : null;
+		if (!_isShake)
+		{
+			PrepareTransforms();
+		}
 		_isShake = true;
+		_timer = 0f;
 		Vector3 positionByItemCoords = GetPostitionByItemCoords(coords);
 		// Pulls the effect 50 units toward negative z from the board plane.
 		positionByItemCoords -= new Vector3(0f, 0f, 50f);
@@ -153,7 +158,7 @@ public class FieldParticlesController : MonoBehaviour
 			particle = particle2;
 			Bubbles.Emit(particle);
 		}
-		_callback = callback;
+		_callback = previous + callback;
 	}
 
 	/// <summary>
