@@ -137,12 +137,16 @@ public class FieldTutorialsContoller : MonoBehaviour
 					YourselfText.ChangeFont(LangManager.GetCurrentFont());
 					YourselfText.Commit();
 					StartCoroutine(WaitAndHideYourselfGroup());
-					_isTutorialComplete = true;
 				}
+				_isTutorialComplete = true;
+			}
+			else if (!Tutorials[(int)_currentTutorial].IsSkipped)
+			{
+				_fc.ForceHintItems(showTutorialResult.HintCoords);
 			}
 			else
 			{
-				_fc.ForceHintItems(showTutorialResult.HintCoords);
+				_isTutorialComplete = true;
 			}
 		}
 	}
@@ -161,12 +165,16 @@ public class FieldTutorialsContoller : MonoBehaviour
 					YourselfText.ChangeFont(LangManager.GetCurrentFont());
 					YourselfText.Commit();
 					StartCoroutine(WaitAndHideYourselfGroup());
-					_isTutorialComplete = true;
 				}
+				_isTutorialComplete = true;
+			}
+			else if (!Tutorials[(int)_currentTutorial].IsSkipped)
+			{
+				_fc.ForceHintItems(showTutorialResult.HintCoords);
 			}
 			else
 			{
-				_fc.ForceHintItems(showTutorialResult.HintCoords);
+				_isTutorialComplete = true;
 			}
 		}
 	}
