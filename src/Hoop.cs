@@ -67,6 +67,7 @@ public class Hoop : MonoBehaviour {
 		_itemToDestroy = item;
 
 		_isTileDestroyed = false;
+		_isUsePointPassed = false;
 		StartMove( () =>
 		{
 			StartAnimation();
