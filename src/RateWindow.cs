@@ -52,6 +52,7 @@ public class RateWindow : WindowWithClose
     protected override void OnDisable()
     {
         base.OnDisable();
+        _laterButton.transform.localPosition = _laterButtonPositions[1];
         _rateButton.OnClickUIItem -= OnRateButtonClick;
         _laterButton.OnClickUIItem -= OnLaterButtonPressed;
         foreach (var star in _starsButtons)
