@@ -68,8 +68,9 @@ public class SaveFriendWindow : BaseInfoWindow, IShareReciever
 			SocialWorker socialWorker = AppController.GetInstance().SocialWorker;
 			if (socialWorker != null && socialWorker.IsLogined())
 			{
-				// OnEnable already subscribes this handler, so it may now run twice per post; it
-				// guards on the data reference.
+				// Keeps a single subscription so the result still arrives after the window is
+				// disabled; it guards on the data reference.
+				socialWorker.OnPostFinished -= OnPostFinished;
 				socialWorker.OnPostFinished += OnPostFinished;
 				_postWallData = new PostWallData();
 				int totalStars = UserDataHolder.GetStarsForSeason(AppController.GetInstance().currentSeason);
@@ -148,6 +149,10 @@ public class SaveFriendWindow : BaseInfoWindow, IShareReciever
 		// Matches by reference, ignoring posts from other windows.
 		if (_postWallData != null && data == _postWallData)
 		{
+			if (!_isActive)
+			{
+				_socialWorker.OnPostFinished -= OnPostFinished;
+			}
 			Indication.OnShareFinished(result);
 		}
 	}
