@@ -49,9 +49,13 @@ public class ScrollableAreaWithPool : CustomScrollableArea {
         bool firstIndexSet = _indexes == null;
         if (firstIndexSet) {
             _indexes = new int[_count];
+            for (int i = 0; i < _count; i++) {
+                _indexes[i] = i;
+            }
         }
         // If the list has shrunk so the content sits past the new end, it is reset to the start
         // and indexes restart from zero.
+        ContentLength = _itemOffset * _maxCount;
         if (GetVectorValuleWithDirection(_content.localPosition) < GetMaxScrollValue()) {
             firstIndexSet = true;
             ApplyPosition(new Vector3(0, 0));
