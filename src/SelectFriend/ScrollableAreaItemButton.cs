@@ -142,6 +142,10 @@ namespace SelectFriend
 		{
 			if (_currentSprite != sprite)
 			{
+				if (_currentSprite != null)
+				{
+					_currentSprite.gameObject.SetActive(false);
+				}
 				_timer = 0f;
 				_currentSprite = sprite;
 			}
