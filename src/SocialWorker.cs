@@ -218,7 +218,13 @@ public class SocialWorker : MonoBehaviour
                 loginResponse.Text = "syncronization already started";
                 loginResponse.Code = CODE_NO_INTERNET;
                 LoginResponse response = loginResponse;
-                OnQueryFailed(SyncroinizationFinishedCallback, response, true);
+                OnQueryFailed(delegate (LoginResponse busy)
+                {
+                    if (OnSyncFinished != null)
+                    {
+                        OnSyncFinished(false);
+                    }
+                }, response, true);
             }
         }
         else
@@ -557,7 +563,7 @@ public class SocialWorker : MonoBehaviour
         {
             msg.@params.last_daily = result.ToUniversalTime().Subtract(d).TotalSeconds.ToString(CultureInfo.InvariantCulture);
         }
-        msg.@params.local_time = DateTime.Now.ToUniversalTime().Subtract(d).TotalSeconds.ToString(CultureInfo.InstalledUICulture);
+        msg.@params.local_time = DateTime.Now.ToUniversalTime().Subtract(d).TotalSeconds.ToString(CultureInfo.InvariantCulture);
         OfferData offerData = OfferUserDataHolder.GetOfferData(OfferUserDataHolder.GetActiveOffer());
         // next_offer is sent only when there is data for the active offer.
         if (offerData != null)
@@ -785,6 +791,7 @@ public class SocialWorker : MonoBehaviour
                     callback(response);
                 }
             };
+            return;
         }
         if (OnInviteFinished != null)
         {
@@ -849,6 +856,7 @@ public class SocialWorker : MonoBehaviour
                     callback(responce);
                 }
             };
+            return;
         }
         if (OnFriendsRequestFinished != null)
         {
