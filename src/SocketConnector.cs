@@ -83,6 +83,7 @@ public class SocketConnector : MonoBehaviour
             return;
         }
 
+        _requestStarted = true;
         Connect(
             (connected) =>
     {
@@ -111,11 +112,13 @@ public class SocketConnector : MonoBehaviour
             {
                 CloseConnection();
                 Debug.LogException(ex);
+                        _requestStarted = false;
                         callback(NO_CONNECTION_RESULT);
             }
         }
         else
         {
+                    _requestStarted = false;
                     callback(NO_CONNECTION_RESULT);
                 }
             });
@@ -334,6 +337,8 @@ public class SocketConnector : MonoBehaviour
 			if(_timer > TIMEOUT)
 			{
 				_timer = 0;
+				_newPacket = true;
+				CloseConnection();
 				FireCallback(TIMEOUT_RESULT);
 				break;
 			}

@@ -24,6 +24,7 @@ namespace SocialNetworks
     {
       _token = token;
       Application.AppSchemes.Add(Scheme);
+      Application.AppOpened -= Open;
       Application.AppOpened += Open;
     }
 
