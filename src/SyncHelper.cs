@@ -47,17 +47,15 @@ public class SyncHelper
 	{
 		if(IsLocalLevelNotEmpty(level))
 		{//non-empty local level
-			// Grows by a single season, which only reaches index i if every earlier season already
-			// has an entry; otherwise the indexing below goes out of range.
-			if(serverParams.seasons.Length - 1 < i)
+			// Grows one season at a time until index i exists, so earlier missing seasons get an entry.
+			while(serverParams.seasons.Length - 1 < i)
 			{//increase amount of seasons in server
 				serverParams.seasons = AppendSeason(serverParams.seasons, new ServerDataModel.Season());
 			}
 			if(!bonus)
 			{//write normal levels
-				// Same single-slot growth: level j is reachable only if the server array already
-				// holds j entries.
-				if(serverParams.seasons[i].levels.Length - 1 < j)
+				// Same growth: slots are added one at a time until level j exists.
+				while(serverParams.seasons[i].levels.Length - 1 < j)
 				{//increase amount of levels in server
 					serverParams.seasons[i].levels = AppendLevel(serverParams.seasons[i].levels, new ServerDataModel.Level());
 				}
@@ -70,7 +68,7 @@ public class SyncHelper
 			}
 			else
 			{//write bonus levels
-				if(serverParams.seasons[i].bonus_levels.Length - 1 < j)
+				while(serverParams.seasons[i].bonus_levels.Length - 1 < j)
 				{//increase amount of levels in server
 					serverParams.seasons[i].bonus_levels = AppendLevel(serverParams.seasons[i].bonus_levels, new ServerDataModel.Level());
 				}

@@ -46,6 +46,8 @@ public class NetworkTests
   public void ASyncSendsTheProgressAndMergesTheServersAnswer()
   {
     LogInFromTheMenu();
+    // The second bonus level is won with the first one never played.
+    UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Season = 0, LevelNumber = 1, Type = LevelType.Bonus, Points = 800, Stars = 1 });
     // Back on the map after a pause, the map syncs again.
     int logins = StandInServers.Game.Messages.Count;
     Engine.Broadcast("OnApplicationPause", true);
@@ -61,6 +63,7 @@ public class NetworkTests
     JToken level1 = sent[0]["params"]["seasons"][0]["levels"][0];
     Assert.Equal(1200, (int)level1["score"]);
     Assert.Equal(2, (int)level1["stars"]);
+    Assert.Equal(800, (int)sent.Last()["params"]["seasons"][0]["bonus_levels"][1]["score"]);
     // The server's level 2 is merged into the local progress, and the local level 1 is kept.
     Assert.Equal(5000, UserDataHolder.GetScoreForLevel(0, 1));
     Assert.Equal(3, UserDataHolder.GetStarsForLevel(0, 1));
