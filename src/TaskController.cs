@@ -1099,6 +1099,7 @@ using UnityEngine;
 		}
 		else
 		{
+			_isLoose = true;
 			FireOnLevelLooseEvent();            
 		}		
 	}
