@@ -18,7 +18,7 @@ public class Tornado : MonoBehaviour {
 	public void Activate(System.Action callback)
 	{
 		gameObject.SetActive(true);
-		_isFieldMixed = true;
+		_isFieldMixed = false;
 		_callback = callback;
 
 		_isRotationDone = false;
