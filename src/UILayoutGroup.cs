@@ -47,9 +47,13 @@ public class UILayoutGroup : MonoBehaviour
         // Sets the direction and centering from the inspector anchor before positioning.
         CalclulateAnchor();
         var currentposition = new Vector3 ();
-        // The last list entry never advances the cursor, so currentposition ends at the start of
-        // the final element's slot.
+        // The last active entry never advances the cursor, so currentposition ends at the start of
+        // the final visible element's slot.
         int lastElementIndex = _elements.Count;
+        while (lastElementIndex > 0 && !_elements[lastElementIndex - 1].GetState())
+        {
+            lastElementIndex--;
+        }
         for (int i = 0; i < _elements.Count; i++)
         {
             if(_elements[i].GetState())
