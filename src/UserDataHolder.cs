@@ -177,6 +177,9 @@ public class UserDataHolder
                     }
                     else
                     {
+                        _firstOffer = false;
+                        _secondOffer = false;
+                        _vipOffer = false;
                         _isTimeReady = true;
                     }
                 }
