@@ -124,8 +124,9 @@ public class ViralController
 
 	public static void ClearFriendHelper()
 	{
-		// The new array leaves slot 0 empty, unlike the constructor, which puts the mermaid there.
+		// The new array gets the mermaid in slot 0, as the constructor does.
 		_data.FriendHelperData = new string[48];
+		_data.FriendHelperData[0] = MERMAID_HELPER;
 		PlayerPrefsSaver.WriteViralData(_data);
 	}
 

@@ -141,6 +141,8 @@ public class SocialTests
     Assert.False(Worker.IsLogined());
     Assert.Null(Worker.GetCurrentSocialProfile());
     Assert.Empty(Worker.GetAppFriends());
+    // The friends' helpers are cleared, and the first season keeps its mermaid.
+    Assert.Equal(ViralController.MERMAID_HELPER, ViralController.GetFirendHelper(0));
     Restart();
     Assert.Contains("PlayButtonIfGuest", Program.Look());
     Assert.True(string.IsNullOrEmpty(Integration.GetAuthData().AccessToken));
