@@ -185,11 +185,10 @@ public class SocialWorker : MonoBehaviour
         }
         else
         {
-            LoginResponse loginResponse2 = new LoginResponse();
-            loginResponse2.Text = "No internet";
-            loginResponse2.Code = CODE_NO_INTERNET;
-            LoginResponse response2 = loginResponse2;
-            OnQueryFailed(callback, response2, false);
+            LoginResponse loginResponse = new LoginResponse();
+            loginResponse.Text = "No internet";
+            loginResponse.Code = CODE_NO_INTERNET;
+            OnQueryFailed(callback, loginResponse, false);
         }
     }
 
@@ -206,8 +205,7 @@ public class SocialWorker : MonoBehaviour
                 _isSyncronizationStarted = true;
                 LoginOptions loginOptions = new LoginOptions();
                 loginOptions.SocialNetwork = GetPrevNetworkType();
-                LoginOptions loginOptions2 = loginOptions;
-                Integration.Login(loginOptions2, delegate(LoginResponse response)
+                Integration.Login(loginOptions, delegate(LoginResponse response)
                 {
                     OnLoginFinished(response, SyncroinizationFinishedCallback, true);
                 });
@@ -217,23 +215,21 @@ public class SocialWorker : MonoBehaviour
                 LoginResponse loginResponse = new LoginResponse();
                 loginResponse.Text = "syncronization already started";
                 loginResponse.Code = CODE_NO_INTERNET;
-                LoginResponse response = loginResponse;
                 OnQueryFailed(delegate (LoginResponse busy)
                 {
                     if (OnSyncFinished != null)
                     {
                         OnSyncFinished(false);
                     }
-                }, response, true);
+                }, loginResponse, true);
             }
         }
         else
         {
-            LoginResponse loginResponse2 = new LoginResponse();
-            loginResponse2.Text = "No internet";
-            loginResponse2.Code = CODE_NO_INTERNET;
-            LoginResponse response2 = loginResponse2;
-            OnQueryFailed(SyncroinizationFinishedCallback, response2, true);
+            LoginResponse loginResponse = new LoginResponse();
+            loginResponse.Text = "No internet";
+            loginResponse.Code = CODE_NO_INTERNET;
+            OnQueryFailed(SyncroinizationFinishedCallback, loginResponse, true);
         }
     }
 
@@ -705,8 +701,7 @@ public class SocialWorker : MonoBehaviour
             BaseResponse baseResponse = new BaseResponse();
             baseResponse.Code = CODE_NO_INTERNET;
             baseResponse.Text = "No internet";
-            BaseResponse result = baseResponse;
-            FinishPostWall(result, post, callback);
+            FinishPostWall(baseResponse, post, callback);
             ShowNoInternetMessage();
         }
     }
@@ -759,8 +754,7 @@ public class SocialWorker : MonoBehaviour
             BaseResponse baseResponse = new BaseResponse();
             baseResponse.Code = CODE_NO_INTERNET;
             baseResponse.Text = "No internet";
-            BaseResponse result = baseResponse;
-            FinishInvite(result, data, callback);
+            FinishInvite(baseResponse, data, callback);
             ShowNoInternetMessage();
         }
     }
@@ -824,8 +818,7 @@ public class SocialWorker : MonoBehaviour
             BaseResponse baseResponse = new BaseResponse();
             baseResponse.Code = CODE_NO_INTERNET;
             baseResponse.Text = "No internet";
-            BaseResponse result = baseResponse;
-            FinishRequest(result, data, callback);
+            FinishRequest(baseResponse, data, callback);
             ShowNoInternetMessage();
         }
     }
