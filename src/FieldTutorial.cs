@@ -61,8 +61,8 @@ public class FieldTutorial : MonoBehaviour
 			if (num >= 0 && num < Steps.Length)
 			{
 				_taskPanelFinished = true;
-				((Component)Steps[num].TextMesh).transform.parent.gameObject.SetActive(true);
-				((Component)SkipButton).gameObject.SetActive(true);
+				Steps[num].TextMesh.transform.parent.gameObject.SetActive(true);
+				SkipButton.gameObject.SetActive(true);
 			}
 		}
 	}
@@ -90,7 +90,7 @@ public class FieldTutorial : MonoBehaviour
 	{
 		if (!IsSkipped)
 		{
-			((Component)SkipButton).gameObject.SetActive(_taskPanelFinished);
+			SkipButton.gameObject.SetActive(_taskPanelFinished);
 		}
 		if (_currentStep > 0)
 		{
@@ -102,7 +102,7 @@ public class FieldTutorial : MonoBehaviour
 		Steps[_currentStep].TextMesh.Commit();
 		if (!_taskPanelFinished)
 		{
-			((Component)Steps[_currentStep].TextMesh).transform.parent.gameObject.SetActive(false);
+			Steps[_currentStep].TextMesh.transform.parent.gameObject.SetActive(false);
 		}
 		result.HintCoords = Steps[_currentStep].HintCoords;
 		_currentStep++;
@@ -133,7 +133,7 @@ public class FieldTutorial : MonoBehaviour
 
 	public void HideSkipButton()
 	{
-		((Component)SkipButton).gameObject.SetActive(false);
+		SkipButton.gameObject.SetActive(false);
 	}
 
 	public void HideCurrentStep()
@@ -141,7 +141,7 @@ public class FieldTutorial : MonoBehaviour
 		if (_currentStep > 0)
 		{
 			Steps[_currentStep - 1].Root.SetActive(false);
-			((Component)SkipButton).gameObject.SetActive(false);
+			SkipButton.gameObject.SetActive(false);
 		}
 	}
 }
