@@ -170,7 +170,7 @@ public class AuthWindow : WindowWithClose
     {
         // Code 10 is success here; the close button is hidden so the user must leave through the
         // success layout.
-        if (result.Code == 10)
+        if (result.Code == FatumResponseCode.OK)
         {
 			if(result.IsFirstAuth)
 			{
@@ -186,7 +186,7 @@ public class AuthWindow : WindowWithClose
 
         // Code -1337 closes the window without showing a failure window; any other code counts as
         // a failure.
-        if (result.Code == -1337)
+        if (result.Code == FatumResponseCode.LanmezaTestInviteFailed)
         {
             CloseWithEvent();
         }

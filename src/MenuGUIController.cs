@@ -170,8 +170,7 @@ public class MenuGUIController : MonoBehaviour
 
     private void OnLoginRefreshFinished(LoginResponse response)
     {
-        // Code 10 is the success code, both here and in the token checks below.
-        if (response.Code == 10)
+        if (response.Code == FatumResponseCode.OK)
         {
             if (_socialWorker.GetCurrentType() != SocialNetworkType.None)
             {
@@ -270,12 +269,12 @@ public class MenuGUIController : MonoBehaviour
         {
             return;
         }
-        if (loginResponse.Code == 10)
+        if (loginResponse.Code == FatumResponseCode.OK)
         {
             Integration.CheckToken(Integration.GetAuthData().AccessToken, string.Empty,
                 response =>
                 {
-                    if (response.Code == 10)
+                    if (response.Code == FatumResponseCode.OK)
                     {
                         OnPlayButtonLogic();
                         return;
@@ -286,8 +285,8 @@ public class MenuGUIController : MonoBehaviour
                     _lanmezaLogin = false;
                 });
         }
-        else if (loginResponse.Code == -1337 || 
-                 loginResponse.Code == -8841)
+        else if (loginResponse.Code == FatumResponseCode.LanmezaTestInviteFailed || 
+                 loginResponse.Code == FatumResponseCode.LanmezaLoginFailed)
         {
             OnPlayButtonLogic();
         }
@@ -332,7 +331,7 @@ public class MenuGUIController : MonoBehaviour
         Integration.CheckToken(Integration.GetAuthData().AccessToken, string.Empty,
             response =>
             {
-                if (response.Code == 10)
+                if (response.Code == FatumResponseCode.OK)
                 {
                     OnPlayButtonLogic();
                 }
@@ -403,7 +402,7 @@ public class MenuGUIController : MonoBehaviour
     /// </summary>
     private void OnAuthWindowClosed(LoginResponse response)
     {
-        if (response.Code == 10)
+        if (response.Code == FatumResponseCode.OK)
         {
             PlayWithFriendsButton.gameObject.SetActive(false);
             PlayButtonIfGuest.gameObject.SetActive(false);

@@ -121,7 +121,7 @@ public class ScrollableFriendPanel : ScrollableAreaWithPool {
 	void OnLoginFinished (LoginResponse obj)
 	{
 		// Only login result code 10 triggers a refresh here.
-		if (obj.Code == 10) {
+		if (obj.Code == FatumResponseCode.OK) {
 			CalculateDataAndRefreshPanel();
 		}
 	}

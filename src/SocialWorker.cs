@@ -238,8 +238,7 @@ public class SocialWorker : MonoBehaviour
         _isSyncronizationStarted = false;
         if (OnSyncFinished != null)
         {
-            // Code 10 is the success code throughout this class.
-            OnSyncFinished(response.Code == 10);
+            OnSyncFinished(response.Code == FatumResponseCode.OK);
         }
     }
 
@@ -253,7 +252,7 @@ public class SocialWorker : MonoBehaviour
     /// </summary>
     private void OnLoginFinished(LoginResponse loginResponse, Action<LoginResponse> callback, bool sync)
     {
-        if (loginResponse.Code == -1337)
+        if (loginResponse.Code == FatumResponseCode.LanmezaTestInviteFailed)
         {
             LanmezaNotInstalled = true;
         }
@@ -271,7 +270,7 @@ public class SocialWorker : MonoBehaviour
         yield return null;
         if (IsInternet())
         {
-            if (loginResponse.Code == 10)
+            if (loginResponse.Code == FatumResponseCode.OK)
             {
                 AdHelper.SetCustomRule(false);
                 GetFriendsOptions options = new GetFriendsOptions();
@@ -300,7 +299,7 @@ public class SocialWorker : MonoBehaviour
     {
         if (IsInternet())
         {
-            if (friendsListResponse.Code == 10)
+            if (friendsListResponse.Code == FatumResponseCode.OK)
             {
                 if (!sync)
                 {
@@ -359,7 +358,7 @@ public class SocialWorker : MonoBehaviour
             OnQueryFailed(callback, loginResponse, sync);
             return;
         }
-        if (invFriends.Code != 10)
+        if (invFriends.Code != FatumResponseCode.OK)
         {
             loginResponse.Code = invFriends.Code;
             OnQueryFailed(callback, loginResponse, sync);
@@ -718,7 +717,7 @@ public class SocialWorker : MonoBehaviour
     {
         if (OnPostFinished != null)
         {
-            if (response.Code == 10)
+            if (response.Code == FatumResponseCode.OK)
             {
                 OnPostFinished(true, data);
             }
@@ -770,7 +769,7 @@ public class SocialWorker : MonoBehaviour
     private void FinishInvite(BaseResponse response, InviteData data, Action<BaseResponse> callback)
     {
         // Code -112 also shows the blocked-messages notice.
-        if (response.Code == -112)
+        if (response.Code == FatumResponseCode.LanmezaUserBlockedMessages)
         {
             InfoWindow window = AppController.GetInstance().WindowsController.ShowWindow<InfoWindow>(WindowType.Info);
             window.Init(string.Empty, LangManager.GetText(LangElement.LanmezaMessagesBlockedText));
@@ -778,7 +777,7 @@ public class SocialWorker : MonoBehaviour
             {
                 if (OnInviteFinished != null)
                 {
-                    OnInviteFinished(response.Code == 10, data);
+                    OnInviteFinished(response.Code == FatumResponseCode.OK, data);
                 }
                 if (callback != null)
                 {
@@ -789,7 +788,7 @@ public class SocialWorker : MonoBehaviour
         }
         if (OnInviteFinished != null)
         {
-            OnInviteFinished(response.Code == 10, data);
+            OnInviteFinished(response.Code == FatumResponseCode.OK, data);
         }
         if (callback != null)
         {
@@ -834,7 +833,7 @@ public class SocialWorker : MonoBehaviour
     private void FinishRequest(BaseResponse responce, InviteData data, Action<BaseResponse> callback)
     {
         // Code -112 also shows the blocked-messages notice.
-        if (responce.Code == -112)
+        if (responce.Code == FatumResponseCode.LanmezaUserBlockedMessages)
         {
             InfoWindow window = AppController.GetInstance().WindowsController.ShowWindow<InfoWindow>(WindowType.Info);
             window.Init(string.Empty, LangManager.GetText(LangElement.LanmezaMessagesBlockedText));
@@ -842,7 +841,7 @@ public class SocialWorker : MonoBehaviour
             {
                 if (OnFriendsRequestFinished != null)
                 {
-                    OnFriendsRequestFinished(responce.Code == 10, data);
+                    OnFriendsRequestFinished(responce.Code == FatumResponseCode.OK, data);
                 }
                 if (callback != null)
                 {
@@ -853,7 +852,7 @@ public class SocialWorker : MonoBehaviour
         }
         if (OnFriendsRequestFinished != null)
         {
-            OnFriendsRequestFinished(responce.Code == 10, data);
+            OnFriendsRequestFinished(responce.Code == FatumResponseCode.OK, data);
         }
         if (callback != null)
         {
@@ -1258,7 +1257,7 @@ public class SocialWorker : MonoBehaviour
                 // already equals 10.
                 if (windowResult.Success)
                 {
-                    baseResponse.Code = 10;
+                    baseResponse.Code = FatumResponseCode.OK;
                     baseResponse.Text = "success";
                     data.Count = windowResult.Selected.Count;
                 }
@@ -1271,7 +1270,7 @@ public class SocialWorker : MonoBehaviour
     {
         if (FriendWindowFinished != null)
         {
-            FriendWindowFinished(data, response.Code == 10);
+            FriendWindowFinished(data, response.Code == FatumResponseCode.OK);
         }
         if (callback != null)
         {
