@@ -125,7 +125,7 @@ public class ViralController
 	public static void ClearFriendHelper()
 	{
 		// The new array gets the mermaid in slot 0, as the constructor does.
-		_data.FriendHelperData = new string[48];
+		_data.FriendHelperData = new string[Constants.MAX_SEASON_COUNT];
 		_data.FriendHelperData[0] = MERMAID_HELPER;
 		PlayerPrefsSaver.WriteViralData(_data);
 	}

@@ -21,7 +21,7 @@ namespace ViralDataModel
 		public ViralData()
 		{
 			FriendsRequests = new List<FriendRequestData>();
-			FriendHelperData = new string[48];
+			FriendHelperData = new string[Constants.MAX_SEASON_COUNT];
 			// Slot 0 always holds the mermaid helper by default; friend slots start at 1.
 			FriendHelperData[0] = ViralController.MERMAID_HELPER;
 		}
@@ -79,7 +79,7 @@ namespace ViralDataModel
 
 				// A shorter saved array overwrites only the first slots and keeps defaults in the
 				// rest, so the array length stays 48.
-				if (helpers.Length < 48)
+				if (helpers.Length < Constants.MAX_SEASON_COUNT)
 				{
 					Array.Copy(helpers, FriendHelperData, helpers.Length);
 				}
