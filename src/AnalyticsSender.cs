@@ -178,7 +178,7 @@ public class AnalyticsSender : MonoBehaviour
         {
             // Flat level index assuming 40 levels per season, plus one for 1-based numbering:
             // season 2, level 5 gives 2*40+5+1 = 86.
-            ev.max_level        = OLevelData.OpenedSeason * 40 + OLevelData.OpenedLevel + 1;
+            ev.max_level        = OLevelData.OpenedSeason * Constants.MAX_LEVEL_IN_SEASON + OLevelData.OpenedLevel + 1;
         }
         // Outside the game scene game_count, level and level_label keep whatever the event already
         // held.

@@ -272,12 +272,12 @@ public class AppController : MonoBehaviour
   public int GetCurrentLevelEnumeration()
   {
     // There are 40 levels per season. Season 2, level 5 gives 85; the readable number is 86.
-    return (currentSeason * 40 + currentLevel);
+    return (currentSeason * Constants.MAX_LEVEL_IN_SEASON + currentLevel);
   }
 
   public int GetReadableLevelNubmer(int season, int level)
   {
-    return season * 40 + level + 1;
+    return season * Constants.MAX_LEVEL_IN_SEASON + level + 1;
   }
 
   public int GetCurrentReadableLevelNubmer()

@@ -66,7 +66,7 @@ public class ChampionWindow : BaseInfoWindow
         int lvl = AppController.GetInstance().GetCurrentLevelEnumeration();
         // The flat level index is split into episode and level within it, 40 levels per episode:
         // index 85 becomes episode 2, level 5.
-        Score.Text = UserDataHolder.GetScoreForLevel(lvl / 40, lvl % 40).ToString();
+        Score.Text = UserDataHolder.GetScoreForLevel(lvl / Constants.MAX_LEVEL_IN_SEASON, lvl % Constants.MAX_LEVEL_IN_SEASON).ToString();
         Score.Commit();
     }
 

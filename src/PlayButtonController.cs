@@ -51,7 +51,7 @@ public class PlayButtonController : MonoBehaviour
     {
         // Shown numbers are 1-based with 40 levels per season. For example, season 2 level 5 shows
         // 86.
-        var level = LevelNumber + 1 + SeasonNumber * 40;
+        var level = LevelNumber + 1 + SeasonNumber * Constants.MAX_LEVEL_IN_SEASON;
         var text = level.ToString();
         LevelNumberTextMesh.text = text;
 		// Four-digit numbers get a smaller font.
@@ -128,7 +128,7 @@ public class PlayButtonController : MonoBehaviour
 	/// </summary>
 	public int GetLevelNumeration ()
     {
-        return SeasonNumber * 40 + LevelNumber;
+        return SeasonNumber * Constants.MAX_LEVEL_IN_SEASON + LevelNumber;
     }
 
     /// <summary>

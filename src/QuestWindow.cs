@@ -54,7 +54,7 @@ public class QuestWindow : BaseInfoWindow
 
         var openedLevel = UserDataHolder.GetOpenedLevel();
         // Assumes 40 levels per season: season 1, level 5 gives 45, which shows as 10/10.
-        var completedLevels = openedLevel.OpenedSeason * 40 + openedLevel.OpenedLevel;
+        var completedLevels = openedLevel.OpenedSeason * Constants.MAX_LEVEL_IN_SEASON + openedLevel.OpenedLevel;
         var displayCompletedLevels = Mathf.Min(completedLevels, OPENED_LEVEL_MAX);
         LevelCount.text = string.Format(DISPLAY_PATTERN, displayCompletedLevels, OPENED_LEVEL_MAX);
 

@@ -1033,7 +1033,7 @@ public class SocialWorker : MonoBehaviour
                     friendProgress.profile = _appFriends[j];
                     // Worked example: season 2, level 5 gives 40 * 2 + 5 + 1 = 86. Season 0, level
                     // 0 gives 1, so Level is never 0 for non-negative input.
-                    friendProgress.Level = 40 * remoteProgress[i].season + remoteProgress[i].level + 1;
+                    friendProgress.Level = Constants.MAX_LEVEL_IN_SEASON * remoteProgress[i].season + remoteProgress[i].level + 1;
                     _friendsProgress.Add(friendProgress);
                 }
             }

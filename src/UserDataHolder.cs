@@ -446,7 +446,7 @@ public class UserDataHolder
     /// </summary>
     public static int GetSeasonNumberFromLevel (int levelNumber)
     {
-        return levelNumber / 40;
+        return levelNumber / Constants.MAX_LEVEL_IN_SEASON;
     }
 
     /// <summary>
