@@ -64,12 +64,12 @@ public class BombTossGenerator
     /// </summary>
     public ItemType GetRandomizedType()
     {
-        float num = UnityEngine.Random.Range(0f, this._maxRange);
+        float draw = UnityEngine.Random.Range(0f, this._maxRange);
         for (int i = 0; i < this.Chances.Length; i++)
         {
             // With chances 2 and 3 the ranges are [0,2) and [2,5); a draw of 2.5 picks the second
             // colour.
-            if ((((this._rangesMax[i] >= 0f) && (this._rangesMin[i] >= 0f)) && (num >= this._rangesMin[i])) && (num < this._rangesMax[i]))
+            if ((((this._rangesMax[i] >= 0f) && (this._rangesMin[i] >= 0f)) && (draw >= this._rangesMin[i])) && (draw < this._rangesMax[i]))
             {
                 return this.GetItemTypeFromIndex(i);
             }

@@ -92,8 +92,8 @@ public class FieldParticlesController : MonoBehaviour
 	{
 		if (_isShake)
 		{
-			Vector3 vector = _defaultLocalPosition + new Vector3(UnityEngine.Random.Range(-50, 50), UnityEngine.Random.Range(-50, 50), UnityEngine.Random.Range(-50, 50));
-			ShakePoint.transform.localPosition = Vector3.MoveTowards(_defaultLocalPosition, vector, Time.deltaTime * 500f);
+			Vector3 shakeTarget = _defaultLocalPosition + new Vector3(UnityEngine.Random.Range(-50, 50), UnityEngine.Random.Range(-50, 50), UnityEngine.Random.Range(-50, 50));
+			ShakePoint.transform.localPosition = Vector3.MoveTowards(_defaultLocalPosition, shakeTarget, Time.deltaTime * 500f);
 			// The shake lasts about one second of accumulated deltaTime; the literal matches
 			// SHAKE_TIME.
 			if (_timer < 1f)
@@ -142,9 +142,9 @@ public class FieldParticlesController : MonoBehaviour
 		{
 			// The integer overload of Random.Range excludes the upper bound, so offsets run from
 			// -20 to 19.
-			float num = (float)UnityEngine.Random.Range(-20, 20);
-			float num2 = (float)UnityEngine.Random.Range(-20, 20);
-			Vector3 position = new Vector3(num, num2, 0f);
+			float offsetX = (float)UnityEngine.Random.Range(-20, 20);
+			float offsetY = (float)UnityEngine.Random.Range(-20, 20);
+			Vector3 position = new Vector3(offsetX, offsetY, 0f);
 			ParticleSystem.Particle particle2 = default(ParticleSystem.Particle);
 			particle2.position = positionByItemCoords + position;
 			particle2.size = UnityEngine.Random.Range(30f, 40f);
@@ -178,9 +178,9 @@ public class FieldParticlesController : MonoBehaviour
 		Explode.Emit(particle);
 		for (int i = 0; i < 10; i++)
 		{
-			float num = (float)UnityEngine.Random.Range(-20, 20);
-			float num2 = (float)UnityEngine.Random.Range(-20, 20);
-			Vector3 position = new Vector3(num, num2, 0f);
+			float offsetX = (float)UnityEngine.Random.Range(-20, 20);
+			float offsetY = (float)UnityEngine.Random.Range(-20, 20);
+			Vector3 position = new Vector3(offsetX, offsetY, 0f);
 			ParticleSystem.Particle particle2 = default(ParticleSystem.Particle);
 			particle2.position = positionByItemCoords + position;
 			particle2.size = UnityEngine.Random.Range(30f, 40f);

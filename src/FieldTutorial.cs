@@ -57,11 +57,11 @@ public class FieldTutorial : MonoBehaviour
 	{
 		if (!_taskPanelFinished)
 		{
-			int num = _currentStep - 1;
-			if (num >= 0 && num < Steps.Length)
+			int lastStepIndex = _currentStep - 1;
+			if (lastStepIndex >= 0 && lastStepIndex < Steps.Length)
 			{
 				_taskPanelFinished = true;
-				Steps[num].TextMesh.transform.parent.gameObject.SetActive(true);
+				Steps[lastStepIndex].TextMesh.transform.parent.gameObject.SetActive(true);
 				SkipButton.gameObject.SetActive(true);
 			}
 		}

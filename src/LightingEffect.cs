@@ -53,14 +53,14 @@ public class LightingEffect : MonoBehaviour
     {
         // The angle per segment grows with _realAngle, so the wave gets tighter as the bolt
         // extends.
-        float num = this._realAngle / segments;
-        float num2 = (segments - (i * this.Attenuation)) / segments;
-        if (num2 < 0f)
+        float anglePerSegment = this._realAngle / segments;
+        float falloff = (segments - (i * this.Attenuation)) / segments;
+        if (falloff < 0f)
         {
-            num2 = 0f;
+            falloff = 0f;
         }
         // 0.017453292 converts degrees to radians.
-        return (Mathf.Sin((0.017453292f * ((i * num) + startAngle))) * this.Amp) * num2;
+        return (Mathf.Sin((0.017453292f * ((i * anglePerSegment) + startAngle))) * this.Amp) * falloff;
     }
 
     /// <summary>
@@ -90,9 +90,9 @@ public class LightingEffect : MonoBehaviour
         {
             if (i != 0)
             {
-                float num2 = UnityEngine.Random.Range((float) (-this.Amp / 4f), (float) (this.Amp / 4f));
-                this._distrotion[i] = num2;
-                this._distrotion[i + 1] = num2;
+                float randomOffset = UnityEngine.Random.Range((float) (-this.Amp / 4f), (float) (this.Amp / 4f));
+                this._distrotion[i] = randomOffset;
+                this._distrotion[i + 1] = randomOffset;
             }
         }
     }
@@ -100,17 +100,17 @@ public class LightingEffect : MonoBehaviour
     private void RefreshBackBeam(Mesh mesh)
     {
         // The back quad is twice Amp tall, the main quad only Amp.
-        float num = this.Amp * 2f;
+        float beamHeight = this.Amp * 2f;
         // The far end fades to white at half the alpha of the near end.
-        Color[] colorArray = new Color[] { this._currentColor, this._currentColor, new Color(1f, 1f, 1f, this._currentColor.a / 2f), new Color(1f, 1f, 1f, this._currentColor.a / 2f) };
-        Vector3[] vectorArray = new Vector3[] { new Vector3(0f, -num / 2f, 0f), new Vector3(0f, num / 2f, 0f), new Vector3(this._realLength, -num / 2f, 0f), new Vector3(this._realLength, num / 2f, 0f) };
-        Vector2[] vectorArray2 = new Vector2[] { this._backBeamOffset, new Vector2(this._backBeamOffset.x, this._backBeamEnd.y), new Vector2(this._backBeamEnd.x, this._backBeamOffset.y), this._backBeamEnd };
+        Color[] colors = new Color[] { this._currentColor, this._currentColor, new Color(1f, 1f, 1f, this._currentColor.a / 2f), new Color(1f, 1f, 1f, this._currentColor.a / 2f) };
+        Vector3[] vertices = new Vector3[] { new Vector3(0f, -beamHeight / 2f, 0f), new Vector3(0f, beamHeight / 2f, 0f), new Vector3(this._realLength, -beamHeight / 2f, 0f), new Vector3(this._realLength, beamHeight / 2f, 0f) };
+        Vector2[] uvs = new Vector2[] { this._backBeamOffset, new Vector2(this._backBeamOffset.x, this._backBeamEnd.y), new Vector2(this._backBeamEnd.x, this._backBeamOffset.y), this._backBeamEnd };
         // Two triangles cover the quad (0,1,2) and (3,2,1).
-        int[] numArray = new int[] { 0, 1, 2, 3, 2, 1 };
-        mesh.vertices = vectorArray;
-        mesh.uv = vectorArray2;
-        mesh.triangles = numArray;
-        mesh.colors = colorArray;
+        int[] triangles = new int[] { 0, 1, 2, 3, 2, 1 };
+        mesh.vertices = vertices;
+        mesh.uv = uvs;
+        mesh.triangles = triangles;
+        mesh.colors = colors;
         mesh.RecalculateNormals();
     }
 
@@ -120,74 +120,74 @@ public class LightingEffect : MonoBehaviour
     /// </summary>
     private void RefreshBeam(Mesh mesh, bool right)
     {
-        Vector3[] vectorArray = new Vector3[0x40];
-        Vector2[] vectorArray2 = new Vector2[vectorArray.Length];
-        Color[] colorArray = new Color[0x40];
-        int num = vectorArray.Length - 2;
+        Vector3[] vertices = new Vector3[0x40];
+        Vector2[] uvs = new Vector2[vertices.Length];
+        Color[] colors = new Color[0x40];
+        int segments = vertices.Length - 2;
         // 31 quads times 6 indices gives 186.
-        int[] numArray = new int[((vectorArray.Length / 2) - 1) * 6];
+        int[] triangles = new int[((vertices.Length / 2) - 1) * 6];
         float startAngle = 90f;
         if (right)
         {
             startAngle = 270f;
         }
-        for (int i = 0; i < vectorArray.Length; i++)
+        for (int i = 0; i < vertices.Length; i++)
         {
             // Width narrows along the strip by AttenuationSize and is clamped to zero.
-            float num4 = (this.Witdh * (vectorArray.Length - (i * this.AttenuationSize))) / ((float) vectorArray.Length);
-            if (num4 < 0f)
+            float width = (this.Witdh * (vertices.Length - (i * this.AttenuationSize))) / ((float) vertices.Length);
+            if (width < 0f)
             {
-                num4 = 0f;
+                width = 0f;
             }
             if ((i % 2) == 0)
             {
                 // Even vertices sit on the lower edge, odd ones on the upper edge at the same x.
-                vectorArray[i] = new Vector3((i * this.dX) + this._addX, this.GetAmp(i + this._addX, num, startAngle) - (num4 / 2f), 0f);
-                vectorArray2[i] = new Vector2(this._offset.x, this._end.y);
+                vertices[i] = new Vector3((i * this.dX) + this._addX, this.GetAmp(i + this._addX, segments, startAngle) - (width / 2f), 0f);
+                uvs[i] = new Vector2(this._offset.x, this._end.y);
             }
             else
             {
-                vectorArray[i] = new Vector3(((i - 1) * this.dX) + this._addX, this.GetAmp((i - 1) + this._addX, num, startAngle) + (num4 / 2f), 0f);
-                vectorArray2[i] = new Vector2(this._end.x, this._offset.y);
+                vertices[i] = new Vector3(((i - 1) * this.dX) + this._addX, this.GetAmp((i - 1) + this._addX, segments, startAngle) + (width / 2f), 0f);
+                uvs[i] = new Vector2(this._end.x, this._offset.y);
             }
-            colorArray[i] = this._currentColor;
+            colors[i] = this._currentColor;
         }
         // The winding flips for odd-numbered triangles so every face points the same way.
-        for (int j = 0; j < numArray.Length; j += 3)
+        for (int j = 0; j < triangles.Length; j += 3)
         {
-            int num8 = j / 3;
+            int triangleIndex = j / 3;
             if ((j % 2) == 0)
             {
-                numArray[j] = num8;
-                numArray[j + 1] = num8 + 1;
-                numArray[j + 2] = num8 + 2;
+                triangles[j] = triangleIndex;
+                triangles[j + 1] = triangleIndex + 1;
+                triangles[j + 2] = triangleIndex + 2;
             }
             else
             {
-                numArray[j] = num8 + 2;
-                numArray[j + 1] = num8 + 1;
-                numArray[j + 2] = num8;
+                triangles[j] = triangleIndex + 2;
+                triangles[j + 1] = triangleIndex + 1;
+                triangles[j + 2] = triangleIndex;
             }
         }
-        mesh.vertices = vectorArray;
-        mesh.triangles = numArray;
-        mesh.uv = vectorArray2;
+        mesh.vertices = vertices;
+        mesh.triangles = triangles;
+        mesh.uv = uvs;
         mesh.RecalculateNormals();
         // Colors are set after the vertices because Unity needs the vertex count to match.
-        mesh.colors = colorArray;
+        mesh.colors = colors;
     }
 
     private void RefreshMainBeam(Mesh mesh)
     {
         float amp = this.Amp;
-        Color[] colorArray = new Color[] { this._currentColor, this._currentColor, new Color(1f, 1f, 1f, this._currentColor.a / 2f), new Color(1f, 1f, 1f, this._currentColor.a / 2f) };
-        Vector3[] vectorArray = new Vector3[] { new Vector3(0f, -amp / 2f, 0f), new Vector3(0f, amp / 2f, 0f), new Vector3(this._realLength, -amp / 2f, 0f), new Vector3(this._realLength, amp / 2f, 0f) };
-        Vector2[] vectorArray2 = new Vector2[] { this._mainBeamOffset, new Vector2(this._mainBeamOffset.x, this._mainBeamEnd.y), new Vector2(this._mainBeamEnd.x, this._mainBeamOffset.y), this._mainBeamEnd };
-        int[] numArray = new int[] { 0, 1, 2, 3, 2, 1 };
-        mesh.vertices = vectorArray;
-        mesh.uv = vectorArray2;
-        mesh.triangles = numArray;
-        mesh.colors = colorArray;
+        Color[] colors = new Color[] { this._currentColor, this._currentColor, new Color(1f, 1f, 1f, this._currentColor.a / 2f), new Color(1f, 1f, 1f, this._currentColor.a / 2f) };
+        Vector3[] vertices = new Vector3[] { new Vector3(0f, -amp / 2f, 0f), new Vector3(0f, amp / 2f, 0f), new Vector3(this._realLength, -amp / 2f, 0f), new Vector3(this._realLength, amp / 2f, 0f) };
+        Vector2[] uvs = new Vector2[] { this._mainBeamOffset, new Vector2(this._mainBeamOffset.x, this._mainBeamEnd.y), new Vector2(this._mainBeamEnd.x, this._mainBeamOffset.y), this._mainBeamEnd };
+        int[] triangles = new int[] { 0, 1, 2, 3, 2, 1 };
+        mesh.vertices = vertices;
+        mesh.uv = uvs;
+        mesh.triangles = triangles;
+        mesh.colors = colors;
         mesh.RecalculateNormals();
     }
 

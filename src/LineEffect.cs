@@ -37,45 +37,45 @@ public class LineEffect : MonoBehaviour
         // transparent.
         this._meshSize = 40f;
         this._meshFilter = base.GetComponent<MeshFilter>();
-        List<Vector3> list = new List<Vector3>();
-        list.Add(new Vector3(0f, -80f));
-        list.Add(new Vector3(0f, 80f));
-        list.Add(new Vector3(this._meshSize / 2f, -80f));
-        list.Add(new Vector3(this._meshSize / 2f, 80f));
-        list.Add(new Vector3(this._meshSize, -80f));
-        list.Add(new Vector3(this._meshSize, 80f));
-        List<int> list2 = new List<int>();
-        list2.Add(2);
-        list2.Add(0);
-        list2.Add(1);
-        list2.Add(1);
-        list2.Add(3);
-        list2.Add(2);
-        list2.Add(4);
-        list2.Add(2);
-        list2.Add(3);
-        list2.Add(4);
-        list2.Add(3);
-        list2.Add(5);
-        List<Vector2> list3 = new List<Vector2>();
-        list3.Add(new Vector2(0f, 0f));
-        list3.Add(new Vector2(0f, 1f));
-        list3.Add(new Vector2(0.5f, 0f));
-        list3.Add(new Vector2(0.5f, 1f));
-        list3.Add(new Vector2(1f, 0f));
-        list3.Add(new Vector2(1f, 1f));
-        List<Color> list4 = new List<Color>();
-        list4.Add(new Color(1f, 1f, 1f, 1f));
-        list4.Add(new Color(1f, 1f, 1f, 1f));
-        list4.Add(new Color(1f, 1f, 1f, 1f));
-        list4.Add(new Color(1f, 1f, 1f, 1f));
-        list4.Add(new Color(1f, 1f, 1f, 0f));
-        list4.Add(new Color(1f, 1f, 1f, 0f));
+        List<Vector3> vertexList = new List<Vector3>();
+        vertexList.Add(new Vector3(0f, -80f));
+        vertexList.Add(new Vector3(0f, 80f));
+        vertexList.Add(new Vector3(this._meshSize / 2f, -80f));
+        vertexList.Add(new Vector3(this._meshSize / 2f, 80f));
+        vertexList.Add(new Vector3(this._meshSize, -80f));
+        vertexList.Add(new Vector3(this._meshSize, 80f));
+        List<int> triangleList = new List<int>();
+        triangleList.Add(2);
+        triangleList.Add(0);
+        triangleList.Add(1);
+        triangleList.Add(1);
+        triangleList.Add(3);
+        triangleList.Add(2);
+        triangleList.Add(4);
+        triangleList.Add(2);
+        triangleList.Add(3);
+        triangleList.Add(4);
+        triangleList.Add(3);
+        triangleList.Add(5);
+        List<Vector2> uvList = new List<Vector2>();
+        uvList.Add(new Vector2(0f, 0f));
+        uvList.Add(new Vector2(0f, 1f));
+        uvList.Add(new Vector2(0.5f, 0f));
+        uvList.Add(new Vector2(0.5f, 1f));
+        uvList.Add(new Vector2(1f, 0f));
+        uvList.Add(new Vector2(1f, 1f));
+        List<Color> colorList = new List<Color>();
+        colorList.Add(new Color(1f, 1f, 1f, 1f));
+        colorList.Add(new Color(1f, 1f, 1f, 1f));
+        colorList.Add(new Color(1f, 1f, 1f, 1f));
+        colorList.Add(new Color(1f, 1f, 1f, 1f));
+        colorList.Add(new Color(1f, 1f, 1f, 0f));
+        colorList.Add(new Color(1f, 1f, 1f, 0f));
         Mesh mesh = new Mesh();
-        mesh.vertices = list.ToArray();
-        mesh.triangles = list2.ToArray();
-        mesh.colors = list4.ToArray();
-        mesh.uv = list3.ToArray();
+        mesh.vertices = vertexList.ToArray();
+        mesh.triangles = triangleList.ToArray();
+        mesh.colors = colorList.ToArray();
+        mesh.uv = uvList.ToArray();
         this._meshFilter.mesh = mesh;
     }
 
@@ -84,30 +84,30 @@ public class LineEffect : MonoBehaviour
         if (this._isAnimated)
         {
             // The Clamp limit is in vertex units (times 80) and the matching UV limit is halved.
-            float num = (0.5f + this.Clamp) * 80f;
-            float num2 = (0.5f + this.Clamp) / 2f;
+            float vertexLimit = (0.5f + this.Clamp) * 80f;
+            float uvLimit = (0.5f + this.Clamp) / 2f;
             // The middle column leads the end column by 0.45. Each is capped by the Clamp limit
             // and by MaxDelta.
             float delta = (0.05f + this.Delta) * 80f;
             // The UV grows at a third of the Delta rate. For example, Delta 1 gives a middle UV of
             // 0.35 and a vertex x of 84.
-            float num4 = (0.05f + this.Delta) / 3f;
-            delta = Mathf.Min(new float[] { delta, num, (0.05f + this.MaxDelta) * 80f });
-            num4 = Mathf.Min(new float[] { num4, num2, (0.05f + this.MaxDelta) / 3f });
-            float num5 = (0.5f + this.Delta) * 80f;
-            float num6 = (0.5f + this.Delta) / 3f;
-            num5 = Mathf.Min(new float[] { num5, num, (0.5f + this.MaxDelta) * 80f });
-            num6 = Mathf.Min(new float[] { num6, num2, (0.5f + this.MaxDelta) / 3f });
+            float middleUv = (0.05f + this.Delta) / 3f;
+            delta = Mathf.Min(new float[] { delta, vertexLimit, (0.05f + this.MaxDelta) * 80f });
+            middleUv = Mathf.Min(new float[] { middleUv, uvLimit, (0.05f + this.MaxDelta) / 3f });
+            float endX = (0.5f + this.Delta) * 80f;
+            float endUv = (0.5f + this.Delta) / 3f;
+            endX = Mathf.Min(new float[] { endX, vertexLimit, (0.5f + this.MaxDelta) * 80f });
+            endUv = Mathf.Min(new float[] { endUv, uvLimit, (0.5f + this.MaxDelta) / 3f });
             Vector3[] vertices = this._meshFilter.mesh.vertices;
             vertices[2] = new Vector3(delta, -80f);
             vertices[3] = new Vector3(delta, 80f);
-            vertices[4] = new Vector3(num5, -80f);
-            vertices[5] = new Vector3(num5, 80f);
+            vertices[4] = new Vector3(endX, -80f);
+            vertices[5] = new Vector3(endX, 80f);
             Vector2[] uv = this._meshFilter.mesh.uv;
-            uv[2] = new Vector2(num4, 0f);
-            uv[3] = new Vector2(num4, 1f);
-            uv[4] = new Vector2(num6, 0f);
-            uv[5] = new Vector2(num6, 1f);
+            uv[2] = new Vector2(middleUv, 0f);
+            uv[3] = new Vector2(middleUv, 1f);
+            uv[4] = new Vector2(endUv, 0f);
+            uv[5] = new Vector2(endUv, 1f);
             Color[] colors = this._meshFilter.mesh.colors;
             for (int i = 0; i < colors.Length; i++)
             {
