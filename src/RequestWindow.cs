@@ -100,12 +100,12 @@ public class RequestWindow : BaseWindow, IShareReciever
 		component.localPosition = offest;
 		// Nodes fill columns of three top to bottom: index 4 gives row 1, column 1, so offset plus
 		// (200, -42).
-		int num = index % 3;
-		int num2 = index / 3;
-		component.localPosition += verticalDelta * num + horizontalDelta * num2;
+		int row = index % 3;
+		int column = index / 3;
+		component.localPosition += verticalDelta * row + horizontalDelta * column;
 		// Content length follows the last generated node's column, so with 7 friends (columns
 		// 0..2) it ends at 400.
-		scrollableArea.ContentLength = horizontalDelta.x * (float)num2;
+		scrollableArea.ContentLength = horizontalDelta.x * (float)column;
 		FriendRequestNode component2 = gameObject.GetComponent<FriendRequestNode>();
 		component2.Init(profile);
 		return component2;

@@ -84,10 +84,10 @@ public class SocialDataContainer
     return progress.ConvertAll(friend => friend.ToJson()).ToArray();
   }
 
-  private static List<FriendProgress> ReadProgress(JSON[] array, SocialNetworkType type)
+  private static List<FriendProgress> ReadProgress(JSON[] friendEntries, SocialNetworkType type)
   {
     List<FriendProgress> result = new List<FriendProgress>();
-    foreach (JSON friendJson in array)
+    foreach (JSON friendJson in friendEntries)
     {
       FriendProgress friend = new FriendProgress();
       friend.ReadFromJson(friendJson, type);
@@ -96,10 +96,10 @@ public class SocialDataContainer
     return result;
   }
 
-  private static List<SocialProfile> ReadProfiles(JSON[] array, SocialNetworkType type)
+  private static List<SocialProfile> ReadProfiles(JSON[] profileEntries, SocialNetworkType type)
   {
     List<SocialProfile> result = new List<SocialProfile>();
-    foreach (JSON profileJson in array)
+    foreach (JSON profileJson in profileEntries)
     {
       SocialProfile profile = new SocialProfile();
       profile.ReadFromJson(profileJson, type);

@@ -315,16 +315,16 @@ public class SocialWorker : MonoBehaviour
                 {
                     foreach (SocialProfile appFriend in friendsListResponse.FriendsList)
                     {
-                        bool flag = false;
+                        bool alreadyAdded = false;
                         foreach (SocialProfile appFriend2 in _appFriends)
                         {
                             if (appFriend.Uid == appFriend2.Uid)
                             {
-                                flag = true;
+                                alreadyAdded = true;
                                 break;
                             }
                         }
-                        if (!flag)
+                        if (!alreadyAdded)
                         {
                             _appFriends.Add(appFriend);
                         }
@@ -387,16 +387,16 @@ public class SocialWorker : MonoBehaviour
         {
             foreach (SocialProfile invFriend in invFriends.FriendsList)
             {
-                bool flag = false;
+                bool alreadyAdded = false;
                 foreach (SocialProfile invitableFriend in _invitableFriends)
                 {
                     if (invitableFriend.Uid == invFriend.Uid)
                     {
-                        flag = true;
+                        alreadyAdded = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!alreadyAdded)
                 {
                     _invitableFriends.Add(invFriend);
                 }

@@ -47,11 +47,11 @@ public class SoundManager
 	/// </summary>
 	public static void PlayComboSound()
 	{
-		// The int overload of Random.Range excludes the upper bound, so num is 0 to 3 and each of
+		// The int overload of Random.Range excludes the upper bound, so soundIndex is 0 to 3 and each of
 		// the four line sounds is equally likely.
-		int num = Random.Range(0,4);
+		int soundIndex = Random.Range(0,4);
 		SoundType type;
-		switch(num)
+		switch(soundIndex)
 		{
 			case 0:
 				type = SoundType.Line1;

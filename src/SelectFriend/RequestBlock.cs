@@ -19,23 +19,23 @@ namespace SelectFriend
 		/// </summary>
 		public void Refresh(WindowMode mode)
 		{
-			int num = 0;
+			int quantity = 0;
 			string name = string.Empty;
 			LangElement element = LangElement.ActionWindowHeader;
 			switch (mode)
 			{
 			case WindowMode.Lives:
-				num = 1;
+				quantity = 1;
 				name = "icon_pearl";
 				element = LangElement.SelectFriendWindowPearl;
 				break;
 			case WindowMode.Moves:
-				num = 5;
+				quantity = 5;
 				name = "icon_moves";
 				element = LangElement.SelectFriendWindowSteps;
 				break;
 			case WindowMode.Time:
-				num = 15;
+				quantity = 15;
 				name = "icon_time";
 				element = LangElement.SelectFriendWindowTime;
 				break;
@@ -44,7 +44,7 @@ namespace SelectFriend
 				break;
 			}
 			_icon.SetSprite(name);
-			_quantityFormatter.SetText("+" + num);
+			_quantityFormatter.SetText("+" + quantity);
 			_message.Text = LangManager.GetText(element);
 			_message.Commit();
 		}

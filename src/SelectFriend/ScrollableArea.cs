@@ -26,17 +26,17 @@ namespace SelectFriend
 		/// </summary>
 		protected override object GetDataObject(int index)
 		{
-			int num = PerItemData * index;
+			int firstIndex = PerItemData * index;
 			List<SocialArea.PersonDispalyData> list = null;
-			if (num < _data.Count)
+			if (firstIndex < _data.Count)
 			{
-				list = new List<SocialArea.PersonDispalyData> { _data[num] };
+				list = new List<SocialArea.PersonDispalyData> { _data[firstIndex] };
 				for (int i = 1; i < PerItemData; i++)
 				{
-					int num2 = num + i;
-					if (num2 < _data.Count)
+					int dataIndex = firstIndex + i;
+					if (dataIndex < _data.Count)
 					{
-						list.Add(_data[num2]);
+						list.Add(_data[dataIndex]);
 					}
 				}
 			}
@@ -47,8 +47,8 @@ namespace SelectFriend
 		{
 			if (this.OnItemEvent != null)
 			{
-				PersonDisplayData obj2 = obj as PersonDisplayData;
-				this.OnItemEvent(obj2);
+				PersonDisplayData personData = obj as PersonDisplayData;
+				this.OnItemEvent(personData);
 			}
 		}
 	}
