@@ -53,9 +53,11 @@ public class ScrollableAreaWithPool : CustomScrollableArea {
                 _indexes[i] = i;
             }
         }
+        // Content length is the data count times the item size, not the pool size; 12 entries of
+        // 100 give 1200.
+        ContentLength = _itemOffset * _maxCount;
         // If the list has shrunk so the content sits past the new end, it is reset to the start
         // and indexes restart from zero.
-        ContentLength = _itemOffset * _maxCount;
         if (GetVectorValuleWithDirection(_content.localPosition) < GetMaxScrollValue()) {
             firstIndexSet = true;
             ApplyPosition(new Vector3(0, 0));
@@ -71,10 +73,6 @@ public class ScrollableAreaWithPool : CustomScrollableArea {
                 _items[i].gameObject.SetActive(false);
             }
         }
-
-        // Content length is the data count times the item size, not the pool size; 12 entries of
-        // 100 give 1200.
-        ContentLength = _itemOffset * _maxCount;
     }
 
     //override check content move behaviour
