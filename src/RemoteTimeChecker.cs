@@ -33,6 +33,8 @@ public class RemoteTimeChecker
 		
 		_completedOperation = SocketAsyncOperation.None;
 
+		_isTimeout = false;
+
 		_socketError = SocketError.Success;
 		
 		// 48 bytes is the NTP packet size. The same buffer is sent as the request and then
@@ -236,7 +238,7 @@ public class RemoteTimeChecker
 
 	/// <summary>
 	/// Polls every 0.3 s until the completion callback records the awaited operation. Once the
-	/// accumulated timer reaches TIMEOUT it sets _isTimeout instead.
+	/// waits add up to TIMEOUT it sets _isTimeout instead.
 	/// </summary>
 	private IEnumerator WaitSocketOperation(SocketAsyncOperation operation)
 	{
@@ -253,7 +255,7 @@ public class RemoteTimeChecker
 			{
 				if (timer < TIMEOUT)
 				{
-					timer += Time.deltaTime;
+					timer += .3f;
 				}
 				else
 				{

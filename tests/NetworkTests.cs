@@ -105,6 +105,17 @@ public class NetworkTests
     finally { StandInServers.Time.Start(); }
     Assert.False(bonusDue);
     var retry = UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Single(i => i.name == "RetryButton");
+
+    // A time server that never answers: the check gives up after its 15 seconds.
+    StandInServers.Time.Stop();
+    bonusDue = null;
+    using (new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(StandInServers.Address, TimeServer.Port)))
+    {
+      retry.SimulateClick();
+      Assert.True(World.RunUntil(() => bonusDue.HasValue, 20), "the unanswered time check did not end");
+    }
+    StandInServers.Time.Start();
+    Assert.False(bonusDue);
     bonusDue = null;
     retry.SimulateClick();
 
