@@ -198,6 +198,7 @@ public class LanmezaMobileAdapter : BaseSocialAdapter {
             _lostFocus = false;
             yield break;
         }
+        UnityEngine.Application.OpenURL(fallbackUrl);
 		callback(new LoginResponse() { Code=FatumResponseCode.LanmezaTestInviteFailed });
     }
 
@@ -326,7 +327,7 @@ public class LanmezaMobileAdapter : BaseSocialAdapter {
 		json["type"] = 2;
 		json["dest"] = requestData.UserIds[0];
 		json["tag"] = "Request message";
-		json["seq"] = (int)totalTime;
+		json["seq"] = (int)(totalTime % int.MaxValue);
 		json["message"] = message;
 
 		var request = new HttpRequest()
@@ -391,7 +392,7 @@ public class LanmezaMobileAdapter : BaseSocialAdapter {
 		json["type"] = 1;
         json["dest"] = invite.UserIds[0];
 		json["tag"] = "Invite message";
-		json["seq"] = (int)totalTime;
+		json["seq"] = (int)(totalTime % int.MaxValue);
 		json["message"] = message;
 
 		var request = new HttpRequest()
@@ -600,7 +601,9 @@ public class LanmezaMobileAdapter : BaseSocialAdapter {
 				{
 					lock (profile)
 					{
-						new Thread(ReverseName).Start(profile);
+						var thread = new Thread(ReverseName);
+						thread.Start(profile);
+						thread.Join();
 					}
 				}
 

@@ -209,8 +209,10 @@ public class SocialTests
     Load("map");
     CloseWindows();
     Tap("MapInviteButton");
+    UnityEngine.Random.InitState(2); // a large random part of the message's sequence number
     Tap("FriendButton1");
     Assert.Equal("f2", (string)StandInServers.Social.Messages.Single()["dest"]);
+    Assert.NotEqual(int.MaxValue, (int)StandInServers.Social.Messages.Single()["seq"]);
     Engine.RunSeconds(3);
     Worker.Logout(() => { });
 
@@ -233,6 +235,7 @@ public class SocialTests
     Program.Command(new[] { "resume" });
     Tap("PlayButtonIfGuest");
     Assert.True(World.RunUntil(() => World.Scene == "game", 10));
+    Assert.Equal("https://app.adjust.com/ANDROID_TRACKER_PLACEHOLDER", Application.OpenedUrls.Last()); // the app's store page
     Win();
     Tap("CloseButton");
 
