@@ -41,8 +41,7 @@ public class BaseModeTutorialController : MonoBehaviour {
 		{
 			GameObjects[1].SetActive(true);
 			Tips[1].ChangeFont(LangManager.GetCurrentFont());
-			// This uses the same text key as the jar tip.
-			Tips[1].Text = LangManager.GetText(LangElement.LevelWindowTutorial1);
+			Tips[1].Text = LangManager.GetText(LangElement.LevelWindowTutorial2);
 			SkipTutorialButton.gameObject.SetActive(true);
 			Tips[1].Commit();
 			zButtonPosition = Tips[1].transform.position.z;

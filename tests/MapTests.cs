@@ -80,6 +80,18 @@ public class MapTests
   }
 
   [Fact]
+  public void OnceTheJarModeIsWonTheFirstLevelsTipTellsOfTheTimeMode()
+  {
+    World.Start();
+    Win(0, 0);
+    UserDataHolder.EndBattle(new LevelEndData { IsWin = true, Season = 0, LevelNumber = 0, Type = LevelType.Jar, Points = 8000, Stars = 3 });
+    ToMap();
+
+    Tap("Level1");
+    Assert.Contains("Text: " + I2.Loc.LangManager.GetText(I2.Loc.LangElement.LevelWindowTutorial2), Program.Look());
+  }
+
+  [Fact]
   public void TheSeasonArrowsBrowseOnlyUpToTheSeasonAfterTheLastPassedOne()
   {
     World.Start();

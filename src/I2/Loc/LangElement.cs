@@ -51,6 +51,7 @@ namespace I2.Loc
     LanmezaMessagesBlockedText,
     LevelStartWindowHeader,
     LevelWindowTutorial1,
+    LevelWindowTutorial2,
     MapInviteButton,
     MiniTopInviteMessage1,
     NeedSeashellsMessage,
