@@ -127,11 +127,9 @@ public class MapOctopus : BaseSpecialSeasonMapBoss
                 prt.startLifetime = _explode.startLifetime;
                 prt.lifetime = _explode.startLifetime;
 
-                // Runs inside the loop, so the callback fires once for each particle and is never
-                // cleared here.
-                OnShakeEffectEnds();
                 _explode.Emit(prt);
             }
+            OnShakeEffectEnds();
 
 
             _bombParent.gameObject.SetActive(false);
