@@ -69,10 +69,10 @@ public class MermaidIndicator : MonoBehaviour
                 // The flags make sure the callback runs only once per StartMove.
                 if (!_isMoveEnded)
                 {
-                    if (_callback != null)
-                        _callback();
                     _isMoveEnded = true;
                     _isNeedMove = false;
+                    if (_callback != null)
+                        _callback();
                 }
             }
         }
