@@ -515,6 +515,12 @@ public class MakeWord2016OfferWindow : BaseOfferWindow
                     InfoWindow window = AppController.GetInstance().WindowsController.ShowWindow(WindowType.Info) as InfoWindow;
                     window.Init(LangElement.NoInternetHeader, LangElement.NoInternetMessage);
                 }
+                else
+                {
+                    _openedSocialShip = chip;
+                    AuthCallback(chip.ChipType == MakeWord2016OfferChipType.Fb ? SocialNetworkType.Facebook :
+                        chip.ChipType == MakeWord2016OfferChipType.Vk ? SocialNetworkType.VK : SocialNetworkType.OK);
+                }
                 break;
             default:
                 // Free chips count the attempt for the current letter position before the roll.
