@@ -216,9 +216,9 @@ public class RemoteTimeChecker
 		// Example: fractPart 0x80000000 gives 2147483648 × 1000 / 4294967296 = 500 ms.
 		ulong milliseconds = (intPart * 1000) + ((fractPart * 1000) / 0x100000000L);
 
-		// NTP counts from the start of 1900 UTC, so this value is UTC even though its Kind is
-		// Unspecified.
-		DateTime networkDateTime = (new DateTime(1900, 1, 1)).AddMilliseconds((long) milliseconds);
+		// NTP counts from the start of 1900 UTC; the time is handed on as local time, as the
+		// failures' DateTime.Now is.
+		DateTime networkDateTime = (new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).AddMilliseconds((long) milliseconds).ToLocalTime();
 		
 		FireOnCheckFinishedEvent(RemoteTimeCheckResult.Success, networkDateTime);
 	}

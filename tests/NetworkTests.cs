@@ -122,6 +122,26 @@ public class NetworkTests
     Assert.True(RunRealTime(() => bonusDue.HasValue, 5), "the time check did not finish");
     Assert.True(bonusDue);
     Assert.Equal(1, StandInServers.Time.Requests);
+
+    // West of UTC the server's time is read as local time: 20 hours after the bonus it isn't due.
+    string zone = Environment.GetEnvironmentVariable("TZ");
+    Environment.SetEnvironmentVariable("TZ", "America/New_York");
+    TimeZoneInfo.ClearCachedData();
+    try
+    {
+      UserDataHolder.ConsumeDailyBonus(new RewardData(10));
+      StandInServers.Time.Offset = TimeSpan.FromHours(20);
+      bonusDue = null;
+      window = AppController.GetInstance().WindowsController.ShowWindow(WindowType.DailyBonusCheck) as DailyBonusCheckWindow;
+      window.Init(due => bonusDue = due, null);
+      Assert.True(RunRealTime(() => StandInServers.Time.Requests == 2 && UnityEngine.Object.FindObjectOfType<DailyBonusCheckWindow>() == null, 5), "the time check did not finish");
+      Assert.Null(bonusDue);
+    }
+    finally
+    {
+      Environment.SetEnvironmentVariable("TZ", zone);
+      TimeZoneInfo.ClearCachedData();
+    }
   }
 
   [Theory]
